@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GameEngineDestroyOnAwake : MonoBehaviour
+{
+
+  public void Awake() {
+    Destroy(gameObject);
+  }
+
+}
