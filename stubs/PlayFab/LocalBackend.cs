@@ -1,0 +1,614 @@
+// Stand-in for the PlayFab service itself: a local backend that keeps the title's players in a folder
+// (env PLAYFAB_DATA, else <EngineHost.DataPath>/playfab, file state.json) and reads the server content
+// (catalog.json, stores.json, title_data.json, currencies.json) from PlayFab/Content beside the program.
+// PlayFabClientAPI answers through it on the next frame; Offline (or env PLAYFAB_OFFLINE=1) makes it unreachable.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+using PlayFab.ClientModels;
+using PlayFab.SharedModels;
+using UnityEngine;
+
+namespace PlayFab.Local
+{
+    public class LocalCurrency
+    {
+        public int InitialDeposit;
+        public int RechargeRate;   // units per day
+        public int RechargeMax;
+    }
+
+    public class LocalStatistic
+    {
+        public int Value;
+        public uint Version;
+        public DateTime Updated;
+    }
+
+    public class LocalPlayer
+    {
+        public string PlayFabId;
+        public DateTime Created;
+        public DateTime? FirstLogin;
+        public DateTime? LastLogin;
+        public string CustomId;
+        public string AndroidDeviceId;
+        public string IosDeviceId;
+        public string Username;
+        public string Email;
+        public string Password;
+        public string DisplayName;
+        public string AvatarUrl;
+        public string PushDeviceToken;
+        public Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
+        public uint DataVersion;
+        public Dictionary<string, UserDataRecord> ReadOnlyData = new Dictionary<string, UserDataRecord>();
+        public uint ReadOnlyDataVersion;
+        public Dictionary<string, LocalStatistic> Statistics = new Dictionary<string, LocalStatistic>();
+        public List<string> Friends = new List<string>();
+        public Dictionary<string, int> VirtualCurrency = new Dictionary<string, int>();
+        public Dictionary<string, DateTime> RechargeFrom = new Dictionary<string, DateTime>();
+        public List<ItemInstance> Inventory = new List<ItemInstance>();
+    }
+
+    public class LocalState
+    {
+        public int NextPlayer = 1;
+        public long NextItemInstance = 1;
+        public Dictionary<string, LocalPlayer> Players = new Dictionary<string, LocalPlayer>();
+    }
+
+    public class LocalBackendException : Exception
+    {
+        public readonly PlayFabErrorCode Code;
+        public readonly int HttpCode;
+        public readonly Dictionary<string, List<string>> Details;
+
+        public LocalBackendException(PlayFabErrorCode code, string message, int httpCode = 400, Dictionary<string, List<string>> details = null)
+            : base(message)
+        {
+            Code = code;
+            HttpCode = httpCode;
+            Details = details;
+        }
+    }
+
+    public static class LocalBackend
+    {
+        static bool offline;
+        static string contentFolder;
+        static string loadedFolder;
+        static LocalState state;
+
+        // Makes every call fail as on a device without internet; env PLAYFAB_OFFLINE=1 does the same.
+        public static bool Offline
+        {
+            get { return offline || Environment.GetEnvironmentVariable("PLAYFAB_OFFLINE") == "1"; }
+            set { offline = value; }
+        }
+
+        public static string DataFolder
+        {
+            get
+            {
+                string folder = Environment.GetEnvironmentVariable("PLAYFAB_DATA");
+                return string.IsNullOrEmpty(folder) ? Path.Combine(EngineHost.DataPath, "playfab") : folder;
+            }
+        }
+
+        public static string ContentFolder
+        {
+            get { return contentFolder ?? Path.Combine(AppContext.BaseDirectory, "PlayFab", "Content"); }
+            set { contentFolder = value; }
+        }
+
+        // The player of the current session (null when not logged in).
+        public static string SessionPlayFabId { get; internal set; }
+        public static string SessionTicket { get; internal set; }
+
+        // Forgets the session and the loaded state (the next call reads the folder again).
+        public static void Reset()
+        {
+            SessionPlayFabId = null;
+            SessionTicket = null;
+            loadedFolder = null;
+            state = null;
+        }
+
+        // Server-side write of a player's read-only data (on the real service only server code can do this).
+        public static void SetUserReadOnlyData(string playFabId, string key, string value, UserDataPermission permission = UserDataPermission.Private)
+        {
+            LocalPlayer player = FindPlayer(playFabId);
+            if (player == null)
+                throw new LocalBackendException(PlayFabErrorCode.AccountNotFound, "User not found");
+            SetRecord(player.ReadOnlyData, key, value, permission);
+            player.ReadOnlyDataVersion++;
+            Save();
+        }
+
+        // ---- the answer on the next frame
+
+        internal static void Call<TResult>(string api, PlayFabRequestCommon request, Action<TResult> resultCallback,
+            Action<PlayFabError> errorCallback, object customData, bool needsLogin, Func<TResult> work)
+            where TResult : PlayFabResultCommon
+        {
+            EngineHost.Post(() =>
+            {
+                TResult result = null;
+                PlayFabError error = null;
+                try
+                {
+                    if (Offline)
+                        throw new LocalBackendException(PlayFabErrorCode.ServiceUnavailable, "Cannot resolve destination host", 0);
+                    Load();
+                    if (needsLogin && CurrentPlayerOrNull() == null)
+                        throw new LocalBackendException(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method", 401);
+                    result = work();
+                }
+                catch (LocalBackendException e)
+                {
+                    state = null;   // a failed call changes nothing: the next call reads the folder again
+                    error = new PlayFabError
+                    {
+                        ApiEndpoint = "/Client/" + api,
+                        HttpCode = e.HttpCode,
+                        HttpStatus = e.HttpCode == 0 ? null : e.HttpCode == 401 ? "Unauthorized" : "BadRequest",
+                        Error = e.Code,
+                        ErrorMessage = e.Message,
+                        ErrorDetails = e.Details,
+                        CustomData = customData
+                    };
+                }
+                if (error != null)
+                {
+                    if (errorCallback != null)
+                        errorCallback(error);
+                    return;
+                }
+                result.Request = request;
+                result.CustomData = customData;
+                if (resultCallback != null)
+                    resultCallback(result);
+            });
+        }
+
+        // ---- state
+
+        internal static LocalState State
+        {
+            get { Load(); return state; }
+        }
+
+        static void Load()
+        {
+            string folder = DataFolder;
+            if (state != null && loadedFolder == folder)
+                return;
+            string file = Path.Combine(folder, "state.json");
+            state = File.Exists(file) ? JsonConvert.DeserializeObject<LocalState>(File.ReadAllText(file)) : new LocalState();
+            loadedFolder = folder;
+        }
+
+        internal static void Save()
+        {
+            Load();
+            Directory.CreateDirectory(loadedFolder);
+            File.WriteAllText(Path.Combine(loadedFolder, "state.json"), JsonConvert.SerializeObject(state, Formatting.Indented));
+        }
+
+        internal static T Copy<T>(T value)
+        {
+            return value == null ? value : JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(value));
+        }
+
+        internal static LocalPlayer CurrentPlayerOrNull()
+        {
+            return SessionPlayFabId == null ? null : FindPlayer(SessionPlayFabId);
+        }
+
+        internal static LocalPlayer CurrentPlayer()
+        {
+            LocalPlayer player = CurrentPlayerOrNull();
+            if (player == null)
+                throw new LocalBackendException(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method", 401);
+            return player;
+        }
+
+        internal static LocalPlayer FindPlayer(string playFabId)
+        {
+            LocalPlayer player;
+            if (playFabId == null || !State.Players.TryGetValue(playFabId, out player))
+                return null;
+            UpdateCurrencies(player);
+            return player;
+        }
+
+        internal static LocalPlayer FindPlayer(Func<LocalPlayer, bool> match)
+        {
+            foreach (LocalPlayer player in State.Players.Values)
+                if (match(player))
+                    return FindPlayer(player.PlayFabId);
+            return null;
+        }
+
+        internal static LocalPlayer PlayerOrError(string playFabId)
+        {
+            LocalPlayer player = FindPlayer(playFabId);
+            if (player == null)
+                throw new LocalBackendException(PlayFabErrorCode.AccountNotFound, "User not found");
+            return player;
+        }
+
+        internal static LocalPlayer CreatePlayer()
+        {
+            LocalState s = State;
+            LocalPlayer player = new LocalPlayer();
+            player.PlayFabId = (0x5A000000L + s.NextPlayer++).ToString("X16");
+            player.Created = DateTime.UtcNow;
+            s.Players[player.PlayFabId] = player;
+            UpdateCurrencies(player);
+            return player;
+        }
+
+        internal static string StartSession(LocalPlayer player)
+        {
+            DateTime now = DateTime.UtcNow;
+            if (player.FirstLogin == null)
+                player.FirstLogin = now;
+            player.LastLogin = now;
+            SessionPlayFabId = player.PlayFabId;
+            SessionTicket = player.PlayFabId + "-" + Guid.NewGuid().ToString("N");
+            return SessionTicket;
+        }
+
+        internal static void SetRecord(Dictionary<string, UserDataRecord> data, string key, string value, UserDataPermission? permission)
+        {
+            if (value == null)
+            {
+                data.Remove(key);
+                return;
+            }
+            data[key] = new UserDataRecord { Value = value, LastUpdated = DateTime.UtcNow, Permission = permission ?? UserDataPermission.Private };
+        }
+
+        // ---- server content
+
+        static T ReadContent<T>(string file) where T : new()
+        {
+            string path = Path.Combine(ContentFolder, file);
+            if (!File.Exists(path))
+                return new T();
+            return JsonConvert.DeserializeObject<T>(File.ReadAllText(path)) ?? new T();
+        }
+
+        internal static List<CatalogItem> Catalog()
+        {
+            return ReadContent<List<CatalogItem>>("catalog.json");
+        }
+
+        internal static CatalogItem CatalogItem(string itemId)
+        {
+            foreach (CatalogItem item in Catalog())
+                if (item.ItemId == itemId)
+                    return item;
+            return null;
+        }
+
+        internal static Dictionary<string, List<StoreItem>> Stores()
+        {
+            return ReadContent<Dictionary<string, List<StoreItem>>>("stores.json");
+        }
+
+        internal static Dictionary<string, string> TitleData()
+        {
+            return ReadContent<Dictionary<string, string>>("title_data.json");
+        }
+
+        internal static Dictionary<string, LocalCurrency> Currencies()
+        {
+            return ReadContent<Dictionary<string, LocalCurrency>>("currencies.json");
+        }
+
+        // ---- virtual currency: initial deposit and recharge
+
+        static void UpdateCurrencies(LocalPlayer player)
+        {
+            DateTime now = DateTime.UtcNow;
+            foreach (KeyValuePair<string, LocalCurrency> pair in Currencies())
+            {
+                string code = pair.Key;
+                LocalCurrency currency = pair.Value;
+                if (!player.VirtualCurrency.ContainsKey(code))
+                    player.VirtualCurrency[code] = currency.InitialDeposit;
+                if (currency.RechargeRate <= 0)
+                    continue;
+                int balance = player.VirtualCurrency[code];
+                DateTime from;
+                if (balance >= currency.RechargeMax || !player.RechargeFrom.TryGetValue(code, out from))
+                {
+                    player.RechargeFrom[code] = now;
+                    continue;
+                }
+                double secondsPerUnit = 86400.0 / currency.RechargeRate;
+                int units = (int)Math.Floor((now - from).TotalSeconds / secondsPerUnit);
+                if (units <= 0)
+                    continue;
+                player.VirtualCurrency[code] = Math.Min(currency.RechargeMax, balance + units);
+                player.RechargeFrom[code] = player.VirtualCurrency[code] >= currency.RechargeMax ? now : from.AddSeconds(units * secondsPerUnit);
+            }
+        }
+
+        internal static Dictionary<string, VirtualCurrencyRechargeTime> RechargeTimes(LocalPlayer player)
+        {
+            Dictionary<string, VirtualCurrencyRechargeTime> times = new Dictionary<string, VirtualCurrencyRechargeTime>();
+            DateTime now = DateTime.UtcNow;
+            foreach (KeyValuePair<string, LocalCurrency> pair in Currencies())
+            {
+                if (pair.Value.RechargeRate <= 0)
+                    continue;
+                VirtualCurrencyRechargeTime time = new VirtualCurrencyRechargeTime { RechargeMax = pair.Value.RechargeMax, RechargeTime = now };
+                DateTime from;
+                int balance;
+                player.VirtualCurrency.TryGetValue(pair.Key, out balance);
+                if (balance < pair.Value.RechargeMax && player.RechargeFrom.TryGetValue(pair.Key, out from))
+                {
+                    time.RechargeTime = from.AddSeconds(86400.0 / pair.Value.RechargeRate);
+                    time.SecondsToRecharge = Math.Max(0, (int)Math.Ceiling((time.RechargeTime - now).TotalSeconds));
+                }
+                times[pair.Key] = time;
+            }
+            return times;
+        }
+
+        internal static void ChangeCurrency(LocalPlayer player, string code, int amount)
+        {
+            if (!player.VirtualCurrency.ContainsKey(code))
+                throw new LocalBackendException(PlayFabErrorCode.InvalidVirtualCurrency, "Invalid virtual currency " + code);
+            if (player.VirtualCurrency[code] + amount < 0)
+                throw new LocalBackendException(PlayFabErrorCode.InsufficientFunds, "Insufficient funds in " + code);
+            player.VirtualCurrency[code] += amount;
+        }
+
+        // ---- inventory
+
+        internal static List<ItemInstance> Inventory(LocalPlayer player)
+        {
+            DateTime now = DateTime.UtcNow;
+            player.Inventory.RemoveAll(i => i.Expiration != null && i.Expiration < now);
+            return player.Inventory;
+        }
+
+        internal static ItemInstance FindInstance(LocalPlayer player, string itemInstanceId)
+        {
+            return Inventory(player).Find(i => i.ItemInstanceId == itemInstanceId);
+        }
+
+        // Adds one catalog item to the inventory (a bundle also adds its contents and currencies) and
+        // returns the instances touched, the item's own first.
+        internal static List<ItemInstance> Grant(LocalPlayer player, string itemId, string currency, uint price, string bundleParent)
+        {
+            CatalogItem item = CatalogItem(itemId);
+            if (item == null)
+                throw new LocalBackendException(PlayFabErrorCode.ItemNotFound, "Item not found: " + itemId);
+            List<ItemInstance> granted = new List<ItemInstance>();
+            DateTime now = DateTime.UtcNow;
+            int? uses = item.Consumable != null && item.Consumable.UsageCount != null ? (int?)item.Consumable.UsageCount : null;
+
+            ItemInstance instance = item.IsStackable ? Inventory(player).Find(i => i.ItemId == itemId) : null;
+            if (instance != null)
+            {
+                instance.UsesIncrementedBy = uses ?? 1;
+                instance.RemainingUses = (instance.RemainingUses ?? 0) + (uses ?? 1);
+            }
+            else
+            {
+                instance = new ItemInstance
+                {
+                    ItemId = item.ItemId,
+                    ItemInstanceId = (State.NextItemInstance++).ToString("X16"),
+                    ItemClass = item.ItemClass,
+                    DisplayName = item.DisplayName,
+                    CatalogVersion = item.CatalogVersion,
+                    PurchaseDate = now,
+                    RemainingUses = uses,
+                    UsesIncrementedBy = uses,
+                    BundleParent = bundleParent,
+                    UnitCurrency = currency,
+                    UnitPrice = price
+                };
+                if (item.Consumable != null && item.Consumable.UsagePeriod != null)
+                    instance.Expiration = now.AddSeconds(item.Consumable.UsagePeriod.Value);
+                player.Inventory.Add(instance);
+            }
+            granted.Add(instance);
+
+            if (item.Bundle != null)
+            {
+                if (item.Bundle.BundledItems != null)
+                {
+                    instance.BundleContents = new List<string>(item.Bundle.BundledItems);
+                    foreach (string content in item.Bundle.BundledItems)
+                        granted.AddRange(Grant(player, content, null, 0, instance.ItemInstanceId));
+                }
+                if (item.Bundle.BundledVirtualCurrencies != null)
+                    foreach (KeyValuePair<string, uint> pair in item.Bundle.BundledVirtualCurrencies)
+                        ChangeCurrency(player, pair.Key, (int)pair.Value);
+            }
+            return granted;
+        }
+
+        // Takes uses from an instance; it leaves the inventory when none are left. Returns the uses left.
+        internal static int Consume(LocalPlayer player, ItemInstance instance, int count)
+        {
+            if (count <= 0)
+                throw new LocalBackendException(PlayFabErrorCode.InvalidParams, "ConsumeCount must be positive");
+            if (instance.RemainingUses == null || instance.RemainingUses < count)
+                throw new LocalBackendException(PlayFabErrorCode.NoRemainingUses, "Not enough uses left on " + instance.ItemInstanceId);
+            instance.RemainingUses -= count;
+            if (instance.RemainingUses == 0)
+                player.Inventory.Remove(instance);
+            return instance.RemainingUses.Value;
+        }
+
+        // ---- views of a player
+
+        internal static PlayerProfileModel Profile(LocalPlayer player, PlayerProfileViewConstraints constraints)
+        {
+            PlayerProfileModel profile = new PlayerProfileModel { PlayFabId = player.PlayFabId, TitleId = PlayFabSettings.TitleId, DisplayName = player.DisplayName };
+            if (constraints == null)
+                return profile;
+            if (constraints.ShowAvatarUrl)
+                profile.AvatarUrl = player.AvatarUrl;
+            if (constraints.ShowCreated)
+                profile.Created = player.Created;
+            if (constraints.ShowLastLogin)
+                profile.LastLogin = player.LastLogin;
+            if (constraints.ShowStatistics)
+            {
+                profile.Statistics = new List<StatisticModel>();
+                foreach (KeyValuePair<string, LocalStatistic> pair in player.Statistics)
+                    profile.Statistics.Add(new StatisticModel { Name = pair.Key, Value = pair.Value.Value, Version = (int)pair.Value.Version });
+            }
+            return profile;
+        }
+
+        internal static UserAccountInfo AccountInfo(LocalPlayer player, bool self)
+        {
+            UserAccountInfo info = new UserAccountInfo
+            {
+                PlayFabId = player.PlayFabId,
+                Created = player.Created,
+                Username = player.Username,
+                TitleInfo = new UserTitleInfo
+                {
+                    DisplayName = player.DisplayName,
+                    Created = player.Created,
+                    FirstLogin = player.FirstLogin,
+                    LastLogin = player.LastLogin,
+                    isBanned = false,
+                    AvatarUrl = player.AvatarUrl
+                }
+            };
+            if (self)
+            {
+                info.PrivateInfo = new UserPrivateAccountInfo { Email = player.Email };
+                if (player.CustomId != null)
+                    info.CustomIdInfo = new UserCustomIdInfo { CustomId = player.CustomId };
+                if (player.AndroidDeviceId != null)
+                    info.AndroidDeviceInfo = new UserAndroidDeviceInfo { AndroidDeviceId = player.AndroidDeviceId };
+                if (player.IosDeviceId != null)
+                    info.IosDeviceInfo = new UserIosDeviceInfo { IosDeviceId = player.IosDeviceId };
+            }
+            return info;
+        }
+
+        // Another player sees only the public records.
+        internal static Dictionary<string, UserDataRecord> DataView(Dictionary<string, UserDataRecord> data, List<string> keys, bool self)
+        {
+            Dictionary<string, UserDataRecord> view = new Dictionary<string, UserDataRecord>();
+            foreach (KeyValuePair<string, UserDataRecord> pair in data)
+            {
+                if (keys != null && keys.Count > 0 && !keys.Contains(pair.Key))
+                    continue;
+                if (!self && pair.Value.Permission != UserDataPermission.Public)
+                    continue;
+                view[pair.Key] = Copy(pair.Value);
+            }
+            return view;
+        }
+
+        internal static List<StatisticValue> StatisticsView(LocalPlayer player, List<string> names)
+        {
+            List<StatisticValue> list = new List<StatisticValue>();
+            foreach (KeyValuePair<string, LocalStatistic> pair in player.Statistics)
+                if (names == null || names.Count == 0 || names.Contains(pair.Key))
+                    list.Add(new StatisticValue { StatisticName = pair.Key, Value = pair.Value.Value, Version = pair.Value.Version });
+            return list;
+        }
+
+        internal static Dictionary<string, string> TitleDataView(List<string> keys)
+        {
+            Dictionary<string, string> view = new Dictionary<string, string>();
+            foreach (KeyValuePair<string, string> pair in TitleData())
+                if (keys == null || keys.Count == 0 || keys.Contains(pair.Key))
+                    view[pair.Key] = pair.Value;
+            return view;
+        }
+
+        internal static GetPlayerCombinedInfoResultPayload CombinedInfo(LocalPlayer player, GetPlayerCombinedInfoRequestParams p)
+        {
+            if (p == null)
+                return null;
+            bool self = player.PlayFabId == SessionPlayFabId;
+            GetPlayerCombinedInfoResultPayload payload = new GetPlayerCombinedInfoResultPayload();
+            if (p.GetUserAccountInfo)
+                payload.AccountInfo = AccountInfo(player, self);
+            if (p.GetUserInventory && self)
+                payload.UserInventory = Copy(Inventory(player));
+            if (p.GetUserVirtualCurrency && self)
+            {
+                payload.UserVirtualCurrency = new Dictionary<string, int>(player.VirtualCurrency);
+                payload.UserVirtualCurrencyRechargeTimes = RechargeTimes(player);
+            }
+            if (p.GetUserData)
+            {
+                payload.UserData = DataView(player.Data, p.UserDataKeys, self);
+                payload.UserDataVersion = player.DataVersion;
+            }
+            if (p.GetUserReadOnlyData)
+            {
+                payload.UserReadOnlyData = DataView(player.ReadOnlyData, p.UserReadOnlyDataKeys, self);
+                payload.UserReadOnlyDataVersion = player.ReadOnlyDataVersion;
+            }
+            if (p.GetTitleData)
+                payload.TitleData = TitleDataView(p.TitleDataKeys);
+            if (p.GetPlayerStatistics)
+                payload.PlayerStatistics = StatisticsView(player, p.PlayerStatisticNames);
+            if (p.GetPlayerProfile)
+                payload.PlayerProfile = Profile(player, p.ProfileConstraints);
+            return payload;
+        }
+
+        // ---- leaderboards: players holding the statistic, highest first (earlier update first on ties)
+
+        internal static List<PlayerLeaderboardEntry> Ranking(string statisticName, IEnumerable<LocalPlayer> players, PlayerProfileViewConstraints constraints)
+        {
+            List<LocalPlayer> ranked = new List<LocalPlayer>();
+            foreach (LocalPlayer player in players)
+                if (player.Statistics.ContainsKey(statisticName))
+                    ranked.Add(player);
+            ranked.Sort((a, b) =>
+            {
+                LocalStatistic sa = a.Statistics[statisticName];
+                LocalStatistic sb = b.Statistics[statisticName];
+                return sa.Value != sb.Value ? sb.Value.CompareTo(sa.Value) : sa.Updated.CompareTo(sb.Updated);
+            });
+            List<PlayerLeaderboardEntry> entries = new List<PlayerLeaderboardEntry>();
+            foreach (LocalPlayer player in ranked)
+                entries.Add(Entry(player, player.Statistics[statisticName].Value, entries.Count, constraints));
+            return entries;
+        }
+
+        internal static PlayerLeaderboardEntry Entry(LocalPlayer player, int value, int position, PlayerProfileViewConstraints constraints)
+        {
+            return new PlayerLeaderboardEntry
+            {
+                PlayFabId = player.PlayFabId,
+                DisplayName = player.DisplayName,
+                StatValue = value,
+                Position = position,
+                Profile = Profile(player, constraints)
+            };
+        }
+
+        internal static List<PlayerLeaderboardEntry> Page(List<PlayerLeaderboardEntry> entries, int start, int? maxResults)
+        {
+            int count = Math.Min(Math.Max(maxResults ?? 10, 0), 100);
+            start = Math.Max(0, start);
+            if (start >= entries.Count)
+                return new List<PlayerLeaderboardEntry>();
+            return entries.GetRange(start, Math.Min(count, entries.Count - start));
+        }
+    }
+}

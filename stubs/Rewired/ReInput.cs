@@ -1,0 +1,137 @@
+// Stand-in for Rewired's ReInput (Guavaman Rewired input system): the static entry point with players,
+// controllers and controller events. There is no device: the host feeds actions with SetButton/SetAxis
+// (by action name or id), and joysticks with ConnectJoystick/DisconnectJoystick.
+using System;
+using System.Collections.Generic;
+
+namespace Rewired
+{
+    public enum ControllerType
+    {
+        Keyboard = 0,
+        Mouse = 1,
+        Joystick = 2,
+        Custom = 20
+    }
+
+    public class ControllerStatusChangedEventArgs : EventArgs
+    {
+        public string name { get; private set; }
+        public int controllerId { get; private set; }
+        public ControllerType controllerType { get; private set; }
+
+        public ControllerStatusChangedEventArgs(string name, int controllerId, ControllerType controllerType)
+        {
+            this.name = name;
+            this.controllerId = controllerId;
+            this.controllerType = controllerType;
+        }
+    }
+
+    public static class ReInput
+    {
+        // The game's input manager defines one player; the host may change it before the game asks.
+        public static int playerCount = 1;
+
+        static readonly List<Player> playerList = new List<Player>();
+        static readonly List<string> joysticks = new List<string>();
+        static readonly Dictionary<string, int> actionIds = new Dictionary<string, int>();
+
+        public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
+        public static event Action<ControllerStatusChangedEventArgs> ControllerDisconnectedEvent;
+
+        public static bool isReady
+        {
+            get { return true; }
+        }
+
+        public static PlayerHelper players { get; } = new PlayerHelper();
+
+        public static ControllerHelper controllers { get; } = new ControllerHelper();
+
+        // Host hooks ---------------------------------------------------------------------------------
+
+        // Gives an action name its id, so a press by name is also seen by id and the other way round.
+        public static void DefineAction(int actionId, string actionName)
+        {
+            actionIds[actionName] = actionId;
+        }
+
+        // Presses (down = true) or releases an action by name for a player.
+        public static void SetButton(string actionName, bool down, int playerId = 0)
+        {
+            SetAxis(actionName, down ? 1f : 0f, playerId);
+        }
+
+        public static void SetButton(int actionId, bool down, int playerId = 0)
+        {
+            SetAxis(actionId, down ? 1f : 0f, playerId);
+        }
+
+        // Sets an action's axis value (-1..1); a negative value holds its negative button.
+        public static void SetAxis(string actionName, float value, int playerId = 0)
+        {
+            players.GetPlayer(playerId).GetAction(ActionKey(actionName)).Set(value);
+        }
+
+        public static void SetAxis(int actionId, float value, int playerId = 0)
+        {
+            players.GetPlayer(playerId).GetAction(actionId.ToString()).Set(value);
+        }
+
+        public static void ConnectJoystick(string name)
+        {
+            joysticks.Add(name);
+            if (ControllerConnectedEvent != null)
+                ControllerConnectedEvent(new ControllerStatusChangedEventArgs(name, joysticks.Count - 1, ControllerType.Joystick));
+        }
+
+        public static void DisconnectJoystick(string name)
+        {
+            int id = joysticks.IndexOf(name);
+            if (id < 0)
+                return;
+            joysticks.RemoveAt(id);
+            if (ControllerDisconnectedEvent != null)
+                ControllerDisconnectedEvent(new ControllerStatusChangedEventArgs(name, id, ControllerType.Joystick));
+        }
+
+        internal static string ActionKey(string actionName)
+        {
+            int id;
+            return actionIds.TryGetValue(actionName, out id) ? id.ToString() : actionName;
+        }
+
+        // Helpers ------------------------------------------------------------------------------------
+
+        public sealed class PlayerHelper
+        {
+            public int playerCount
+            {
+                get { return ReInput.playerCount; }
+            }
+
+            public Player GetPlayer(int playerId)
+            {
+                if (playerId < 0 || playerId >= ReInput.playerCount)
+                    return null;
+                while (playerList.Count <= playerId)
+                    playerList.Add(new Player(playerList.Count));
+                return playerList[playerId];
+            }
+        }
+
+        public sealed class ControllerHelper
+        {
+            public int joystickCount
+            {
+                get { return joysticks.Count; }
+            }
+
+            public string[] GetJoystickNames()
+            {
+                return joysticks.ToArray();
+            }
+        }
+    }
+}
