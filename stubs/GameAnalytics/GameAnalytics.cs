@@ -33,6 +33,11 @@ namespace GameAnalyticsSDK
     {
         public static readonly List<GameAnalyticsEvent> recordedEvents = new List<GameAnalyticsEvent>();
 
+        static GameAnalytics()
+        {
+            EngineHost.Booted += recordedEvents.Clear;
+        }
+
         public static bool initialized { get; private set; }
 
         static void Record(string name, params object[] args)

@@ -29,6 +29,11 @@ public static class PhotonNetwork
     public static Room room { get; private set; }
     public static PhotonPlayer player { get; private set; } = new PhotonPlayer(true, -1, "");
 
+    static PhotonNetwork()
+    {
+        EngineHost.Booted += () => { connectionState = ConnectionState.Disconnected; insideLobby = false; room = null; };
+    }
+
     public static bool connected
     {
         get { return connectionState == ConnectionState.Connected; }

@@ -81,6 +81,11 @@ namespace PlayFab.Local
         static string loadedFolder;
         static LocalState state;
 
+        static LocalBackend()
+        {
+            EngineHost.Booted += () => { Reset(); offline = false; };
+        }
+
         // Makes every call fail as on a device without internet; env PLAYFAB_OFFLINE=1 does the same.
         public static bool Offline
         {

@@ -150,6 +150,11 @@ namespace UnityEngine.Purchasing
     {
         static readonly HashSet<string> paidProducts = new HashSet<string>();
 
+        static UnityPurchasing()
+        {
+            EngineHost.Booted += paidProducts.Clear;
+        }
+
         // Test hook: from now on a purchase of this product (id or store-specific id) is paid (or, with
         // paid = false, cancelled again).
         public static void SetPaid(string productId, bool paid = true)

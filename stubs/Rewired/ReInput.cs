@@ -40,6 +40,11 @@ namespace Rewired
         public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
         public static event Action<ControllerStatusChangedEventArgs> ControllerDisconnectedEvent;
 
+        static ReInput()
+        {
+            UnityEngine.EngineHost.Booted += () => { playerList.Clear(); joysticks.Clear(); };
+        }
+
         public static bool isReady
         {
             get { return true; }

@@ -1,5 +1,5 @@
-// Stand-in for TextMesh Pro's TMPro.TMP_Text and TMPro.TextMeshProUGUI: a UI Graphic that holds its text and font
-// size; no rendering. A text change marks the layout for rebuild as the Unity UI text does.
+// Stand-in for TextMesh Pro's TMPro.TMP_Text and TMPro.TextMeshProUGUI: a UI Graphic that holds its text (and,
+// as a Graphic, its colour); no rendering. A text change marks the layout for rebuild as the Unity UI text does.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,8 +9,6 @@ namespace TMPro
     {
         [SerializeField]
         protected string m_text = "";
-        [SerializeField]
-        protected float m_fontSize = 36f;
 
         public virtual string text
         {
@@ -25,20 +23,6 @@ namespace TMPro
                 m_text = value;
                 SetVerticesDirty();
                 SetLayoutDirty();
-            }
-        }
-
-        public float fontSize
-        {
-            get { return m_fontSize; }
-            set
-            {
-                if (m_fontSize == value)
-                {
-                    return;
-                }
-                m_fontSize = value;
-                SetAllDirty();
             }
         }
     }

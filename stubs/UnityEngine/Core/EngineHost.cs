@@ -42,6 +42,8 @@ namespace UnityEngine
         public static bool QuitRequested;
         public static event Action FixedStep;
         public static event Action EndOfFrame;
+        /// <summary>Raised by Boot, so the stand-ins forget the state of the last run.</summary>
+        public static event Action Booted;
 
         /// <summary>Extra components a scene object of a project type is made with when a scene needs it.</summary>
         public static Func<Type, Type[]> SceneComponentsFor = t => new Type[0];
@@ -75,6 +77,7 @@ namespace UnityEngine
             DataPath = dataPath ?? Environment.GetEnvironmentVariable("GAME_DATA")
                 ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "football");
             Directory.CreateDirectory(DataPath);
+            Booted?.Invoke();
         }
 
         public static void RegisterScene(string name, Action build)

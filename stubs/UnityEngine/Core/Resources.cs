@@ -70,7 +70,8 @@ namespace UnityEngine
                 }
                 else if (blankTypes.Contains(systemTypeInstance.Name))
                 {
-                    loaded = (Object)Activator.CreateInstance(systemTypeInstance, true);
+                    Type blank = systemTypeInstance == typeof(Texture) ? typeof(Texture2D) : systemTypeInstance;
+                    loaded = (Object)Activator.CreateInstance(blank, true);
                     loaded.name = Path.GetFileName(path);
                 }
                 if (loaded == null)

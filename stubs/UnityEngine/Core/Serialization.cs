@@ -114,7 +114,7 @@ namespace UnityEngine
         {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
-                Type t = a.GetType(name);
+                Type t = a.GetType(name) ?? a.GetTypes().FirstOrDefault(x => x.Name == name);
                 if (t != null)
                 {
                     return t;

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events
 {
@@ -63,7 +64,8 @@ namespace UnityEngine.Events
             runtimeCalls.Clear();
         }
 
-        protected void InvokeAll(object[] args)
+        // Calls the enabled persistent calls (the runtime listeners follow, in the typed Invoke of the subclass).
+        protected void InvokePersistent(object[] args)
         {
             foreach (PersistentCall call in m_PersistentCalls.ToArray())
             {
@@ -71,7 +73,7 @@ namespace UnityEngine.Events
                 {
                     continue;
                 }
-                object[] callArgs = call.argument != null ? new[] { call.argument } : args;
+                object[] callArgs = call.argument != null ? new[] { call.argument } : (object[])args.Clone();
                 MethodInfo method = FindMethod(call.target.GetType(), call.methodName, callArgs.Length);
                 if (method == null && callArgs.Length > 0)
                 {
@@ -80,7 +82,8 @@ namespace UnityEngine.Events
                 }
                 if (method == null)
                 {
-                    throw new MissingMethodException(call.target.GetType().Name, call.methodName);
+                    Debug.LogError("Invalid method data for " + call.target.GetType().Name + "." + call.methodName);
+                    continue;
                 }
                 ParameterInfo[] ps = method.GetParameters();
                 for (int i = 0; i < ps.Length; i++)
@@ -90,11 +93,14 @@ namespace UnityEngine.Events
                         callArgs[i] = Convert.ChangeType(callArgs[i], ps[i].ParameterType, System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
-                method.Invoke(call.target, callArgs);
-            }
-            foreach (Delegate d in runtimeCalls.ToArray())
-            {
-                d.DynamicInvoke(args);
+                try
+                {
+                    method.Invoke(call.target, callArgs);
+                }
+                catch (TargetInvocationException e)
+                {
+                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
             }
         }
 
@@ -129,7 +135,11 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            InvokeAll(new object[0]);
+            InvokePersistent(new object[0]);
+            foreach (Delegate d in runtimeCalls.ToArray())
+            {
+                ((UnityAction)d)();
+            }
         }
     }
 
@@ -148,7 +158,11 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
-            InvokeAll(new object[] { arg0 });
+            InvokePersistent(new object[] { arg0 });
+            foreach (Delegate d in runtimeCalls.ToArray())
+            {
+                ((UnityAction<T0>)d)(arg0);
+            }
         }
     }
 }

@@ -21,9 +21,8 @@ namespace UnityEngine
         public class Parameter
         {
             public string name = "";
-            public string type = "Bool"; // Bool, Float or Int
+            public string type = "Bool"; // Bool or Int
             public bool defaultBool;
-            public float defaultFloat;
             public int defaultInt;
         }
 
@@ -156,22 +155,7 @@ namespace UnityEngine
             return Get(name) is bool b && b;
         }
 
-        public float GetFloat(string name)
-        {
-            return Get(name) is float f ? f : 0f;
-        }
-
-        public int GetInteger(string name)
-        {
-            return Get(name) is int i ? i : 0;
-        }
-
         public void SetBool(string name, bool value)
-        {
-            Set(name, value);
-        }
-
-        public void SetFloat(string name, float value)
         {
             Set(name, value);
         }
@@ -252,7 +236,7 @@ namespace UnityEngine
                 r.behaviours.Clear();
                 foreach (RuntimeAnimatorController.Parameter p in r.bound.parameters)
                 {
-                    r.values[p.name] = p.type == "Float" ? p.defaultFloat : p.type == "Int" ? (object)p.defaultInt : p.defaultBool;
+                    r.values[p.name] = p.type == "Int" ? (object)p.defaultInt : p.defaultBool;
                 }
                 r.current = null;
                 r.stateTime = 0f;
