@@ -651,7 +651,7 @@ public class GameEngineMenu : MonoBehaviour
         if(_offer == null)
             return false;
         menuManager.PushMenu(menuManager.menuOfferPopup);
-        menuManager.menuOfferPopup.ShowOffer(_offer);
+        menuManager.menuOfferPopup.ShowOffer(_offer, false);
         return true;
     }
 

@@ -310,7 +310,7 @@ public class GameEngineSnapScrollView : MonoBehaviour, IBeginDragHandler, IEndDr
 
     public void ScrollTo(GameEngineScrollView.ScrollTo scrollTo, bool immediate=false)
     {
-        if (scrollTo == GameEngineScrollView.ScrollTo.First)
+        if (scrollTo == GameEngineScrollView.ScrollTo.Beginning)
         {
             ScrollTo(0, immediate);
         }

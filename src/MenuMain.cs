@@ -359,7 +359,7 @@ public class MenuMain : Menu
 		// Closing the dialog counts as accepting and reaches OnPlayerReady with the dialog.
 		dialog.onCloseIsRight = true;
 
-		menuManager.PushMenu (dialog, dialogOnOpened: () => {
+		menuManager.PushMenu (dialog, onMenuOpened: () => {
 			// Scrolls to the top once the dialog is open; 1.0 is the top of a ScrollRect.
 			dialog.scrollRect.verticalNormalizedPosition = 1.0f;
 		});

@@ -1,7 +1,12 @@
-// The host's commands: what a player does on the device (wait, look at the screen, quit).
+// The host's commands: what a player does on the device (press a control, type, press a key or an input
+// action, wait, look at the screen, quit). After each action one frame runs, as the touch would take.
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 public static class Commands
 {
@@ -13,19 +18,109 @@ public static class Commands
         {
             return true;
         }
+        string rest = words.Length > 1 ? words[1] : "";
         switch (words[0])
         {
             case "quit":
                 EngineHost.Quit();
                 return false;
             case "wait":
-                EngineHost.Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
+                EngineHost.Wait(float.Parse(rest, CultureInfo.InvariantCulture));
                 return true;
             case "screen":
                 Console.Write(ScreenText.Describe());
                 return true;
+            case "key":
+                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), rest);
+                Input.SetKey(key, true);
+                EngineHost.RunFrames(1);
+                Input.SetKey(key, false);
+                EngineHost.RunFrames(1);
+                return true;
+            case "press":
+                Rewired.ReInput.SetButton(rest, true);
+                EngineHost.RunFrames(1);
+                Rewired.ReInput.SetButton(rest, false);
+                EngineHost.RunFrames(1);
+                return true;
+        }
+        int dot = words[0].IndexOf('.');
+        if (dot > 0)
+        {
+            string target = words[0].Substring(0, dot), member = words[0].Substring(dot + 1);
+            string error = rest.StartsWith("=") ? SetField(target, member, rest.Substring(1).Trim()) : Press(target, member, rest);
+            if (error != null)
+            {
+                Console.WriteLine(error);
+            }
+            EngineHost.RunFrames(1);
+            return true;
         }
         Console.WriteLine("Unknown command: " + line);
         return true;
+    }
+
+    /// <summary>The active object of the named type that was made last (the one on top).</summary>
+    static Component Find(string typeName)
+    {
+        Type type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+            .FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t));
+        return type == null ? null : (Component)Object.FindObjectsOfType(type).LastOrDefault();
+    }
+
+    static bool BoundTo(UnityEventBase e, Component target, string method)
+    {
+        for (int i = 0; i < e.GetPersistentEventCount(); i++)
+        {
+            if (e.GetPersistentTarget(i) == target && e.GetPersistentMethodName(i) == method)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    static string Press(string typeName, string method, string argument)
+    {
+        Component target = Find(typeName);
+        if (target == null)
+        {
+            return "No active " + typeName + " on the screen.";
+        }
+        Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => BoundTo(b.onClick, target, method));
+        if (button != null)
+        {
+            button.Press();
+            return null;
+        }
+        Slider slider = Object.FindObjectsOfType<Slider>().FirstOrDefault(s => BoundTo(s.onValueChanged, target, method));
+        if (slider != null)
+        {
+            slider.Slide(float.Parse(argument, CultureInfo.InvariantCulture));
+            return null;
+        }
+        InputField input = Object.FindObjectsOfType<InputField>().FirstOrDefault(f => BoundTo(f.onEndEdit, target, method));
+        if (input != null)
+        {
+            input.TypeText(argument);
+            return null;
+        }
+        return "No control on the screen is bound to " + typeName + "." + method + ".";
+    }
+
+    static string SetField(string typeName, string field, string text)
+    {
+        Component target = Find(typeName);
+        object control = target?.GetType().GetField(field)?.GetValue(target);
+        switch (control)
+        {
+            case InputField input:
+                input.TypeText(text);
+                return null;
+            case Slider slider:
+                slider.Slide(float.Parse(text, CultureInfo.InvariantCulture));
+                return null;
+        }
+        return "No input field or slider " + typeName + "." + field + " on the screen.";
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -13,6 +15,7 @@ public static class TestHost
     {
         string data = Path.Combine(Path.GetTempPath(), "football-test-" + Guid.NewGuid().ToString("N"));
         EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+        ForgetStaticHandlers();
         EngineHost.Boot(data);
         Scenes.Register();
         if (scene != null)
@@ -21,5 +24,28 @@ public static class TestHost
             EngineHost.RunFrames(1);
         }
         return data;
+    }
+
+    /// <summary>As at a new start of the app: no handler of an earlier test's objects stays subscribed to the
+    /// game's static events, and no singleton still counts the app as quitting.</summary>
+    static void ForgetStaticHandlers()
+    {
+        var types = typeof(GameEngineMenu).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => Enumerable.Repeat(t, 1).Concat(BaseTypes(t))).Distinct();
+        foreach (FieldInfo f in types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)))
+        {
+            if (!f.IsInitOnly && (typeof(Delegate).IsAssignableFrom(f.FieldType) || f.Name == "quitting"))
+            {
+                f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
+            }
+        }
+    }
+
+    static System.Collections.Generic.IEnumerable<Type> BaseTypes(Type t)
+    {
+        for (Type b = t.BaseType; b != null && b.IsGenericType; b = b.BaseType)
+        {
+            yield return b;
+        }
     }
 }

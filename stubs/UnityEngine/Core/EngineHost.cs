@@ -27,6 +27,7 @@ namespace UnityEngine
         static List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static readonly Dictionary<string, Action> sceneBindings = new Dictionary<string, Action>();
         static int loading;
         static float fixedTime;
         internal static bool buildingPrefab;
@@ -45,8 +46,8 @@ namespace UnityEngine
         /// <summary>Raised by Boot, so the stand-ins forget the state of the last run.</summary>
         public static event Action Booted;
 
-        /// <summary>Extra components a scene object of a project type is made with when a scene needs it.</summary>
-        public static Func<Type, Type[]> SceneComponentsFor = t => new Type[0];
+        /// <summary>Readies the object a scene makes for a project type it needs, before that component is added.</summary>
+        public static Action<GameObject, Type> PrepareSceneObject = (go, t) => { };
 
         internal static bool Loading
         {
@@ -80,9 +81,12 @@ namespace UnityEngine
             Booted?.Invoke();
         }
 
-        public static void RegisterScene(string name, Action build)
+        /// <summary>A scene: build makes its root objects; bind, run once the loader has filled their references,
+        /// sets what the scene file would (listeners of buttons and the like).</summary>
+        public static void RegisterScene(string name, Action build, Action bind = null)
         {
             scenes[name] = build;
+            sceneBindings[name] = bind;
         }
 
         public static bool HasScene(string name)
@@ -144,7 +148,7 @@ namespace UnityEngine
             posted = new List<Action>();
             foreach (Action action in actions)
             {
-                action();
+                Call(action);
             }
             while (fixedTime + FixedDeltaTime <= Time.time)
             {
@@ -153,9 +157,9 @@ namespace UnityEngine
                 foreach (Component c in AllComponents().Where(Running))
                 {
                     SendMessageTo(c, "FixedUpdate");
-                    c.EngineFixedUpdate();
+                    Call(c.EngineFixedUpdate);
                 }
-                FixedStep?.Invoke();
+                Call(() => FixedStep?.Invoke());
                 Time.inFixedStep = false;
             }
             foreach (Component c in AllComponents().Where(c => Running(c) && !c.started))
@@ -177,13 +181,13 @@ namespace UnityEngine
             }
             foreach (Component c in AllComponents().Where(Running))
             {
-                c.EngineUpdate();
+                Call(c.EngineUpdate);
             }
             foreach (Component c in AllComponents().Where(c => Running(c) && c.started))
             {
                 SendMessageTo(c, "LateUpdate");
             }
-            EndOfFrame?.Invoke();
+            Call(() => EndOfFrame?.Invoke());
             DestroyDue();
         }
 
@@ -214,7 +218,7 @@ namespace UnityEngine
                     Debug.LogError("Trying to Invoke method: " + entry.target.GetType().Name + "." + entry.method + " couldn't be called.");
                     continue;
                 }
-                method.Invoke(entry.target, null);
+                Call(() => method.Invoke(entry.target, null));
             }
         }
 
@@ -249,7 +253,9 @@ namespace UnityEngine
                 }
                 co.waitingOn = null;
                 IEnumerator routine = co.stack.Peek();
-                if (!routine.MoveNext())
+                bool more = false;
+                Call(() => more = routine.MoveNext());
+                if (!more)
                 {
                     co.stack.Pop();
                     if (co.stack.Count == 0)
@@ -316,13 +322,28 @@ namespace UnityEngine
         public static void SendMessageTo(Object c, string method, object arg = null)
         {
             MethodInfo m = arg != null ? FindMethod(c.GetType(), method, 1) : null;
+            if (m == null)
+            {
+                m = FindMethod(c.GetType(), method, 0);
+                arg = null;
+            }
             if (m != null)
             {
-                m.Invoke(c, new[] { arg });
-                return;
+                Call(() => m.Invoke(c, arg == null ? null : new[] { arg }));
             }
-            m = FindMethod(c.GetType(), method, 0);
-            m?.Invoke(c, null);
+        }
+
+        /// <summary>Runs script code as the player does: an exception is logged and the frame goes on.</summary>
+        static void Call(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+            }
         }
 
         internal static void Register(GameObject go)
@@ -528,6 +549,7 @@ namespace UnityEngine
             {
                 build();
                 SceneFill.Fill(objects.Skip(before).ToList());
+                sceneBindings[name]?.Invoke();
             });
             SceneManager.RaiseSceneLoaded(new Scene(name, sceneHandle));
             pendingSceneOperation?.Finish();

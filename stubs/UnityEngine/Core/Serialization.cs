@@ -33,18 +33,20 @@ namespace UnityEngine
             if (!serialized.TryGetValue(type, out FieldInfo[] found))
             {
                 var list = new List<FieldInfo>();
-                for (Type t = type; t != null && t != typeof(object) && t.Assembly != engine; t = t.BaseType)
+                for (Type t = type; t != null && !IsCore(t); t = t.BaseType)
                 {
                     list.AddRange(t.GetFields(Fields).Where(f => !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized
                         && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType)));
                 }
-                if (type.Assembly == engine)
-                {
-                    list.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => !f.IsInitOnly));
-                }
                 serialized[type] = found = list.ToArray();
             }
             return found;
+        }
+
+        static bool IsCore(Type t)
+        {
+            return t == typeof(object) || t == typeof(ValueType) || t == typeof(Object) || t == typeof(Component)
+                || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform);
         }
 
         static bool IsSerializable(Type t)
@@ -336,7 +338,7 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != null && t != typeof(object); t = t.BaseType)
             {
                 bool engineType = t.Assembly == engine;
-                if (t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform))
+                if (IsCore(t))
                 {
                     break;
                 }
@@ -404,14 +406,15 @@ namespace UnityEngine
     {
         internal static void Fill(List<GameObject> built)
         {
-            var queue = new Queue<Component>(built.SelectMany(go => go.components).Where(IsProject));
+            var queue = new Queue<Component>(built.SelectMany(go => go.components));
             while (queue.Count > 0)
             {
                 Component c = queue.Dequeue();
                 foreach (FieldInfo f in Serializer.SerializedFields(c.GetType()))
                 {
                     Type t = f.FieldType;
-                    if (f.GetValue(c) != null || t.IsAbstract || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
+                    if (f.GetValue(c) != null || t.IsAbstract || f.IsDefined(typeof(HideInInspector), true)
+                        || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
                     {
                         continue;
                     }
@@ -420,11 +423,15 @@ namespace UnityEngine
                         var child = new GameObject(f.Name);
                         child.transform.SetParent(c.transform, false);
                         f.SetValue(c, t == typeof(GameObject) ? child : (object)child.AddComponent(t));
+                        foreach (Component added in child.components)
+                        {
+                            queue.Enqueue(added);
+                        }
                         continue;
                     }
                     Component existing = built.Concat(EngineHost.LiveObjects()).SelectMany(go => go.components)
-                        .FirstOrDefault(o => !o.destroyed && t.IsInstanceOfType(o));
-                    if (existing == null && IsSingleton(t))
+                        .FirstOrDefault(o => !o.destroyed && o.GetType() == t);
+                    if ((existing == null && IsSingleton(t)) || existing == c)
                     {
                         continue;
                     }
@@ -432,12 +439,9 @@ namespace UnityEngine
                     {
                         var go = new GameObject(t.Name);
                         built.Add(go);
-                        foreach (Type extra in EngineHost.SceneComponentsFor(t))
-                        {
-                            go.AddComponent(extra);
-                        }
+                        EngineHost.PrepareSceneObject(go, t);
                         existing = go.AddComponent(t);
-                        foreach (Component added in go.components.Where(IsProject))
+                        foreach (Component added in go.components)
                         {
                             queue.Enqueue(added);
                         }
@@ -445,11 +449,6 @@ namespace UnityEngine
                     f.SetValue(c, existing);
                 }
             }
-        }
-
-        static bool IsProject(Component c)
-        {
-            return IsProject(c.GetType());
         }
 
         static bool IsProject(Type t)

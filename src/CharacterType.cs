@@ -1,0 +1,7 @@
+/// <summary>
+/// Prefab configuration of a character.
+/// </summary>
+public enum CharacterType
+{
+    Default
+}

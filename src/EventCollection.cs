@@ -1,0 +1,4 @@
+public class EventCollection : GameEnginePlayerAccountTitleDataEventCollection
+{
+    public string Detail;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public enum GameMode
+{
+    Tutorial,
+    League,
+    Season,
+    Worldcup
+}
+
+[System.Serializable]
+public class GameModeDefinition : ItemDefinition
+{
+    public GameMode gameMode;
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The game's profile (Resources prefab "GameProfile"): the definition lists, the match settings
+/// and what the menus selected for the next match, and the results of the last one.
+/// </summary>
+public class GameProfile : GameEngineGameProfile<GameProfile>
+{
+    [Header("Definitions")]
+    public List<GameEngineItemDefinition> inappDefinitions;
+    public List<GameEngineItemDefinition> rewardDefinitions;
+    public List<GameModeDefinition> gameModeDefinitions;
+    public List<TrophyDefinition> trophyDefinitions;
+    public List<DivisionDefinition> seasonDefinitions;
+    public List<CharacterDefinition> characterDefinitions;
+    public List<ItemDefinition> characterPackDefinitions;
+    public RankDefinition rankDefinition;
+
+    [Header("Game Settings")]
+    public int gameSettingMatchTime;
+    public int gameSettingDifficultyLevel;
+    public int selectedNumberOfPlayers;
+    public bool homeMatch;
+    public bool demo;
+    public int players;
+
+    // Selected in the menus for the next match
+    [NonSerialized]
+    public GameModeDefinition selectedGameModeDefinition;
+    [NonSerialized]
+    public DivisionDefinition selectedDivisionDefinition;
+    [NonSerialized]
+    public EventConfiguration selectedEventConfiguration;
+    [NonSerialized]
+    public TeamDefinition selectedTeam1;
+    [NonSerialized]
+    public TeamDefinition selectedTeam2;
+    // Name of the menu to open when the match returns to the menu scene
+    [NonSerialized]
+    public string returnToMenuAfterGame = string.Empty;
+    [NonSerialized]
+    public bool startedLevelScene;
+
+    [NonSerialized]
+    public MatchResults matchResults = new MatchResults();
+
+    /// <summary>
+    /// Finds a division by its season id (the id the save keys use).
+    /// </summary>
+    public DivisionDefinition GetDivisionByID(string id)
+    {
+        foreach (DivisionDefinition division in seasonDefinitions)
+        {
+            if (division.seasonID == id)
+                return division;
+        }
+        return null;
+    }
+
+    public List<DivisionDefinition> GetLeagueDefinitions()
+    {
+        return seasonDefinitions.FindAll(division => division.isLeague);
+    }
+
+    public List<DivisionDefinition> GetSeasonDefinitions()
+    {
+        return seasonDefinitions.FindAll(division => division.isSeason);
+    }
+
+    public List<DivisionDefinition> GetWorldCupDefinitions()
+    {
+        return seasonDefinitions.FindAll(division => division.isWorldcup);
+    }
+
+    public List<DivisionDefinition> GetQuickGameDefinitions()
+    {
+        return seasonDefinitions.FindAll(division => division.isQuickGameEligible);
+    }
+
+    public void SendGameAnalytics(string result)
+    {
+        GameEngineSingleton<GameEngineAnalytics>.Instance.DesignEvent("Game:" + selectedGameModeDefinition.gameMode + ":" + result);
+    }
+
+    public void SendDivisionAnalytics(DivisionDefinition division, string result)
+    {
+        GameEngineSingleton<GameEngineAnalytics>.Instance.DesignEvent("Division:" + division.seasonID + ":" + result);
+    }
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Lists the trophies the player has won, one entry each, rebuilt every time the menu opens.
+/// </summary>
+public class MenuHallOfFame : Menu
+{
+    public RectTransform listContent;
+    public Text prefabTrophyEntry;
+    public Text labelNoTrophies;
+    public Text labelCount;
+
+    public override void OnMenuOpen()
+    {
+        base.OnMenuOpen();
+
+        Rebuild();
+    }
+
+    public void Rebuild()
+    {
+        GameEngineMisc.DestroyChildGameObjects(listContent, true);
+
+        int total = 0;
+        int won = 0;
+        foreach (TrophyDefinition trophy in GameEngineSingleton<GameProfile>.Instance.trophyDefinitions)
+        {
+            total++;
+            if (!trophy.unlocked)
+            {
+                continue;
+            }
+            won++;
+
+            GameObject gob = (GameObject)Instantiate(prefabTrophyEntry.gameObject, listContent, false);
+            gob.SetActive(true);
+            gob.GetComponent<Text>().text = trophy.itemName.ToUpper() + "\n" + trophy.GetTrophyDescription(true, true);
+        }
+
+        labelNoTrophies.gameObject.SetActive(won == 0);
+        labelCount.text = won + " / " + total;
+    }
+
+    public void OnBackClicked()
+    {
+        GameEngineSingleton<GameEngineAudio>.Instance.Click(false);
+        menuManager.BackMenu();
+    }
+}

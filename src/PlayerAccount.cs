@@ -1,0 +1,126 @@
+using System;
+using PlayFab;
+using PlayFab.ClientModels;
+
+/// <summary>
+/// The game's account: its profile and title data types and the match calls. Everything else
+/// comes from GameEnginePlayerAccount.
+/// </summary>
+[Prefab("PlayerAccount")]
+public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
+{
+    public PlayerAccountProfile userProfile
+    {
+        get
+        {
+            return (PlayerAccountProfile)localUserProfile;
+        }
+    }
+
+    public PlayerAccountTitleData titleData
+    {
+        get
+        {
+            return (PlayerAccountTitleData)accountTitleData;
+        }
+    }
+
+    protected override GameEnginePlayerAccountProfile CreateProfile(bool isLocalUser)
+    {
+        return new PlayerAccountProfile(isLocalUser);
+    }
+
+    protected override GameEnginePlayerAccountTitleData CreateTitleData()
+    {
+        return new PlayerAccountTitleData();
+    }
+
+    /// <summary>
+    /// Pays the fee of the selected event in coins. Without an event or fee the match starts at
+    /// once; with too few coins onNotEnoughCoins gets the missing amount.
+    /// </summary>
+    public void StartMatch(Action onResult, Action<int> onNotEnoughCoins, Action<GameEnginePlayerAccountErrorExecuteCloudScript> onError)
+    {
+        EventConfiguration eventConfiguration = GameEngineSingleton<GameProfile>.Instance.selectedEventConfiguration;
+        int fee = (eventConfiguration != null) ? eventConfiguration.Fee : 0;
+
+        if (fee <= 0)
+        {
+            if (onResult != null) onResult();
+            return;
+        }
+
+        int coins = GetVirtualCurrencyBalance("CN");
+        if (coins < fee)
+        {
+            if (onNotEnoughCoins != null) onNotEnoughCoins(fee - coins);
+            return;
+        }
+
+        SubtractUserVirtualCurrencyRequest request = new SubtractUserVirtualCurrencyRequest();
+        request.VirtualCurrency = "CN";
+        request.Amount = fee;
+
+        PlayFabClientAPI.SubtractUserVirtualCurrency(request, (ModifyUserVirtualCurrencyResult result) =>
+        {
+            OnVirtualCurrencyChanged(result);
+            if (onResult != null) onResult();
+        }, (PlayFabError error) =>
+        {
+            if (error.Error == PlayFabErrorCode.InsufficientFunds)
+            {
+                if (onNotEnoughCoins != null) onNotEnoughCoins(fee - coins);
+                return;
+            }
+
+            GameEnginePlayerAccountErrorExecuteCloudScript scriptError = new GameEnginePlayerAccountErrorExecuteCloudScript();
+            scriptError.errorMessage = error.ErrorMessage;
+            scriptError.playFabError = error;
+            if (onError != null) onError(scriptError);
+        });
+    }
+
+    /// <summary>
+    /// Books the prize money of a won match as coins; a match without prize needs no call.
+    /// </summary>
+    public void FinishMatch(int priceMoney, Action onResult, Action<GameEnginePlayerAccountError> onError)
+    {
+        if (priceMoney <= 0)
+        {
+            if (onResult != null) onResult();
+            return;
+        }
+
+        AddUserVirtualCurrencyRequest request = new AddUserVirtualCurrencyRequest();
+        request.VirtualCurrency = "CN";
+        request.Amount = priceMoney;
+
+        PlayFabClientAPI.AddUserVirtualCurrency(request, (ModifyUserVirtualCurrencyResult result) =>
+        {
+            OnVirtualCurrencyChanged(result);
+            if (onResult != null) onResult();
+        }, (PlayFabError error) =>
+        {
+            if (onError != null) onError(FormatError(error));
+        });
+    }
+
+    /// <summary>
+    /// Number of videos that unlock a division, from the "VideoLockCount" of its catalog item;
+    /// 0 means not locked.
+    /// </summary>
+    public int GetDivisionVideoLockCount(DivisionDefinition division)
+    {
+        if (division.itemCustomStoreData == null || !division.itemCustomStoreData.ContainsKey("VideoLockCount"))
+        {
+            return 0;
+        }
+        return Convert.ToInt32(division.itemCustomStoreData["VideoLockCount"]);
+    }
+
+    void OnVirtualCurrencyChanged(ModifyUserVirtualCurrencyResult result)
+    {
+        userProfile.userVirtualCurrency[result.VirtualCurrency] = result.Balance;
+        RaiseAccountInfoUpdated();
+    }
+}

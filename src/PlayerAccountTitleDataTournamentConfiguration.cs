@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PlayerAccountTitleDataTournamentConfiguration
+{
+	public string StatisticName;
+	public int[]  Ranks;
+};

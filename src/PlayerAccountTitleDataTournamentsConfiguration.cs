@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PlayerAccountTitleDataTournamentsConfiguration
+{
+	public PlayerAccountTitleDataTournamentConfiguration DailyTournament;
+	public PlayerAccountTitleDataTournamentConfiguration WeeklyTournament;
+};

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// Ranks by the XP they require (ranks[0] is rank 1) and the leagues that group them.
+/// </summary>
+[System.Serializable]
+public class RankDefinition : ScriptableObject
+{
+    public Rank[] ranks;
+    public League[] leagues;
+
+    public RankInfo GetRankInfo(int xp)
+    {
+        int index = 0;
+        for (int i = 0; i < ranks.Length; i++)
+        {
+            if (xp >= ranks[i].xpRequired)
+                index = i;
+        }
+
+        RankInfo rankInfo = new RankInfo();
+        rankInfo.rank = index + 1;
+        rankInfo.xpRelativeToRank = xp - ranks[index].xpRequired;
+        if (index + 1 < ranks.Length)
+        {
+            rankInfo.xpRequiredForNextRank = ranks[index + 1].xpRequired - ranks[index].xpRequired;
+            rankInfo.xpRequiredForNextRankPercent = (double)rankInfo.xpRelativeToRank / rankInfo.xpRequiredForNextRank;
+        }
+        else
+        {
+            // Highest rank: the bar stays full.
+            rankInfo.xpRequiredForNextRank = rankInfo.xpRelativeToRank;
+            rankInfo.xpRequiredForNextRankPercent = 1.0;
+        }
+        rankInfo.league = GetLeague(rankInfo.rank);
+        return rankInfo;
+    }
+
+    public League GetLeague(int rank)
+    {
+        foreach (League league in leagues)
+        {
+            if (rank >= league.rankFrom && rank <= league.rankTo)
+                return league;
+        }
+        return leagues[leagues.Length - 1];
+    }
+}

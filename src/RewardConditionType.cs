@@ -1,0 +1,9 @@
+/// <summary>
+/// Events that count towards a reward condition (Items.AccountForReward).
+/// </summary>
+public enum RewardConditionType
+{
+    GamesPlayed,
+    OpenedRewardMenu,
+    TutorialPlayed
+}

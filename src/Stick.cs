@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// One player figure on the pitch.
+/// </summary>
+public class Stick : MonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// What unlocks a trophy; the catalog's "Type" names one of these values.
+/// </summary>
+public enum TrophyUnlock
+{
+    WinDivision
+}
