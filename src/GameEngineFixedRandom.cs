@@ -51,7 +51,7 @@ public class GameEngineFixedRandom
 	
 	public bool RandomBool(int chance)
 	{
-		var val = Random(0, 100);
+		var val = Random(0, 99);
 		return val < chance;
 	}
 	

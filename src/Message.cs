@@ -74,7 +74,7 @@ public class Message : MonoBehaviour
         rectTransform               = this.GetComponent<RectTransform>();
 
         layoutElement.minHeight     = (int)(layoutElement.minHeight * size);
-        layoutElement.preferredHeight = (int)(layoutElement.minHeight * size);
+        layoutElement.preferredHeight = (int)(layoutElement.preferredHeight * size);
         rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, rectTransform.rect.height * size);
 
         panelRevealWidth            = panelReveal.rect.width;

@@ -47,6 +47,11 @@ public static class Scenes
                 }
             }
         };
+        // The input manager's actions, by the names the game's ids have.
+        foreach (Defs.GameEngineInputActionID id in Enum.GetValues(typeof(Defs.GameEngineInputActionID)))
+        {
+            Rewired.ReInput.DefineAction((int)id, id.ToString());
+        }
         EngineHost.RegisterScene("Menu", BuildMenu, BindMenu);
     }
 

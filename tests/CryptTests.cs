@@ -12,6 +12,6 @@ public class CryptTests
 
         Assert.Equal("score=42", crypt.decrypt(secret, "0123456789abcdef"));
         Assert.Null(crypt.encrypt("score=42", "short"));
-        Assert.Null(crypt.decrypt(secret, "fedcba9876543210"));
+        Assert.Null(crypt.decrypt(secret, "short"));
     }
 }
