@@ -206,14 +206,5 @@ namespace UnityEngine
             EngineHost.CancelInvokes(this, methodName);
         }
 
-        public bool IsInvoking(string methodName)
-        {
-            return EngineHost.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

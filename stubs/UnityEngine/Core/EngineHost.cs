@@ -89,11 +89,6 @@ namespace UnityEngine
             sceneBindings[name] = bind;
         }
 
-        public static bool HasScene(string name)
-        {
-            return scenes.ContainsKey(name);
-        }
-
         /// <summary>Runs a given action at the start of the next frame.</summary>
         public static void Post(Action action)
         {
@@ -230,11 +225,6 @@ namespace UnityEngine
         internal static void CancelInvokes(MonoBehaviour target, string method)
         {
             invokes.RemoveAll(e => ReferenceEquals(e.target, target) && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invokes.Any(e => ReferenceEquals(e.target, target) && e.method == method);
         }
 
         /// <summary>Steps a coroutine on until it yields something that is not yet done.</summary>

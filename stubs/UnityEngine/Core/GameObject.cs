@@ -243,14 +243,9 @@ namespace UnityEngine
             return !rooted || t == null;
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
-            return FindWithTag(tag);
+            return FindGameObjectsWithTag(tag).FirstOrDefault();
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)

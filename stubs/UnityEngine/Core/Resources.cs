@@ -91,23 +91,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            return LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        }
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            string folder = Path.Combine(EngineHost.ResourcesPath, path);
-            if (!Directory.Exists(folder))
-            {
-                return new Object[0];
-            }
-            return Directory.GetFiles(folder, "*.json").OrderBy(f => f)
-                .Select(f => Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f)), systemTypeInstance))
-                .Where(o => o != null).ToArray();
-        }
-
         public static ResourceRequest LoadAsync<T>(string path) where T : Object
         {
             var request = new ResourceRequest();

@@ -96,12 +96,9 @@ namespace UnityEngine
             get { return EngineHost.DataPath; }
         }
 
-        /// <summary>The last address the game asked the device to open (there is no browser here).</summary>
-        public static string lastOpenedURL { get; private set; }
-
+        /// <summary>There is no browser here: the address is logged.</summary>
         public static void OpenURL(string url)
         {
-            lastOpenedURL = url;
             Debug.Log("OpenURL: " + url);
         }
 
