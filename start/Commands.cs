@@ -31,7 +31,11 @@ public static class Commands
                 Console.Write(ScreenText.Describe());
                 return true;
             case "key":
-                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), rest);
+                if (!Enum.TryParse(rest, out KeyCode key))
+                {
+                    Console.WriteLine("The game reads no key " + rest + ".");
+                    return true;
+                }
                 Input.SetKey(key, true);
                 EngineHost.RunFrames(1);
                 Input.SetKey(key, false);

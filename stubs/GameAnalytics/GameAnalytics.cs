@@ -7,7 +7,6 @@ namespace GameAnalyticsSDK
 {
     public enum GAResourceFlowType
     {
-        Undefined = 0,
         Source = 1,
         Sink = 2
     }
@@ -38,8 +37,6 @@ namespace GameAnalyticsSDK
             EngineHost.Booted += recordedEvents.Clear;
         }
 
-        public static bool initialized { get; private set; }
-
         static void Record(string name, params object[] args)
         {
             GameAnalyticsEvent e = new GameAnalyticsEvent(name, args);
@@ -49,7 +46,6 @@ namespace GameAnalyticsSDK
 
         public static void Initialize()
         {
-            initialized = true;
             Record("Initialize");
         }
 

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using PlayFab.ClientModels;
-using PlayFab.SharedModels;
 using UnityEngine;
 
 namespace PlayFab.Local
@@ -22,29 +21,21 @@ namespace PlayFab.Local
     public class LocalStatistic
     {
         public int Value;
-        public uint Version;
         public DateTime Updated;
     }
 
     public class LocalPlayer
     {
         public string PlayFabId;
-        public DateTime Created;
-        public DateTime? FirstLogin;
-        public DateTime? LastLogin;
         public string CustomId;
         public string AndroidDeviceId;
-        public string IosDeviceId;
         public string Username;
         public string Email;
         public string Password;
         public string DisplayName;
         public string AvatarUrl;
-        public string PushDeviceToken;
         public Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
-        public uint DataVersion;
         public Dictionary<string, UserDataRecord> ReadOnlyData = new Dictionary<string, UserDataRecord>();
-        public uint ReadOnlyDataVersion;
         public Dictionary<string, LocalStatistic> Statistics = new Dictionary<string, LocalStatistic>();
         public List<string> Friends = new List<string>();
         public Dictionary<string, int> VirtualCurrency = new Dictionary<string, int>();
@@ -62,14 +53,12 @@ namespace PlayFab.Local
     public class LocalBackendException : Exception
     {
         public readonly PlayFabErrorCode Code;
-        public readonly int HttpCode;
         public readonly Dictionary<string, List<string>> Details;
 
-        public LocalBackendException(PlayFabErrorCode code, string message, int httpCode = 400, Dictionary<string, List<string>> details = null)
+        public LocalBackendException(PlayFabErrorCode code, string message, Dictionary<string, List<string>> details = null)
             : base(message)
         {
             Code = code;
-            HttpCode = httpCode;
             Details = details;
         }
     }
@@ -77,7 +66,6 @@ namespace PlayFab.Local
     public static class LocalBackend
     {
         static bool offline;
-        static string contentFolder;
         static string loadedFolder;
         static LocalState state;
 
@@ -104,8 +92,7 @@ namespace PlayFab.Local
 
         public static string ContentFolder
         {
-            get { return contentFolder ?? Path.Combine(AppContext.BaseDirectory, "PlayFab", "Content"); }
-            set { contentFolder = value; }
+            get { return Path.Combine(AppContext.BaseDirectory, "PlayFab", "Content"); }
         }
 
         // The player of the current session (null when not logged in).
@@ -121,22 +108,11 @@ namespace PlayFab.Local
             state = null;
         }
 
-        // Server-side write of a player's read-only data (on the real service only server code can do this).
-        public static void SetUserReadOnlyData(string playFabId, string key, string value, UserDataPermission permission = UserDataPermission.Private)
-        {
-            LocalPlayer player = FindPlayer(playFabId);
-            if (player == null)
-                throw new LocalBackendException(PlayFabErrorCode.AccountNotFound, "User not found");
-            SetRecord(player.ReadOnlyData, key, value, permission);
-            player.ReadOnlyDataVersion++;
-            Save();
-        }
-
         // ---- the answer on the next frame
 
-        internal static void Call<TResult>(string api, PlayFabRequestCommon request, Action<TResult> resultCallback,
-            Action<PlayFabError> errorCallback, object customData, bool needsLogin, Func<TResult> work)
-            where TResult : PlayFabResultCommon
+        internal static void Call<TResult>(string api, Action<TResult> resultCallback,
+            Action<PlayFabError> errorCallback, bool needsLogin, Func<TResult> work)
+            where TResult : class
         {
             EngineHost.Post(() =>
             {
@@ -145,10 +121,10 @@ namespace PlayFab.Local
                 try
                 {
                     if (Offline)
-                        throw new LocalBackendException(PlayFabErrorCode.ServiceUnavailable, "Cannot resolve destination host", 0);
+                        throw new LocalBackendException(PlayFabErrorCode.ServiceUnavailable, "Cannot resolve destination host");
                     Load();
                     if (needsLogin && CurrentPlayerOrNull() == null)
-                        throw new LocalBackendException(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method", 401);
+                        throw new LocalBackendException(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method");
                     result = work();
                 }
                 catch (LocalBackendException e)
@@ -157,12 +133,9 @@ namespace PlayFab.Local
                     error = new PlayFabError
                     {
                         ApiEndpoint = "/Client/" + api,
-                        HttpCode = e.HttpCode,
-                        HttpStatus = e.HttpCode == 0 ? null : e.HttpCode == 401 ? "Unauthorized" : "BadRequest",
                         Error = e.Code,
                         ErrorMessage = e.Message,
-                        ErrorDetails = e.Details,
-                        CustomData = customData
+                        ErrorDetails = e.Details
                     };
                 }
                 if (error != null)
@@ -171,8 +144,6 @@ namespace PlayFab.Local
                         errorCallback(error);
                     return;
                 }
-                result.Request = request;
-                result.CustomData = customData;
                 if (resultCallback != null)
                     resultCallback(result);
             });
@@ -216,7 +187,7 @@ namespace PlayFab.Local
         {
             LocalPlayer player = CurrentPlayerOrNull();
             if (player == null)
-                throw new LocalBackendException(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method", 401);
+                throw new LocalBackendException(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method");
             return player;
         }
 
@@ -250,21 +221,15 @@ namespace PlayFab.Local
             LocalState s = State;
             LocalPlayer player = new LocalPlayer();
             player.PlayFabId = (0x5A000000L + s.NextPlayer++).ToString("X16");
-            player.Created = DateTime.UtcNow;
             s.Players[player.PlayFabId] = player;
             UpdateCurrencies(player);
             return player;
         }
 
-        internal static string StartSession(LocalPlayer player)
+        internal static void StartSession(LocalPlayer player)
         {
-            DateTime now = DateTime.UtcNow;
-            if (player.FirstLogin == null)
-                player.FirstLogin = now;
-            player.LastLogin = now;
             SessionPlayFabId = player.PlayFabId;
             SessionTicket = player.PlayFabId + "-" + Guid.NewGuid().ToString("N");
-            return SessionTicket;
         }
 
         internal static void SetRecord(Dictionary<string, UserDataRecord> data, string key, string value, UserDataPermission? permission)
@@ -274,7 +239,7 @@ namespace PlayFab.Local
                 data.Remove(key);
                 return;
             }
-            data[key] = new UserDataRecord { Value = value, LastUpdated = DateTime.UtcNow, Permission = permission ?? UserDataPermission.Private };
+            data[key] = new UserDataRecord { Value = value, Permission = permission ?? UserDataPermission.Private };
         }
 
         // ---- server content
@@ -352,15 +317,12 @@ namespace PlayFab.Local
             {
                 if (pair.Value.RechargeRate <= 0)
                     continue;
-                VirtualCurrencyRechargeTime time = new VirtualCurrencyRechargeTime { RechargeMax = pair.Value.RechargeMax, RechargeTime = now };
+                VirtualCurrencyRechargeTime time = new VirtualCurrencyRechargeTime { RechargeTime = now };
                 DateTime from;
                 int balance;
                 player.VirtualCurrency.TryGetValue(pair.Key, out balance);
                 if (balance < pair.Value.RechargeMax && player.RechargeFrom.TryGetValue(pair.Key, out from))
-                {
                     time.RechargeTime = from.AddSeconds(86400.0 / pair.Value.RechargeRate);
-                    time.SecondsToRecharge = Math.Max(0, (int)Math.Ceiling((time.RechargeTime - now).TotalSeconds));
-                }
                 times[pair.Key] = time;
             }
             return times;
@@ -389,21 +351,18 @@ namespace PlayFab.Local
             return Inventory(player).Find(i => i.ItemInstanceId == itemInstanceId);
         }
 
-        // Adds one catalog item to the inventory (a bundle also adds its contents and currencies) and
-        // returns the instances touched, the item's own first.
-        internal static List<ItemInstance> Grant(LocalPlayer player, string itemId, string currency, uint price, string bundleParent)
+        // Adds one catalog item to the inventory (a bundle also adds its contents and currencies).
+        internal static void Grant(LocalPlayer player, string itemId)
         {
             CatalogItem item = CatalogItem(itemId);
             if (item == null)
                 throw new LocalBackendException(PlayFabErrorCode.ItemNotFound, "Item not found: " + itemId);
-            List<ItemInstance> granted = new List<ItemInstance>();
             DateTime now = DateTime.UtcNow;
             int? uses = item.Consumable != null && item.Consumable.UsageCount != null ? (int?)item.Consumable.UsageCount : null;
 
             ItemInstance instance = item.IsStackable ? Inventory(player).Find(i => i.ItemId == itemId) : null;
             if (instance != null)
             {
-                instance.UsesIncrementedBy = uses ?? 1;
                 instance.RemainingUses = (instance.RemainingUses ?? 0) + (uses ?? 1);
             }
             else
@@ -412,35 +371,24 @@ namespace PlayFab.Local
                 {
                     ItemId = item.ItemId,
                     ItemInstanceId = (State.NextItemInstance++).ToString("X16"),
-                    ItemClass = item.ItemClass,
-                    DisplayName = item.DisplayName,
-                    CatalogVersion = item.CatalogVersion,
-                    PurchaseDate = now,
-                    RemainingUses = uses,
-                    UsesIncrementedBy = uses,
-                    BundleParent = bundleParent,
-                    UnitCurrency = currency,
-                    UnitPrice = price
+                    RemainingUses = uses
                 };
                 if (item.Consumable != null && item.Consumable.UsagePeriod != null)
                     instance.Expiration = now.AddSeconds(item.Consumable.UsagePeriod.Value);
                 player.Inventory.Add(instance);
             }
-            granted.Add(instance);
 
             if (item.Bundle != null)
             {
                 if (item.Bundle.BundledItems != null)
                 {
-                    instance.BundleContents = new List<string>(item.Bundle.BundledItems);
                     foreach (string content in item.Bundle.BundledItems)
-                        granted.AddRange(Grant(player, content, null, 0, instance.ItemInstanceId));
+                        Grant(player, content);
                 }
                 if (item.Bundle.BundledVirtualCurrencies != null)
                     foreach (KeyValuePair<string, uint> pair in item.Bundle.BundledVirtualCurrencies)
                         ChangeCurrency(player, pair.Key, (int)pair.Value);
             }
-            return granted;
         }
 
         // Takes uses from an instance; it leaves the inventory when none are left. Returns the uses left.
@@ -460,20 +408,16 @@ namespace PlayFab.Local
 
         internal static PlayerProfileModel Profile(LocalPlayer player, PlayerProfileViewConstraints constraints)
         {
-            PlayerProfileModel profile = new PlayerProfileModel { PlayFabId = player.PlayFabId, TitleId = PlayFabSettings.TitleId, DisplayName = player.DisplayName };
+            PlayerProfileModel profile = new PlayerProfileModel { DisplayName = player.DisplayName };
             if (constraints == null)
                 return profile;
             if (constraints.ShowAvatarUrl)
                 profile.AvatarUrl = player.AvatarUrl;
-            if (constraints.ShowCreated)
-                profile.Created = player.Created;
-            if (constraints.ShowLastLogin)
-                profile.LastLogin = player.LastLogin;
             if (constraints.ShowStatistics)
             {
                 profile.Statistics = new List<StatisticModel>();
                 foreach (KeyValuePair<string, LocalStatistic> pair in player.Statistics)
-                    profile.Statistics.Add(new StatisticModel { Name = pair.Key, Value = pair.Value.Value, Version = (int)pair.Value.Version });
+                    profile.Statistics.Add(new StatisticModel { Name = pair.Key, Value = pair.Value.Value });
             }
             return profile;
         }
@@ -483,28 +427,14 @@ namespace PlayFab.Local
             UserAccountInfo info = new UserAccountInfo
             {
                 PlayFabId = player.PlayFabId,
-                Created = player.Created,
-                Username = player.Username,
                 TitleInfo = new UserTitleInfo
                 {
                     DisplayName = player.DisplayName,
-                    Created = player.Created,
-                    FirstLogin = player.FirstLogin,
-                    LastLogin = player.LastLogin,
-                    isBanned = false,
                     AvatarUrl = player.AvatarUrl
                 }
             };
             if (self)
-            {
                 info.PrivateInfo = new UserPrivateAccountInfo { Email = player.Email };
-                if (player.CustomId != null)
-                    info.CustomIdInfo = new UserCustomIdInfo { CustomId = player.CustomId };
-                if (player.AndroidDeviceId != null)
-                    info.AndroidDeviceInfo = new UserAndroidDeviceInfo { AndroidDeviceId = player.AndroidDeviceId };
-                if (player.IosDeviceId != null)
-                    info.IosDeviceInfo = new UserIosDeviceInfo { IosDeviceId = player.IosDeviceId };
-            }
             return info;
         }
 
@@ -523,22 +453,12 @@ namespace PlayFab.Local
             return view;
         }
 
-        internal static List<StatisticValue> StatisticsView(LocalPlayer player, List<string> names)
+        internal static List<StatisticValue> StatisticsView(LocalPlayer player)
         {
             List<StatisticValue> list = new List<StatisticValue>();
             foreach (KeyValuePair<string, LocalStatistic> pair in player.Statistics)
-                if (names == null || names.Count == 0 || names.Contains(pair.Key))
-                    list.Add(new StatisticValue { StatisticName = pair.Key, Value = pair.Value.Value, Version = pair.Value.Version });
+                list.Add(new StatisticValue { StatisticName = pair.Key, Value = pair.Value.Value });
             return list;
-        }
-
-        internal static Dictionary<string, string> TitleDataView(List<string> keys)
-        {
-            Dictionary<string, string> view = new Dictionary<string, string>();
-            foreach (KeyValuePair<string, string> pair in TitleData())
-                if (keys == null || keys.Count == 0 || keys.Contains(pair.Key))
-                    view[pair.Key] = pair.Value;
-            return view;
         }
 
         internal static GetPlayerCombinedInfoResultPayload CombinedInfo(LocalPlayer player, GetPlayerCombinedInfoRequestParams p)
@@ -557,19 +477,13 @@ namespace PlayFab.Local
                 payload.UserVirtualCurrencyRechargeTimes = RechargeTimes(player);
             }
             if (p.GetUserData)
-            {
-                payload.UserData = DataView(player.Data, p.UserDataKeys, self);
-                payload.UserDataVersion = player.DataVersion;
-            }
+                payload.UserData = DataView(player.Data, null, self);
             if (p.GetUserReadOnlyData)
-            {
-                payload.UserReadOnlyData = DataView(player.ReadOnlyData, p.UserReadOnlyDataKeys, self);
-                payload.UserReadOnlyDataVersion = player.ReadOnlyDataVersion;
-            }
+                payload.UserReadOnlyData = DataView(player.ReadOnlyData, null, self);
             if (p.GetTitleData)
-                payload.TitleData = TitleDataView(p.TitleDataKeys);
+                payload.TitleData = TitleData();
             if (p.GetPlayerStatistics)
-                payload.PlayerStatistics = StatisticsView(player, p.PlayerStatisticNames);
+                payload.PlayerStatistics = StatisticsView(player);
             if (p.GetPlayerProfile)
                 payload.PlayerProfile = Profile(player, p.ProfileConstraints);
             return payload;

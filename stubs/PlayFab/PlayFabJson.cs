@@ -16,11 +16,6 @@ namespace PlayFab.Json
             return JsonConvert.SerializeObject(json);
         }
 
-        public static object DeserializeObject(string json)
-        {
-            return JsonConvert.DeserializeObject(json);
-        }
-
         public static object DeserializeObject(string json, Type type, IJsonSerializerStrategy strategy = null)
         {
             return JsonConvert.DeserializeObject(json, type);
@@ -42,11 +37,6 @@ namespace PlayFab.Json
         public static string SerializeObject(object json)
         {
             return JsonConvert.SerializeObject(json);
-        }
-
-        public static object DeserializeObject(string json)
-        {
-            return JsonConvert.DeserializeObject(json);
         }
 
         public static T DeserializeObject<T>(string json)

@@ -1,37 +1,13 @@
-// Stand-in for the PlayFab Unity SDK's model types (PlayFab, PlayFab.SharedModels, PlayFab.ClientModels,
-// PlayFab.EconomyModels and the global PlayFabSharedSettings): the requests, results and errors that
-// PlayFabClientAPI (PlayFabClientAPI.cs) exchanges with the local backend (LocalBackend.cs).
+// Stand-in for the PlayFab Unity SDK's model types (PlayFab, PlayFab.ClientModels and the global
+// PlayFabSharedSettings): the requests, results and errors that PlayFabClientAPI (PlayFabClientAPI.cs) exchanges
+// with the local backend (LocalBackend.cs).
 using System;
 using System.Collections.Generic;
 using System.Text;
 using PlayFab.ClientModels;
-using PlayFab.SharedModels;
 
 public class PlayFabSharedSettings : UnityEngine.ScriptableObject
 {
-    public string TitleId;
-}
-
-namespace PlayFab.SharedModels
-{
-    public class PlayFabRequestCommon
-    {
-    }
-
-    public class PlayFabResultCommon
-    {
-        public PlayFabRequestCommon Request;
-        public object CustomData;
-    }
-}
-
-namespace PlayFab.EconomyModels
-{
-    public class EntityKey
-    {
-        public string Id;
-        public string Type;
-    }
 }
 
 namespace PlayFab
@@ -43,9 +19,6 @@ namespace PlayFab
 
     public enum PlayFabErrorCode
     {
-        Success = 0,
-        Unknown = 1,
-        ConnectionError = 2,
         InvalidParams = 1000,
         AccountNotFound = 1001,
         AccountBanned = 1002,
@@ -53,9 +26,6 @@ namespace PlayFab
         InvalidEmailAddress = 1005,
         EmailAddressNotAvailable = 1006,
         UsernameNotAvailable = 1009,
-        InvalidContainerItem = 1017,
-        ContainerNotOwned = 1018,
-        KeyNotOwned = 1019,
         ItemNotFound = 1047,
         InvalidVirtualCurrency = 1051,
         WrongVirtualCurrency = 1052,
@@ -73,12 +43,9 @@ namespace PlayFab
     public class PlayFabError
     {
         public string ApiEndpoint;
-        public int HttpCode;
-        public string HttpStatus;
         public PlayFabErrorCode Error;
         public string ErrorMessage;
         public Dictionary<string, List<string>> ErrorDetails;
-        public object CustomData;
 
         public string GenerateErrorReport()
         {
@@ -123,173 +90,121 @@ namespace PlayFab.ClientModels
     {
         public uint? UsageCount;
         public uint? UsagePeriod;
-        public string UsagePeriodGroup;
     }
 
     public class CatalogItemContainerInfo
     {
         public string KeyItemId;
         public List<string> ItemContents;
-        public List<string> ResultTableContents;
         public Dictionary<string, uint> VirtualCurrencyContents;
     }
 
     public class CatalogItem
     {
         public string ItemId;
-        public string ItemClass;
         public string CatalogVersion;
         public string DisplayName;
         public string Description;
         public Dictionary<string, uint> VirtualCurrencyPrices;
-        public Dictionary<string, uint> RealCurrencyPrices;
         public List<string> Tags;
         public string CustomData;
         public CatalogItemConsumableInfo Consumable;
         public CatalogItemContainerInfo Container;
         public CatalogItemBundleInfo Bundle;
         public bool IsStackable;
-        public bool IsTradable;
-        public string ItemImageUrl;
     }
 
     public class StoreItem
     {
         public string ItemId;
         public Dictionary<string, uint> VirtualCurrencyPrices;
-        public Dictionary<string, uint> RealCurrencyPrices;
         public object CustomData;
-        public uint? DisplayPosition;
     }
 
     public class ItemInstance
     {
         public string ItemId;
         public string ItemInstanceId;
-        public string ItemClass;
-        public string DisplayName;
-        public string CatalogVersion;
-        public DateTime? PurchaseDate;
         public DateTime? Expiration;
         public int? RemainingUses;
-        public int? UsesIncrementedBy;
-        public string Annotation;
-        public string BundleParent;
-        public List<string> BundleContents;
-        public string UnitCurrency;
-        public uint UnitPrice;
         public Dictionary<string, string> CustomData;
     }
 
     public class VirtualCurrencyRechargeTime
     {
-        public int RechargeMax;
         public DateTime RechargeTime;
-        public int SecondsToRecharge;
     }
 
-    public class GetCatalogItemsRequest : PlayFabRequestCommon
+    public class GetCatalogItemsRequest
     {
-        public string CatalogVersion;
     }
 
-    public class GetCatalogItemsResult : PlayFabResultCommon
+    public class GetCatalogItemsResult
     {
         public List<CatalogItem> Catalog;
     }
 
-    public class GetStoreItemsRequest : PlayFabRequestCommon
+    public class GetStoreItemsRequest
     {
         public string StoreId;
-        public string CatalogVersion;
     }
 
-    public class GetStoreItemsResult : PlayFabResultCommon
+    public class GetStoreItemsResult
     {
         public string StoreId;
-        public string CatalogVersion;
         public List<StoreItem> Store;
     }
 
-    public class GetUserInventoryRequest : PlayFabRequestCommon
+    public class GetUserInventoryRequest
     {
     }
 
-    public class GetUserInventoryResult : PlayFabResultCommon
+    public class GetUserInventoryResult
     {
         public List<ItemInstance> Inventory;
         public Dictionary<string, int> VirtualCurrency;
         public Dictionary<string, VirtualCurrencyRechargeTime> VirtualCurrencyRechargeTimes;
     }
 
-    public class PurchaseItemRequest : PlayFabRequestCommon
+    public class PurchaseItemRequest
     {
         public string ItemId;
         public string VirtualCurrency;
         public int Price;
         public string StoreId;
-        public string CatalogVersion;
-        public string CharacterId;
     }
 
-    public class PurchaseItemResult : PlayFabResultCommon
+    public class PurchaseItemResult
     {
-        public List<ItemInstance> Items;
     }
 
-    public class ConsumeItemRequest : PlayFabRequestCommon
+    public class ConsumeItemRequest
     {
         public string ItemInstanceId;
         public int ConsumeCount;
-        public string CharacterId;
     }
 
-    public class ConsumeItemResult : PlayFabResultCommon
+    public class ConsumeItemResult
     {
         public string ItemInstanceId;
         public int RemainingUses;
     }
 
-    public class UnlockContainerInstanceRequest : PlayFabRequestCommon
-    {
-        public string ContainerItemInstanceId;
-        public string KeyItemInstanceId;
-        public string CatalogVersion;
-        public string CharacterId;
-    }
-
-    public class UnlockContainerItemRequest : PlayFabRequestCommon
-    {
-        public string ContainerItemId;
-        public string CatalogVersion;
-        public string CharacterId;
-    }
-
-    public class UnlockContainerItemResult : PlayFabResultCommon
-    {
-        public string UnlockedItemInstanceId;
-        public string UnlockedWithItemInstanceId;
-        public List<ItemInstance> GrantedItems;
-        public Dictionary<string, uint> VirtualCurrency;
-    }
-
-    public class AddUserVirtualCurrencyRequest : PlayFabRequestCommon
+    public class AddUserVirtualCurrencyRequest
     {
         public string VirtualCurrency;
         public int Amount;
     }
 
-    public class SubtractUserVirtualCurrencyRequest : PlayFabRequestCommon
+    public class SubtractUserVirtualCurrencyRequest
     {
         public string VirtualCurrency;
         public int Amount;
     }
 
-    public class ModifyUserVirtualCurrencyResult : PlayFabResultCommon
+    public class ModifyUserVirtualCurrencyResult
     {
-        public string PlayFabId;
         public string VirtualCurrency;
-        public int BalanceChange;
         public int Balance;
     }
 
@@ -301,17 +216,11 @@ namespace PlayFab.ClientModels
         public bool GetUserInventory;
         public bool GetUserVirtualCurrency;
         public bool GetUserData;
-        public List<string> UserDataKeys;
         public bool GetUserReadOnlyData;
-        public List<string> UserReadOnlyDataKeys;
         public bool GetTitleData;
-        public List<string> TitleDataKeys;
         public bool GetPlayerStatistics;
-        public List<string> PlayerStatisticNames;
         public bool GetPlayerProfile;
         public PlayerProfileViewConstraints ProfileConstraints;
-        public bool GetCharacterInventories;
-        public bool GetCharacterList;
     }
 
     public class GetPlayerCombinedInfoResultPayload
@@ -321,52 +230,35 @@ namespace PlayFab.ClientModels
         public Dictionary<string, int> UserVirtualCurrency;
         public Dictionary<string, VirtualCurrencyRechargeTime> UserVirtualCurrencyRechargeTimes;
         public Dictionary<string, UserDataRecord> UserData;
-        public uint UserDataVersion;
         public Dictionary<string, UserDataRecord> UserReadOnlyData;
-        public uint UserReadOnlyDataVersion;
         public Dictionary<string, string> TitleData;
         public List<StatisticValue> PlayerStatistics;
         public PlayerProfileModel PlayerProfile;
     }
 
-    public class LoginResult : PlayFabResultCommon
+    public class LoginResult
     {
         public string PlayFabId;
-        public string SessionTicket;
         public bool NewlyCreated;
-        public DateTime? LastLoginTime;
         public GetPlayerCombinedInfoResultPayload InfoResultPayload;
     }
 
-    public class LoginWithCustomIDRequest : PlayFabRequestCommon
+    public class LoginWithCustomIDRequest
     {
-        public string TitleId;
         public string CustomId;
         public bool? CreateAccount;
-        public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
     }
 
-    public class LoginWithAndroidDeviceIDRequest : PlayFabRequestCommon
+    public class LoginWithAndroidDeviceIDRequest
     {
         public string TitleId;
         public string AndroidDeviceId;
-        public string AndroidDevice;
         public string OS;
         public bool? CreateAccount;
         public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
     }
 
-    public class LoginWithIOSDeviceIDRequest : PlayFabRequestCommon
-    {
-        public string TitleId;
-        public string DeviceId;
-        public string DeviceModel;
-        public string OS;
-        public bool? CreateAccount;
-        public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
-    }
-
-    public class LoginWithPlayFabRequest : PlayFabRequestCommon
+    public class LoginWithPlayFabRequest
     {
         public string TitleId;
         public string Username;
@@ -374,7 +266,7 @@ namespace PlayFab.ClientModels
         public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
     }
 
-    public class LoginWithEmailAddressRequest : PlayFabRequestCommon
+    public class LoginWithEmailAddressRequest
     {
         public string TitleId;
         public string Email;
@@ -382,54 +274,30 @@ namespace PlayFab.ClientModels
         public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
     }
 
-    public class RegisterPlayFabUserRequest : PlayFabRequestCommon
-    {
-        public string TitleId;
-        public string Username;
-        public string Password;
-        public string Email;
-        public string DisplayName;
-        public bool? RequireBothUsernameAndEmail;
-        public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
-    }
-
-    public class RegisterPlayFabUserResult : PlayFabResultCommon
-    {
-        public string PlayFabId;
-        public string SessionTicket;
-        public string Username;
-    }
-
-    public class AddUsernamePasswordRequest : PlayFabRequestCommon
+    public class AddUsernamePasswordRequest
     {
         public string Username;
         public string Email;
         public string Password;
     }
 
-    public class AddUsernamePasswordResult : PlayFabResultCommon
+    public class AddUsernamePasswordResult
     {
-        public string Username;
     }
 
-    public class SendAccountRecoveryEmailRequest : PlayFabRequestCommon
+    public class SendAccountRecoveryEmailRequest
     {
         public string TitleId;
         public string Email;
-        public string EmailTemplateId;
     }
 
-    public class SendAccountRecoveryEmailResult : PlayFabResultCommon
+    public class SendAccountRecoveryEmailResult
     {
     }
 
     public class UserTitleInfo
     {
         public string DisplayName;
-        public DateTime Created;
-        public DateTime? FirstLogin;
-        public DateTime? LastLogin;
-        public bool? isBanned;
         public string AvatarUrl;
     }
 
@@ -441,14 +309,11 @@ namespace PlayFab.ClientModels
     public class UserFacebookInfo
     {
         public string FacebookId;
-        public string FullName;
     }
 
     public class UserGoogleInfo
     {
         public string GoogleId;
-        public string GoogleEmail;
-        public string GoogleName;
     }
 
     public class UserGameCenterInfo
@@ -456,77 +321,44 @@ namespace PlayFab.ClientModels
         public string GameCenterId;
     }
 
-    public class UserCustomIdInfo
-    {
-        public string CustomId;
-    }
-
-    public class UserAndroidDeviceInfo
-    {
-        public string AndroidDeviceId;
-    }
-
-    public class UserIosDeviceInfo
-    {
-        public string IosDeviceId;
-    }
-
     public class UserAccountInfo
     {
         public string PlayFabId;
-        public DateTime Created;
-        public string Username;
         public UserTitleInfo TitleInfo;
         public UserPrivateAccountInfo PrivateInfo;
         public UserFacebookInfo FacebookInfo;
         public UserGoogleInfo GoogleInfo;
         public UserGameCenterInfo GameCenterInfo;
-        public UserCustomIdInfo CustomIdInfo;
-        public UserAndroidDeviceInfo AndroidDeviceInfo;
-        public UserIosDeviceInfo IosDeviceInfo;
     }
 
-    public class GetAccountInfoRequest : PlayFabRequestCommon
+    public class GetAccountInfoRequest
     {
-        public string PlayFabId;
-        public string Username;
-        public string Email;
         public string TitleDisplayName;
     }
 
-    public class GetAccountInfoResult : PlayFabResultCommon
+    public class GetAccountInfoResult
     {
         public UserAccountInfo AccountInfo;
     }
 
-    public class GetPlayerCombinedInfoRequest : PlayFabRequestCommon
+    public class GetPlayerCombinedInfoRequest
     {
         public string PlayFabId;
         public GetPlayerCombinedInfoRequestParams InfoRequestParameters;
     }
 
-    public class GetPlayerCombinedInfoResult : PlayFabResultCommon
+    public class GetPlayerCombinedInfoResult
     {
         public string PlayFabId;
         public GetPlayerCombinedInfoResultPayload InfoResultPayload;
     }
 
-    public class UpdateUserTitleDisplayNameRequest : PlayFabRequestCommon
+    public class UpdateUserTitleDisplayNameRequest
     {
         public string DisplayName;
     }
 
-    public class UpdateUserTitleDisplayNameResult : PlayFabResultCommon
-    {
-        public string DisplayName;
-    }
-
-    public class UpdateAvatarUrlRequest : PlayFabRequestCommon
-    {
-        public string ImageUrl;
-    }
-
-    public class EmptyResponse : PlayFabResultCommon
+    public class UpdateUserTitleDisplayNameResult
     {
     }
 
@@ -543,93 +375,51 @@ namespace PlayFab.ClientModels
     {
         public string Name;
         public int Value;
-        public int Version;
     }
 
     public class PlayerProfileModel
     {
-        public string PlayFabId;
-        public string TitleId;
         public string DisplayName;
         public string AvatarUrl;
-        public DateTime? Created;
-        public DateTime? LastLogin;
         public List<StatisticModel> Statistics;
     }
 
-    public class GetPlayerProfileRequest : PlayFabRequestCommon
-    {
-        public string PlayFabId;
-        public PlayerProfileViewConstraints ProfileConstraints;
-    }
-
-    public class GetPlayerProfileResult : PlayFabResultCommon
-    {
-        public PlayerProfileModel PlayerProfile;
-    }
-
-    public class AndroidDevicePushNotificationRegistrationRequest : PlayFabRequestCommon
+    public class AndroidDevicePushNotificationRegistrationRequest
     {
         public string DeviceToken;
         public bool? SendPushNotificationConfirmation;
-        public string ConfirmationMessage;
     }
 
-    public class AndroidDevicePushNotificationRegistrationResult : PlayFabResultCommon
+    public class AndroidDevicePushNotificationRegistrationResult
     {
     }
 
-    // ---- user data and title data
+    // ---- user data
 
     public class UserDataRecord
     {
         public string Value;
-        public DateTime LastUpdated;
         public UserDataPermission? Permission;
     }
 
-    public class GetUserDataRequest : PlayFabRequestCommon
+    public class GetUserDataRequest
     {
-        public string PlayFabId;
         public List<string> Keys;
-        public uint? IfChangedFromDataVersion;
     }
 
-    public class GetUserDataResult : PlayFabResultCommon
+    public class GetUserDataResult
     {
         public Dictionary<string, UserDataRecord> Data;
-        public uint DataVersion;
     }
 
-    public class UpdateUserDataRequest : PlayFabRequestCommon
+    public class UpdateUserDataRequest
     {
         public Dictionary<string, string> Data;
-        public List<string> KeysToRemove;
         public UserDataPermission? Permission;
     }
 
-    public class UpdateUserDataResult : PlayFabResultCommon
+    public class UpdateUserDataResult
     {
-        public uint DataVersion;
-    }
-
-    public class GetTitleDataRequest : PlayFabRequestCommon
-    {
-        public List<string> Keys;
-    }
-
-    public class GetTitleDataResult : PlayFabResultCommon
-    {
-        public Dictionary<string, string> Data;
-    }
-
-    public class GetTimeRequest : PlayFabRequestCommon
-    {
-    }
-
-    public class GetTimeResult : PlayFabResultCommon
-    {
-        public DateTime Time;
     }
 
     // ---- statistics and leaderboards
@@ -638,33 +428,21 @@ namespace PlayFab.ClientModels
     {
         public string StatisticName;
         public int Value;
-        public uint? Version;
     }
 
     public class StatisticValue
     {
         public string StatisticName;
         public int Value;
-        public uint Version;
     }
 
-    public class UpdatePlayerStatisticsRequest : PlayFabRequestCommon
+    public class UpdatePlayerStatisticsRequest
     {
         public List<StatisticUpdate> Statistics;
     }
 
-    public class UpdatePlayerStatisticsResult : PlayFabResultCommon
+    public class UpdatePlayerStatisticsResult
     {
-    }
-
-    public class GetPlayerStatisticsRequest : PlayFabRequestCommon
-    {
-        public List<string> StatisticNames;
-    }
-
-    public class GetPlayerStatisticsResult : PlayFabResultCommon
-    {
-        public List<StatisticValue> Statistics;
     }
 
     public class PlayerLeaderboardEntry
@@ -676,47 +454,22 @@ namespace PlayFab.ClientModels
         public PlayerProfileModel Profile;
     }
 
-    public class GetLeaderboardRequest : PlayFabRequestCommon
+    public class GetLeaderboardRequest
     {
         public string StatisticName;
         public int StartPosition;
         public int? MaxResultsCount;
-        public int? Version;
         public PlayerProfileViewConstraints ProfileConstraints;
     }
 
-    public class GetLeaderboardAroundPlayerRequest : PlayFabRequestCommon
-    {
-        public string StatisticName;
-        public string PlayFabId;
-        public int? MaxResultsCount;
-        public int? Version;
-        public PlayerProfileViewConstraints ProfileConstraints;
-    }
-
-    public class GetFriendLeaderboardRequest : PlayFabRequestCommon
-    {
-        public string StatisticName;
-        public int StartPosition;
-        public int? MaxResultsCount;
-        public int? Version;
-        public bool? IncludeFacebookFriends;
-        public bool? IncludeSteamFriends;
-        public PlayerProfileViewConstraints ProfileConstraints;
-    }
-
-    public class GetLeaderboardResult : PlayFabResultCommon
+    public class GetLeaderboardResult
     {
         public List<PlayerLeaderboardEntry> Leaderboard;
-        public int Version;
         public DateTime? NextReset;
     }
 
-    public class GetLeaderboardAroundPlayerResult : PlayFabResultCommon
+    public class GetLeaderboardAroundPlayerResult
     {
-        public List<PlayerLeaderboardEntry> Leaderboard;
-        public int Version;
-        public DateTime? NextReset;
     }
 
     // ---- friends
@@ -726,88 +479,68 @@ namespace PlayFab.ClientModels
         public string FriendPlayFabId;
         public string Username;
         public string TitleDisplayName;
-        public List<string> Tags;
-        public PlayerProfileModel Profile;
         public UserFacebookInfo FacebookInfo;
     }
 
-    public class GetFriendsListRequest : PlayFabRequestCommon
+    public class GetFriendsListRequest
     {
         public bool? IncludeFacebookFriends;
-        public bool? IncludeSteamFriends;
         public PlayerProfileViewConstraints ProfileConstraints;
     }
 
-    public class GetFriendsListResult : PlayFabResultCommon
+    public class GetFriendsListResult
     {
         public List<FriendInfo> Friends;
     }
 
-    public class AddFriendRequest : PlayFabRequestCommon
+    public class AddFriendRequest
     {
         public string FriendPlayFabId;
         public string FriendUsername;
-        public string FriendEmail;
         public string FriendTitleDisplayName;
     }
 
-    public class AddFriendResult : PlayFabResultCommon
+    public class AddFriendResult
     {
-        public bool Created;
     }
 
-    public class RemoveFriendRequest : PlayFabRequestCommon
+    public class RemoveFriendRequest
     {
         public string FriendPlayFabId;
     }
 
-    public class RemoveFriendResult : PlayFabResultCommon
+    public class RemoveFriendResult
     {
     }
 
     // ---- cloud script and events
 
-    public class ExecuteCloudScriptRequest : PlayFabRequestCommon
+    public class ExecuteCloudScriptRequest
     {
         public string FunctionName;
         public object FunctionParameter;
         public bool? GeneratePlayStreamEvent;
-        public int? SpecificRevision;
-    }
-
-    public class LogStatement
-    {
-        public string Level;
-        public string Message;
-        public object Data;
     }
 
     public class ScriptExecutionError
     {
         public string Error;
         public string Message;
-        public string StackTrace;
     }
 
-    public class ExecuteCloudScriptResult : PlayFabResultCommon
+    public class ExecuteCloudScriptResult
     {
-        public string FunctionName;
-        public int Revision;
         public object FunctionResult;
-        public List<LogStatement> Logs;
-        public double ExecutionTimeSeconds;
         public ScriptExecutionError Error;
     }
 
-    public class WriteClientPlayerEventRequest : PlayFabRequestCommon
+    public class WriteClientPlayerEventRequest
     {
         public string EventName;
         public Dictionary<string, object> Body;
-        public DateTime? Timestamp;
     }
 
-    public class WriteEventResponse : PlayFabResultCommon
+    public class WriteEventResponse
     {
-        public string EventId;
     }
 }

@@ -7,8 +7,7 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public class ProductDefinition
@@ -23,25 +22,19 @@ namespace UnityEngine.Purchasing
             this.storeSpecificId = storeSpecificId;
             this.type = type;
         }
-
-        public ProductDefinition(string id, ProductType type) : this(id, id, type)
-        {
-        }
     }
 
     public class ProductMetadata
     {
         public string localizedPriceString { get; internal set; }
         public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; }
         public string isoCurrencyCode { get; internal set; }
         public decimal localizedPrice { get; internal set; }
 
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+        public ProductMetadata(string priceString, string title, string currencyCode, decimal localizedPrice)
         {
             localizedPriceString = priceString;
             localizedTitle = title;
-            localizedDescription = description;
             isoCurrencyCode = currencyCode;
             this.localizedPrice = localizedPrice;
         }
@@ -54,11 +47,6 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get; internal set; }
         public string transactionID { get; internal set; }
         public string receipt { get; internal set; }
-
-        public bool hasReceipt
-        {
-            get { return !string.IsNullOrEmpty(receipt); }
-        }
 
         internal Product(ProductDefinition definition, ProductMetadata metadata)
         {
@@ -74,11 +62,6 @@ namespace UnityEngine.Purchasing
         internal ProductCollection(List<Product> products)
         {
             this.products = products;
-        }
-
-        public Product[] all
-        {
-            get { return products.ToArray(); }
         }
 
         public Product WithID(string id)

@@ -4,16 +4,12 @@
 // test has called UnityPurchasing.SetPaid for that product, in which case it is paid and delivered through
 // ProcessPurchase. Restoring transactions finds nothing.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
     }
 
     public enum PurchaseFailureReason
@@ -21,16 +17,11 @@ namespace UnityEngine.Purchasing
         PurchasingUnavailable,
         ExistingPurchasePending,
         ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        UserCancelled
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
         Pending
     }
 
@@ -56,7 +47,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
         void ConfirmPendingPurchase(Product product);
     }
 
@@ -67,11 +57,6 @@ namespace UnityEngine.Purchasing
     public interface IExtensionProvider
     {
         T GetExtension<T>() where T : IStoreExtension;
-    }
-
-    public interface IAppleExtensions : IStoreExtension
-    {
-        void RestoreTransactions(Action<bool> callback);
     }
 
     public interface IGooglePlayStoreExtensions : IStoreExtension
@@ -98,32 +83,6 @@ namespace UnityEngine.Purchasing
         public const string Name = "GooglePlay";
     }
 
-    public class AppleAppStore
-    {
-        public const string Name = "AppleAppStore";
-    }
-
-    // Store-specific product ids: { "id", GooglePlay.Name, ... }.
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
-    {
-        readonly Dictionary<string, string> ids = new Dictionary<string, string>();
-
-        public void Add(string id, params string[] stores)
-        {
-            foreach (string store in stores)
-                ids[store] = id;
-        }
-
-        internal string ForStore(string store)
-        {
-            string id;
-            return ids.TryGetValue(store, out id) ? id : null;
-        }
-
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return ids.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return ids.GetEnumerator(); }
-    }
-
     public class ConfigurationBuilder
     {
         public HashSet<ProductDefinition> products { get; } = new HashSet<ProductDefinition>();
@@ -135,13 +94,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            return AddProduct(id, type, null);
-        }
-
-        public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
-        {
-            string storeId = storeIDs != null ? storeIDs.ForStore(GooglePlay.Name) : null;
-            products.Add(new ProductDefinition(id, storeId ?? id, type));
+            products.Add(new ProductDefinition(id, id, type));
             return this;
         }
     }
@@ -175,14 +128,14 @@ namespace UnityEngine.Purchasing
             List<Product> products = new List<Product>();
             foreach (ProductDefinition definition in builder.products)
             {
-                products.Add(new Product(definition, new ProductMetadata("", "", "", "", 0m)) { availableToPurchase = true });
+                products.Add(new Product(definition, new ProductMetadata("", "", "", 0m)) { availableToPurchase = true });
             }
             Store store = new Store(listener, new ProductCollection(products));
             EngineHost.Post(() => listener.OnInitialized(store, store));
         }
     }
 
-    class Store : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayStoreExtensions
+    class Store : IStoreController, IExtensionProvider, IGooglePlayStoreExtensions
     {
         readonly IStoreListener listener;
         readonly List<Product> pending = new List<Product>();
@@ -194,11 +147,6 @@ namespace UnityEngine.Purchasing
         {
             this.listener = listener;
             this.products = products;
-        }
-
-        public void InitiatePurchase(string productId)
-        {
-            InitiatePurchase(products.WithID(productId));
         }
 
         public void InitiatePurchase(Product product)

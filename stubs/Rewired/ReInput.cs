@@ -1,6 +1,6 @@
 // Stand-in for Rewired's ReInput (Guavaman Rewired input system): the static entry point with players,
 // controllers and controller events. There is no device: the host feeds actions with SetButton/SetAxis
-// (by action name or id), and joysticks with ConnectJoystick/DisconnectJoystick.
+// (by action name), and no joystick is connected.
 using System;
 using System.Collections.Generic;
 
@@ -10,22 +10,11 @@ namespace Rewired
     {
         Keyboard = 0,
         Mouse = 1,
-        Joystick = 2,
-        Custom = 20
+        Joystick = 2
     }
 
     public class ControllerStatusChangedEventArgs : EventArgs
     {
-        public string name { get; private set; }
-        public int controllerId { get; private set; }
-        public ControllerType controllerType { get; private set; }
-
-        public ControllerStatusChangedEventArgs(string name, int controllerId, ControllerType controllerType)
-        {
-            this.name = name;
-            this.controllerId = controllerId;
-            this.controllerType = controllerType;
-        }
     }
 
     public static class ReInput
@@ -34,7 +23,6 @@ namespace Rewired
         public static int playerCount = 1;
 
         static readonly List<Player> playerList = new List<Player>();
-        static readonly List<string> joysticks = new List<string>();
         static readonly Dictionary<string, int> actionIds = new Dictionary<string, int>();
 
         public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
@@ -42,7 +30,7 @@ namespace Rewired
 
         static ReInput()
         {
-            UnityEngine.EngineHost.Booted += () => { playerList.Clear(); joysticks.Clear(); };
+            UnityEngine.EngineHost.Booted += () => { playerList.Clear(); };
         }
 
         public static bool isReady
@@ -56,7 +44,7 @@ namespace Rewired
 
         // Host hooks ---------------------------------------------------------------------------------
 
-        // Gives an action name its id, so a press by name is also seen by id and the other way round.
+        // Gives an action name its id, so a press by name is also seen by id.
         public static void DefineAction(int actionId, string actionName)
         {
             actionIds[actionName] = actionId;
@@ -68,37 +56,10 @@ namespace Rewired
             SetAxis(actionName, down ? 1f : 0f, playerId);
         }
 
-        public static void SetButton(int actionId, bool down, int playerId = 0)
-        {
-            SetAxis(actionId, down ? 1f : 0f, playerId);
-        }
-
         // Sets an action's axis value (-1..1); a negative value holds its negative button.
         public static void SetAxis(string actionName, float value, int playerId = 0)
         {
             players.GetPlayer(playerId).GetAction(ActionKey(actionName)).Set(value);
-        }
-
-        public static void SetAxis(int actionId, float value, int playerId = 0)
-        {
-            players.GetPlayer(playerId).GetAction(actionId.ToString()).Set(value);
-        }
-
-        public static void ConnectJoystick(string name)
-        {
-            joysticks.Add(name);
-            if (ControllerConnectedEvent != null)
-                ControllerConnectedEvent(new ControllerStatusChangedEventArgs(name, joysticks.Count - 1, ControllerType.Joystick));
-        }
-
-        public static void DisconnectJoystick(string name)
-        {
-            int id = joysticks.IndexOf(name);
-            if (id < 0)
-                return;
-            joysticks.RemoveAt(id);
-            if (ControllerDisconnectedEvent != null)
-                ControllerDisconnectedEvent(new ControllerStatusChangedEventArgs(name, id, ControllerType.Joystick));
         }
 
         internal static string ActionKey(string actionName)
@@ -130,12 +91,12 @@ namespace Rewired
         {
             public int joystickCount
             {
-                get { return joysticks.Count; }
+                get { return 0; }
             }
 
             public string[] GetJoystickNames()
             {
-                return joysticks.ToArray();
+                return new string[0];
             }
         }
     }

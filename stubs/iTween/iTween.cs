@@ -1,24 +1,18 @@
 // Stand-in for the project's modified iTween (global namespace): CanvasTo fades the CanvasGroup of a GameObject to
 // an alpha over a time. A tween is an iTween component on the target that moves the value each frame over scaled
-// time (unless "ignoretimescale"), after an optional delay, then calls "oncomplete" on "oncompletetarget" (default:
-// the target) with "oncompleteparams" through SendMessage, and removes itself. Arguments: "alpha" (or "to"),
-// "from" (default: the current alpha), "time" (default 1), "delay" (default 0). A new CanvasTo on a target stops the
-// tween already running there, as iTween does with conflicting tweens.
+// time, from the current alpha, after an optional delay, and then removes itself. Arguments: "alpha", "time"
+// (default 1), "delay" (default 0). A new CanvasTo on a target stops the tween already running there, as iTween
+// does with conflicting tweens.
 using System.Collections;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
     private CanvasGroup group;
-    private bool hasFrom;
     private float from;
     private float to;
     private float time = 1f;
     private float delay;
-    private bool ignoreTimeScale;
-    private string onComplete;
-    private GameObject onCompleteTarget;
-    private object onCompleteParams;
     private float elapsed;
     private bool started;
     private bool done;
@@ -57,12 +51,7 @@ public class iTween : MonoBehaviour
         }
         var tween = target.AddComponent<iTween>();
         tween.group = canvasGroup;
-        tween.to = ToFloat(args.ContainsKey("alpha") ? args["alpha"] : args.ContainsKey("to") ? args["to"] : 0f);
-        if (args.ContainsKey("from"))
-        {
-            tween.hasFrom = true;
-            tween.from = ToFloat(args["from"]);
-        }
+        tween.to = ToFloat(args.ContainsKey("alpha") ? args["alpha"] : 0f);
         if (args.ContainsKey("time"))
         {
             tween.time = ToFloat(args["time"]);
@@ -71,13 +60,6 @@ public class iTween : MonoBehaviour
         {
             tween.delay = ToFloat(args["delay"]);
         }
-        if (args.ContainsKey("ignoretimescale"))
-        {
-            tween.ignoreTimeScale = (bool)args["ignoretimescale"];
-        }
-        tween.onComplete = args.ContainsKey("oncomplete") ? (string)args["oncomplete"] : null;
-        tween.onCompleteTarget = args.ContainsKey("oncompletetarget") ? (GameObject)args["oncompletetarget"] : target;
-        tween.onCompleteParams = args.ContainsKey("oncompleteparams") ? args["oncompleteparams"] : null;
     }
 
     static float ToFloat(object value)
@@ -91,7 +73,7 @@ public class iTween : MonoBehaviour
         {
             return;
         }
-        float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        float dt = Time.deltaTime;
         if (delay > 0f)
         {
             delay -= dt;
@@ -104,10 +86,7 @@ public class iTween : MonoBehaviour
         if (!started)
         {
             started = true;
-            if (!hasFrom)
-            {
-                from = group.alpha;
-            }
+            from = group.alpha;
         }
         elapsed += dt;
         float t = time > 0f ? Mathf.Clamp01(elapsed / time) : 1f;
@@ -118,10 +97,6 @@ public class iTween : MonoBehaviour
         if (t >= 1f)
         {
             done = true;
-            if (!string.IsNullOrEmpty(onComplete) && onCompleteTarget != null)
-            {
-                onCompleteTarget.SendMessage(onComplete, onCompleteParams);
-            }
             Destroy(this);
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityEvent<T0>, UnityAction, UnityEventCallState):
-// runtime listeners (AddListener/RemoveListener/RemoveAllListeners) and persistent calls (what the inspector binds:
-// a target object and a method name, optionally with a fixed argument), invoked persistent first, then runtime.
+// runtime listeners of UnityEvent (AddListener/RemoveAllListeners) and persistent calls (what the inspector binds:
+// a target object and a method name), invoked persistent first, then runtime.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,12 +9,10 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     public enum UnityEventCallState
     {
         Off = 0,
-        EditorAndRuntime = 1,
         RuntimeOnly = 2
     }
 
@@ -23,7 +21,6 @@ namespace UnityEngine.Events
     {
         public Object target;
         public string methodName;
-        public object argument;
         public UnityEventCallState callState = UnityEventCallState.RuntimeOnly;
     }
 
@@ -54,9 +51,9 @@ namespace UnityEngine.Events
         }
 
         // Stand-in addition: what the inspector does when it binds a handler (used by scene set-up in the host).
-        public void AddPersistentListener(Object target, string methodName, object argument = null)
+        public void AddPersistentListener(Object target, string methodName)
         {
-            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
         }
 
         public void RemoveAllListeners()
@@ -73,7 +70,7 @@ namespace UnityEngine.Events
                 {
                     continue;
                 }
-                object[] callArgs = call.argument != null ? new[] { call.argument } : (object[])args.Clone();
+                object[] callArgs = (object[])args.Clone();
                 MethodInfo method = FindMethod(call.target.GetType(), call.methodName, callArgs.Length);
                 if (method == null && callArgs.Length > 0)
                 {
@@ -128,11 +125,6 @@ namespace UnityEngine.Events
             runtimeCalls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            runtimeCalls.Remove(call);
-        }
-
         public void Invoke()
         {
             InvokePersistent(new object[0]);
@@ -146,23 +138,9 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call)
-        {
-            runtimeCalls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            runtimeCalls.Remove(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });
-            foreach (Delegate d in runtimeCalls.ToArray())
-            {
-                ((UnityAction<T0>)d)(arg0);
-            }
         }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
     public enum AnimatorUpdateMode
     {
         Normal = 0,
-        AnimatePhysics = 1,
         UnscaledTime = 2
     }
 
@@ -68,34 +67,17 @@ namespace UnityEngine
         readonly string stateName;
         readonly float stateLength;
         readonly float time;
-        readonly bool stateLoop;
 
-        internal AnimatorStateInfo(string stateName, float stateLength, float time, bool stateLoop)
+        internal AnimatorStateInfo(string stateName, float stateLength, float time)
         {
             this.stateName = stateName;
             this.stateLength = stateLength;
             this.time = time;
-            this.stateLoop = stateLoop;
         }
 
         public float normalizedTime
         {
             get { return stateLength > 0f ? time / stateLength : (stateName != null ? 1f : 0f); }
-        }
-
-        public float length
-        {
-            get { return stateLength; }
-        }
-
-        public bool loop
-        {
-            get { return stateLoop; }
-        }
-
-        public bool IsName(string name)
-        {
-            return stateName != null && stateName == name;
         }
     }
 
@@ -116,16 +98,11 @@ namespace UnityEngine
         public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash)
         {
         }
-
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash)
-        {
-        }
     }
 
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1f;
         public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
 
         // Play state; not copied by Instantiate (a copy starts from its default state).
@@ -192,11 +169,6 @@ namespace UnityEngine
             Bind();
         }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            return r.current == null ? new AnimatorStateInfo(null, 0f, 0f, false) : Info();
-        }
-
         object Get(string name)
         {
             if (!Bind())
@@ -256,7 +228,7 @@ namespace UnityEngine
 
         AnimatorStateInfo Info()
         {
-            return new AnimatorStateInfo(r.current.name, r.current.length, r.stateTime, r.current.loop);
+            return new AnimatorStateInfo(r.current.name, r.current.length, r.stateTime);
         }
 
         protected internal override void EngineUpdate()
@@ -288,7 +260,7 @@ namespace UnityEngine
             }
             else
             {
-                r.stateTime += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+                r.stateTime += updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
             }
             RuntimeAnimatorController.Transition transition = FindTransition();
             if (transition != null)

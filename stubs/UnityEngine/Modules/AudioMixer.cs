@@ -1,14 +1,11 @@
 // Stand-in for Unity's UnityEngine.Audio.AudioMixer and AudioMixerSnapshot: exposed parameters are kept,
-// snapshots are looked up by name and a transition records the snapshot the mixer moves to.
+// snapshots are looked up by name and a transition makes its snapshot the mixer's current one.
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        // Snapshot names the mixer holds; a snapshot not listed here is added when first looked up.
-        public List<string> snapshots = new List<string>();
-
         [System.NonSerialized] Dictionary<string, AudioMixerSnapshot> found;
         [System.NonSerialized] Dictionary<string, float> floats;
 
@@ -20,10 +17,6 @@ namespace UnityEngine.Audio
             AudioMixerSnapshot snapshot;
             if (!found.TryGetValue(name, out snapshot))
             {
-                if (!snapshots.Contains(name))
-                {
-                    snapshots.Add(name);
-                }
                 snapshot = new AudioMixerSnapshot { name = name, audioMixer = this };
                 found[name] = snapshot;
             }
@@ -48,11 +41,8 @@ namespace UnityEngine.Audio
     {
         public AudioMixer audioMixer { get; internal set; }
 
-        public float lastTransitionTime { get; private set; }
-
         public void TransitionTo(float timeToReach)
         {
-            lastTransitionTime = timeToReach;
             if (audioMixer != null)
             {
                 audioMixer.currentSnapshot = this;

@@ -1,24 +1,12 @@
-// Stand-in for Unity's legacy Input manager (UnityEngine.InputLegacyModule): keys, mouse buttons and the pointer
-// position are state that the host sets (SetKey, SetMouseButton, SetMousePosition). A press
+// Stand-in for Unity's legacy Input manager (UnityEngine.InputLegacyModule): keys (mouse buttons are keys too)
+// are state that the host sets (SetKey); the pointer stays at the origin. A press
 // or release made between frames counts as "down"/"up" during the next frame. There are no touches.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase
-    {
-        Began = 0,
-        Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
-    }
-
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public static class Input
@@ -39,7 +27,7 @@ namespace UnityEngine
             get { return 0; }
         }
 
-        // Host hooks.
+        // Host hook.
         public static void SetKey(KeyCode key, bool down)
         {
             if (down == held.Contains(key))
@@ -56,16 +44,6 @@ namespace UnityEngine
                 held.Remove(key);
                 upFrame[key] = Time.frameCount + 1;
             }
-        }
-
-        public static void SetMouseButton(int button, bool down)
-        {
-            SetKey(KeyCode.Mouse0 + button, down);
-        }
-
-        public static void SetMousePosition(Vector3 position)
-        {
-            mousePosition = position;
         }
 
         public static bool GetKey(KeyCode key)

@@ -11,8 +11,6 @@ namespace UnityEngine
     public class PhysicMaterial : Object
     {
         public float bounciness;
-        public float dynamicFriction = 0.6f;
-        public float staticFriction = 0.6f;
 
         public PhysicMaterial()
         {
@@ -26,28 +24,16 @@ namespace UnityEngine
 
     public class Collision
     {
-        internal Collision(Collider other, Vector3 relativeVelocity)
+        internal Collision(Collider other)
         {
             collider = other;
-            this.relativeVelocity = relativeVelocity;
         }
 
         public Collider collider { get; private set; }
-        public Vector3 relativeVelocity { get; private set; }
 
         public GameObject gameObject
         {
             get { return collider.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return collider.transform; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider.attachedRigidbody; }
         }
     }
 
@@ -147,16 +133,12 @@ namespace UnityEngine
 
     public class MeshCollider : Collider
     {
-        public Mesh sharedMesh;
-        public bool convex;
     }
 
     public class Rigidbody : Component
     {
         public float mass = 1f;
-        public float drag;
         public float angularDrag = 0.05f;
-        public bool useGravity = true;
         public bool isKinematic;
         public float maxAngularVelocity = 7f;
 
@@ -181,25 +163,9 @@ namespace UnityEngine
             set { transform.position = value; }
         }
 
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            velocityValue += Change(force, mode);
-        }
-
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            angularVelocityValue += Change(torque, mode);
-        }
-
         public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force)
         {
-            AddTorque(new Vector3(x, y, z), mode);
+            angularVelocityValue += Change(new Vector3(x, y, z), mode);
         }
 
         Vector3 Change(Vector3 amount, ForceMode mode)
@@ -224,11 +190,7 @@ namespace UnityEngine
                 return;
             }
             float dt = Time.fixedDeltaTime;
-            if (useGravity)
-            {
-                velocityValue += Physics.gravity * dt;
-            }
-            velocityValue *= Mathf.Clamp01(1f - drag * dt);
+            velocityValue += Physics.gravity * dt;
             Vector3 p = transform.position + velocityValue * dt;
             SphereCollider sphere = GetComponent<SphereCollider>();
             float ground = sphere != null ? sphere.worldRadius - sphere.center.y * transform.lossyScale.y : 0f;
@@ -262,17 +224,9 @@ namespace UnityEngine
         public ClothSphereColliderPair(SphereCollider a)
         {
             first = a;
-            second = null;
-        }
-
-        public ClothSphereColliderPair(SphereCollider a, SphereCollider b)
-        {
-            first = a;
-            second = b;
         }
 
         public SphereCollider first { get; set; }
-        public SphereCollider second { get; set; }
     }
 
     public class Cloth : Component
@@ -372,10 +326,8 @@ namespace UnityEngine
             }
             else
             {
-                Vector3 va = contact.a.attachedRigidbody != null ? contact.a.attachedRigidbody.velocity : Vector3.zero;
-                Vector3 vb = contact.b.attachedRigidbody != null ? contact.b.attachedRigidbody.velocity : Vector3.zero;
-                SendTo(contact.a, "OnCollision" + phase, new Collision(contact.b, vb - va));
-                SendTo(contact.b, "OnCollision" + phase, new Collision(contact.a, va - vb));
+                SendTo(contact.a, "OnCollision" + phase, new Collision(contact.b));
+                SendTo(contact.b, "OnCollision" + phase, new Collision(contact.a));
             }
         }
 

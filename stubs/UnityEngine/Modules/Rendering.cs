@@ -28,93 +28,44 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
         public Color color = Color.white;
         public Texture mainTexture;
         public Vector2 mainTextureOffset = Vector2.zero;
         public Vector2 mainTextureScale = Vector2.one;
 
-        [System.NonSerialized] Dictionary<string, Color> colors;
-
         public Material()
         {
-        }
-
-        public Material(Shader shader)
-        {
-            this.shader = shader;
         }
 
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
             color = source.color;
             mainTexture = source.mainTexture;
             mainTextureOffset = source.mainTextureOffset;
             mainTextureScale = source.mainTextureScale;
-            if (source.colors != null)
-            {
-                colors = new Dictionary<string, Color>(source.colors);
-            }
-        }
-
-        public void SetColor(string name, Color value)
-        {
-            if (name == "_Color")
-            {
-                color = value;
-                return;
-            }
-            colors = colors ?? new Dictionary<string, Color>();
-            colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            Color value;
-            if (name == "_Color")
-            {
-                return color;
-            }
-            return colors != null && colors.TryGetValue(name, out value) ? value : Color.clear;
         }
     }
 
+    // Only the first UV channel (uv) is kept; the other channels read as empty.
     public class Mesh : Object
     {
         public Vector2[] uv = new Vector2[0];
-        public Vector2[] uv2 = new Vector2[0];
-        public Vector2[] uv3 = new Vector2[0];
-        public Vector2[] uv4 = new Vector2[0];
 
         public void GetUVs(int channel, List<Vector2> uvs)
         {
             uvs.Clear();
-            uvs.AddRange(Channel(channel));
+            if (channel == 0)
+            {
+                uvs.AddRange(uv);
+            }
         }
 
         public void SetUVs(int channel, List<Vector2> uvs)
         {
-            Vector2[] values = uvs.ToArray();
-            switch (channel)
+            if (channel == 0)
             {
-                case 0: uv = values; break;
-                case 1: uv2 = values; break;
-                case 2: uv3 = values; break;
-                case 3: uv4 = values; break;
-            }
-        }
-
-        Vector2[] Channel(int channel)
-        {
-            switch (channel)
-            {
-                case 0: return uv;
-                case 1: return uv2;
-                case 2: return uv3;
-                case 3: return uv4;
-                default: return new Vector2[0];
+                uv = uvs.ToArray();
             }
         }
     }
@@ -211,11 +162,6 @@ namespace UnityEngine
         }
 
         public static void SetQualityLevel(int index)
-        {
-            SetQualityLevel(index, true);
-        }
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
             level = Mathf.Clamp(index, 0, names.Length - 1);
         }

@@ -19,14 +19,10 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth)
+        RenderTexture()
         {
-            this.width = width;
-            this.height = height;
-        }
-
-        RenderTexture() : this(256, 256, 24)
-        {
+            width = 256;
+            height = 256;
         }
     }
 
@@ -45,7 +41,7 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             format = textureFormat;
-            Reinitialize(width, height);
+            Resize(width, height);
         }
 
         // A blank placeholder (missing art).
@@ -65,7 +61,7 @@ namespace UnityEngine
             set { throw new Exception("Not implemented: Texture2D.height is read-only"); }
         }
 
-        public bool Reinitialize(int width, int height)
+        public bool Resize(int width, int height)
         {
             w = Math.Max(1, width);
             h = Math.Max(1, height);
@@ -73,26 +69,11 @@ namespace UnityEngine
             return true;
         }
 
-        public bool Resize(int width, int height)
-        {
-            return Reinitialize(width, height);
-        }
-
         public Color GetPixel(int x, int y)
         {
             x = Mathf.Clamp(x, 0, w - 1);
             y = Mathf.Clamp(y, 0, h - 1);
             return pixels[y * w + x];
-        }
-
-        public Color GetPixelBilinear(float u, float v)
-        {
-            float fx = u * w - 0.5f, fy = v * h - 0.5f;
-            int x0 = Mathf.FloorToInt(fx), y0 = Mathf.FloorToInt(fy);
-            float tx = fx - x0, ty = fy - y0;
-            Color bottom = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-            Color top = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-            return Color.Lerp(bottom, top, ty);
         }
 
         public void SetPixel(int x, int y, Color color)
@@ -153,11 +134,6 @@ namespace UnityEngine
         {
             return EncodeToPNG();
         }
-
-        public byte[] EncodeToJPG(int quality)
-        {
-            return EncodeToPNG();
-        }
     }
 
     public static class ImageConversion
@@ -166,23 +142,12 @@ namespace UnityEngine
         {
             return tex.EncodeToPNG();
         }
-
-        public static byte[] EncodeToJPG(this Texture2D tex)
-        {
-            return tex.EncodeToJPG();
-        }
-
-        public static bool LoadImage(this Texture2D tex, byte[] data)
-        {
-            return tex.LoadImage(data);
-        }
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
         public Rect textureRect
@@ -198,11 +163,10 @@ namespace UnityEngine
             pixelsPerUnit = 100f;
         }
 
-        Sprite(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        Sprite(Texture2D texture, Rect rect, float pixelsPerUnit)
         {
             this.texture = texture;
             this.rect = rect;
-            this.pivot = pivot;
             this.pixelsPerUnit = pixelsPerUnit;
         }
 
@@ -217,7 +181,7 @@ namespace UnityEngine
             {
                 throw new ArgumentNullException("texture");
             }
-            return new Sprite(texture, rect, new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit);
+            return new Sprite(texture, rect, pixelsPerUnit);
         }
     }
 

@@ -2,36 +2,15 @@
 // no rendering. A Graphic holds its colour, material and raycast flag; Image holds its sprites; Text holds its
 // string and font settings and reports a plain size estimate to layout. Changes that affect size mark the layout
 // for rebuild as Unity does.
-using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class VertexHelper : System.IDisposable
+    public class VertexHelper
     {
-        private readonly List<Vector3> m_Positions = new List<Vector3>();
-        private readonly List<int> m_Indices = new List<int>();
-
-        public int currentVertCount
-        {
-            get { return m_Positions.Count; }
-        }
-
-        public int currentIndexCount
-        {
-            get { return m_Indices.Count; }
-        }
-
         public void Clear()
         {
-            m_Positions.Clear();
-            m_Indices.Clear();
-        }
-
-        public void Dispose()
-        {
-            Clear();
         }
     }
 
@@ -118,17 +97,8 @@ namespace UnityEngine.UI
             }
         }
 
-        public Canvas canvas
-        {
-            get { return GetComponentInParent<Canvas>(); }
-        }
-
-        // Mesh and material rebuilds belong to rendering, which the stand-in does not do.
+        // Mesh rebuilds belong to rendering, which the stand-in does not do.
         public virtual void SetVerticesDirty()
-        {
-        }
-
-        public virtual void SetMaterialDirty()
         {
         }
 
@@ -145,7 +115,6 @@ namespace UnityEngine.UI
         {
             SetLayoutDirty();
             SetVerticesDirty();
-            SetMaterialDirty();
         }
 
         protected override void OnEnable()
@@ -203,11 +172,6 @@ namespace UnityEngine.UI
                 m_OverrideSprite = value;
                 SetAllDirty();
             }
-        }
-
-        public override Texture mainTexture
-        {
-            get { return overrideSprite != null ? overrideSprite.texture : s_WhiteTexture; }
         }
 
         // The sprite's pixel size at the reference 100 pixels per unit (none without a sprite).

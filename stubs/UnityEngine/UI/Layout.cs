@@ -1,6 +1,6 @@
 // Stand-in for Unity's UI auto layout (com.unity.ugui): the layout interfaces, LayoutElement, LayoutGroup with
-// HorizontalOrVerticalLayoutGroup / VerticalLayoutGroup / HorizontalLayoutGroup / GridLayoutGroup, LayoutUtility and
-// LayoutRebuilder. Layout runs as in Unity: marked roots are rebuilt at the end of the frame (or on
+// HorizontalOrVerticalLayoutGroup / VerticalLayoutGroup / GridLayoutGroup, LayoutUtility and LayoutRebuilder.
+// Layout runs as in Unity: marked roots are rebuilt at the end of the frame (or on
 // ForceRebuildLayoutImmediate / Canvas.ForceUpdateCanvases): sizes are gathered bottom-up, then controllers set
 // children top-down, first horizontally, then vertically.
 using System;
@@ -477,11 +477,6 @@ namespace UnityEngine.UI
             base.OnRectTransformDimensionsChange();
             SetDirty();
         }
-
-        protected virtual void OnTransformChildrenChanged()
-        {
-            SetDirty();
-        }
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
@@ -491,12 +486,6 @@ namespace UnityEngine.UI
         [SerializeField] protected bool m_ChildForceExpandHeight = true;
         [SerializeField] protected bool m_ChildControlWidth = true;
         [SerializeField] protected bool m_ChildControlHeight = true;
-
-        public float spacing { get { return m_Spacing; } set { SetProperty(ref m_Spacing, value); } }
-        public bool childForceExpandWidth { get { return m_ChildForceExpandWidth; } set { SetProperty(ref m_ChildForceExpandWidth, value); } }
-        public bool childForceExpandHeight { get { return m_ChildForceExpandHeight; } set { SetProperty(ref m_ChildForceExpandHeight, value); } }
-        public bool childControlWidth { get { return m_ChildControlWidth; } set { SetProperty(ref m_ChildControlWidth, value); } }
-        public bool childControlHeight { get { return m_ChildControlHeight; } set { SetProperty(ref m_ChildControlHeight, value); } }
 
         void GetChildSizes(RectTransform child, int axis, out float min, out float preferred, out float flexible)
         {
@@ -626,19 +615,6 @@ namespace UnityEngine.UI
         public override void SetLayoutVertical() { SetChildrenAlongAxis(1, true); }
     }
 
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        public override void CalculateLayoutInputHorizontal()
-        {
-            base.CalculateLayoutInputHorizontal();
-            CalcAlongAxis(0, false);
-        }
-
-        public override void CalculateLayoutInputVertical() { CalcAlongAxis(1, false); }
-        public override void SetLayoutHorizontal() { SetChildrenAlongAxis(0, false); }
-        public override void SetLayoutVertical() { SetChildrenAlongAxis(1, false); }
-    }
-
     public class GridLayoutGroup : LayoutGroup
     {
         public enum Corner { UpperLeft = 0, UpperRight = 1, LowerLeft = 2, LowerRight = 3 }
@@ -652,7 +628,6 @@ namespace UnityEngine.UI
         [SerializeField] protected Constraint m_Constraint = Constraint.Flexible;
         [SerializeField] protected int m_ConstraintCount = 2;
 
-        public Corner startCorner { get { return m_StartCorner; } set { SetProperty(ref m_StartCorner, value); } }
         public Axis startAxis { get { return m_StartAxis; } set { SetProperty(ref m_StartAxis, value); } }
         public Vector2 cellSize { get { return m_CellSize; } set { SetProperty(ref m_CellSize, value); } }
         public Vector2 spacing { get { return m_Spacing; } set { SetProperty(ref m_Spacing, value); } }

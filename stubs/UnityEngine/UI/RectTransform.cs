@@ -11,8 +11,6 @@ namespace UnityEngine
     public enum DrivenTransformProperties
     {
         None = 0,
-        AnchoredPositionX = 2,
-        AnchoredPositionY = 4,
         SizeDeltaX = 4096,
         SizeDeltaY = 8192
     }

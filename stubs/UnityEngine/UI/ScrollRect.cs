@@ -1,9 +1,7 @@
 // Stand-in for Unity's UnityEngine.UI.ScrollRect (com.unity.ugui): moves its content inside the viewport.
 // Normalized positions are read from and written to the content's place against the viewport bounds; drags move
 // the content by the pointer's travel (screen units = canvas units here); after a drag the velocity carries on and
-// decays (inertia); Clamped/Elastic keep the content inside the viewport; onValueChanged reports movement.
-using System;
-using UnityEngine.Events;
+// decays (inertia); Clamped/Elastic keep the content inside the viewport.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -18,11 +16,6 @@ namespace UnityEngine.UI
             Clamped
         }
 
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2>
-        {
-        }
-
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
@@ -31,7 +24,6 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Inertia = true;
         [SerializeField] private float m_DecelerationRate = 0.135f;
         [SerializeField] private RectTransform m_Viewport;
-        [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         private Vector2 m_Velocity;
         private bool m_Dragging;
@@ -39,17 +31,12 @@ namespace UnityEngine.UI
         private Vector2 m_ContentStartPosition;
         private Vector2 m_ViewMin, m_ViewMax, m_ContentMin, m_ContentMax;
         private Vector2 m_PrevPosition;
-        private Vector2 m_PrevContentSize;
-        private Vector2 m_PrevViewSize;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
         public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-        public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-        public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
         protected RectTransform viewRect
@@ -77,11 +64,6 @@ namespace UnityEngine.UI
         {
             get { return GetNormalizedPosition(1); }
             set { SetNormalizedPosition(value, 1); }
-        }
-
-        public virtual void StopMovement()
-        {
-            m_Velocity = Vector2.zero;
         }
 
         // 0 = content's left/bottom edge at the viewport's, 1 = its right/top edge at the viewport's.
@@ -209,7 +191,7 @@ namespace UnityEngine.UI
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || m_Content == null)
+            if (!IsActive() || m_Content == null)
             {
                 return;
             }
@@ -221,7 +203,7 @@ namespace UnityEngine.UI
 
         public virtual void OnDrag(PointerEventData eventData)
         {
-            if (!m_Dragging || eventData.button != PointerEventData.InputButton.Left || !IsActive())
+            if (!m_Dragging || !IsActive())
             {
                 return;
             }
@@ -233,10 +215,6 @@ namespace UnityEngine.UI
 
         public virtual void OnEndDrag(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
             m_Dragging = false;
         }
 
@@ -286,15 +264,7 @@ namespace UnityEngine.UI
                 Vector2 newVelocity = (m_Content.anchoredPosition - m_PrevPosition) / dt;
                 m_Velocity = Vector2.Lerp(m_Velocity, newVelocity, dt * 10f);
             }
-            Vector2 contentSize = m_ContentMax - m_ContentMin;
-            Vector2 viewSize = m_ViewMax - m_ViewMin;
-            if (m_Content.anchoredPosition != m_PrevPosition || contentSize != m_PrevContentSize || viewSize != m_PrevViewSize)
-            {
-                m_OnValueChanged.Invoke(normalizedPosition);
-                m_PrevPosition = m_Content.anchoredPosition;
-                m_PrevContentSize = contentSize;
-                m_PrevViewSize = viewSize;
-            }
+            m_PrevPosition = m_Content.anchoredPosition;
         }
     }
 }

@@ -16,23 +16,13 @@ namespace UnityEngine.UI
         public enum Mode
         {
             None = 0,
-            Horizontal = 1,
-            Vertical = 2,
             Automatic = 3,
             Explicit = 4
         }
 
         [SerializeField] private Mode m_Mode;
-        [SerializeField] private Selectable m_SelectOnUp;
-        [SerializeField] private Selectable m_SelectOnDown;
-        [SerializeField] private Selectable m_SelectOnLeft;
-        [SerializeField] private Selectable m_SelectOnRight;
 
         public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
-        public Selectable selectOnUp { get { return m_SelectOnUp; } set { m_SelectOnUp = value; } }
-        public Selectable selectOnDown { get { return m_SelectOnDown; } set { m_SelectOnDown = value; } }
-        public Selectable selectOnLeft { get { return m_SelectOnLeft; } set { m_SelectOnLeft = value; } }
-        public Selectable selectOnRight { get { return m_SelectOnRight; } set { m_SelectOnRight = value; } }
 
         public static Navigation defaultNavigation
         {
@@ -40,7 +30,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Selectable : UIBehaviour, IMoveHandler
+    public class Selectable : UIBehaviour
     {
         private static readonly List<Selectable> s_Selectables = new List<Selectable>();
 
@@ -49,7 +39,6 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Interactable = true;
 
         public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
         public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
@@ -137,48 +126,9 @@ namespace UnityEngine.UI
             }
             return s.transform.position;
         }
-
-        public virtual Selectable FindSelectableOnLeft() { return Find(m_Navigation.selectOnLeft, Navigation.Mode.Horizontal, Vector3.left); }
-        public virtual Selectable FindSelectableOnRight() { return Find(m_Navigation.selectOnRight, Navigation.Mode.Horizontal, Vector3.right); }
-        public virtual Selectable FindSelectableOnUp() { return Find(m_Navigation.selectOnUp, Navigation.Mode.Vertical, Vector3.up); }
-        public virtual Selectable FindSelectableOnDown() { return Find(m_Navigation.selectOnDown, Navigation.Mode.Vertical, Vector3.down); }
-
-        Selectable Find(Selectable explicitTarget, Navigation.Mode axis, Vector3 dir)
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit)
-            {
-                return explicitTarget;
-            }
-            return (m_Navigation.mode & axis) != 0 ? FindSelectable(dir) : null;
-        }
-
-        public virtual void OnMove(AxisEventData eventData)
-        {
-            Selectable next = null;
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Left: next = FindSelectableOnLeft(); break;
-                case MoveDirection.Right: next = FindSelectableOnRight(); break;
-                case MoveDirection.Up: next = FindSelectableOnUp(); break;
-                case MoveDirection.Down: next = FindSelectableOnDown(); break;
-            }
-            if (next != null && next.IsActive())
-            {
-                eventData.selectedObject = next.gameObject;
-            }
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current == null || EventSystem.current.alreadySelecting)
-            {
-                return;
-            }
-            EventSystem.current.SetSelectedGameObject(gameObject);
-        }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, ISubmitHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -204,15 +154,6 @@ namespace UnityEngine.UI
             m_OnClick.Invoke();
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            Press();
-        }
-
         public virtual void OnSubmit(BaseEventData eventData)
         {
             Press();
@@ -232,26 +173,13 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value); } } }
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value); } } }
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public virtual float value
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
             set { Set(value); }
-        }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
         }
 
         protected virtual void Set(float input, bool sendCallback = true)
@@ -290,55 +218,29 @@ namespace UnityEngine.UI
         {
         }
 
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         [SerializeField] protected string m_Text = "";
         [SerializeField] private int m_CharacterLimit = 0;
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set { m_CharacterLimit = Math.Max(0, value); text = m_Text; }
-        }
 
         public string text
         {
             get { return m_Text; }
-            set { SetText(value, true); }
+            set { SetText(value); }
         }
 
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
-        }
-
-        void SetText(string value, bool sendCallback)
+        void SetText(string value)
         {
             value = value ?? "";
             if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit)
             {
                 value = value.Substring(0, m_CharacterLimit);
             }
-            if (m_Text == value)
-            {
-                return;
-            }
             m_Text = value;
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(m_Text);
-            }
         }
 
-        // The player types a text and leaves the field: onValueChanged, then onEndEdit.
+        // The player types a text and leaves the field: onEndEdit.
         public void TypeText(string value)
         {
             if (!IsActive() || !IsInteractable())
