@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -7,24 +8,21 @@ public class TeamManager : GameEngineSingleton<TeamManager>
 {
     public TeamDefinition GetTeamByUniqueId(string id)
     {
-        foreach (DivisionDefinition division in GameEngineSingleton<GameProfile>.Instance.seasonDefinitions)
-        {
-            foreach (TeamDefinition team in division.teams)
-            {
-                if (team.uniqueID == id)
-                    return team;
-            }
-        }
-        return null;
+        return FindTeam(team => team.uniqueID == id);
     }
 
     public TeamDefinition GetTeamByUniqueId(int no)
+    {
+        return FindTeam(team => team.no == no);
+    }
+
+    TeamDefinition FindTeam(Func<TeamDefinition, bool> match)
     {
         foreach (DivisionDefinition division in GameEngineSingleton<GameProfile>.Instance.seasonDefinitions)
         {
             foreach (TeamDefinition team in division.teams)
             {
-                if (team.no == no)
+                if (match(team))
                     return team;
             }
         }
