@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     /// <summary>The components on its own object that a scene object's code fetches.</summary>
     static readonly Dictionary<Type, Type[]> ComponentsFetched = new Dictionary<Type, Type[]>
