@@ -9,6 +9,11 @@ public static class Defs
 		UICancel = 1,
 		UIScrollUp = 2,
 		UIScrollDown = 3,
+		Horizontal = 4,
+		Vertical = 5,
+		Button1 = 6,
+		Button2 = 7,
+		Button3 = 8,
 	}
 
 	public static readonly Color kGameEngineFocusDefaultColorNormal = Color.white;

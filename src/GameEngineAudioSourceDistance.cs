@@ -35,7 +35,7 @@ public class GameEngineAudioSourceDistance : MonoBehaviour {
 				}
 			}
 			// Clamp01 keeps the result within 0..1 even when volume is above 1.
-			audioSource.volume = Mathf.Clamp01(GameEngineMath.ScaleValueInvertedWithSourceClamped(distance, minDistance, maxDistance) * volume);
+			audioSource.volume = Mathf.Clamp01(GameEngineMath.ScaleValueInvertedWithSourceClamped(distance, minDistance, maxDistance, 1f, 0f) * volume);
 		}
 	}
 }

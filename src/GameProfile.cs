@@ -25,6 +25,7 @@ public class GameProfile : GameEngineGameProfile<GameProfile>
     public bool homeMatch;
     public bool demo;
     public int players;
+    public Game.Team[] playersTeam = { Game.Team.Team1 };
 
     // Selected in the menus for the next match
     [NonSerialized]
@@ -77,6 +78,13 @@ public class GameProfile : GameEngineGameProfile<GameProfile>
     public List<DivisionDefinition> GetQuickGameDefinitions()
     {
         return seasonDefinitions.FindAll(division => division.isQuickGameEligible);
+    }
+
+    static readonly string[] kDifficultyNames = { "Easy", "Medium", "Hard" };
+
+    public string GetSelectedDifficultyStringRepresentation()
+    {
+        return kDifficultyNames[Mathf.Clamp(gameSettingDifficultyLevel, 0, kDifficultyNames.Length - 1)];
     }
 
     public void SendGameAnalytics(string result)

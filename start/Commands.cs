@@ -42,9 +42,20 @@ public static class Commands
                 EngineHost.RunFrames(1);
                 return true;
             case "press":
-                Rewired.ReInput.SetButton(rest, true);
-                EngineHost.RunFrames(1);
-                Rewired.ReInput.SetButton(rest, false);
+                // "press Action [S]" holds the action's button for S seconds (a frame by default);
+                // "-Action" holds its negative side, as a stick pushed the other way.
+                string[] press = rest.Split(' ');
+                string action = press[0].TrimStart('-');
+                Rewired.ReInput.SetAxis(action, press[0].StartsWith("-") ? -1f : 1f);
+                if (press.Length > 1)
+                {
+                    EngineHost.Wait(float.Parse(press[1], CultureInfo.InvariantCulture));
+                }
+                else
+                {
+                    EngineHost.RunFrames(1);
+                }
+                Rewired.ReInput.SetAxis(action, 0f);
                 EngineHost.RunFrames(1);
                 return true;
         }

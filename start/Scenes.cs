@@ -53,6 +53,7 @@ public static partial class Scenes
             Rewired.ReInput.DefineAction((int)id, id.ToString());
         }
         EngineHost.RegisterScene("Menu", BuildMenu, BindMenu);
+        EngineHost.RegisterScene("Level_Stadium1", BuildStadium, BindStadium);
     }
 
     static void BuildMenu()

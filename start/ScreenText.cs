@@ -16,6 +16,11 @@ public static class ScreenText
             text.AppendLine("[" + menu.GetType().Name + (menu.IsOpen ? "" : ", closing") + "]");
             Describe(menu.transform, text, "  ");
         }
+        foreach (HUD hud in Object.FindObjectsOfType<HUD>())
+        {
+            text.AppendLine("[HUD]");
+            Describe(hud.transform, text, "  ");
+        }
         return text.ToString();
     }
 

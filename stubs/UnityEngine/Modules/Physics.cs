@@ -138,6 +138,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public float mass = 1f;
+        public float drag;
         public float angularDrag = 0.05f;
         public bool isKinematic;
         public float maxAngularVelocity = 7f;
@@ -191,6 +192,7 @@ namespace UnityEngine
             }
             float dt = Time.fixedDeltaTime;
             velocityValue += Physics.gravity * dt;
+            velocityValue *= Mathf.Clamp01(1f - drag * dt);
             Vector3 p = transform.position + velocityValue * dt;
             SphereCollider sphere = GetComponent<SphereCollider>();
             float ground = sphere != null ? sphere.worldRadius - sphere.center.y * transform.lossyScale.y : 0f;

@@ -1,0 +1,10 @@
+/// <summary>
+/// An edge of the screen (ScreenBorders).
+/// </summary>
+public enum BorderType
+{
+    Bottom,
+    Left,
+    Right,
+    Top
+}

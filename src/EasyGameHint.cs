@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The HUD's hint panel.
+/// </summary>
+public class EasyGameHint : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The speech bubble of a player card (PlayerInfo).
+/// </summary>
+public class SpeechBubble : MonoBehaviour
+{
+}
