@@ -56,3 +56,14 @@ public class DivisionKitDownloadItem
         divisionDefinition = divisionDefinition_;
     }
 }
+
+/// <summary>
+/// The panel that downloads the kits and logos above. The items name their kind of download by
+/// DownloadType; no code names a kind yet.
+/// </summary>
+public class PanelDownload : MonoBehaviour
+{
+    public enum DownloadType
+    {
+    }
+}

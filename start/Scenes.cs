@@ -67,6 +67,7 @@ public static partial class Scenes
         manager.teamTutorialHome = Resources.Load<TeamDefinition>("Teams/Team01");
         manager.teamTutorialAway = Resources.Load<TeamDefinition>("Teams/Team02");
         manager.intialMenu = manager.menuMain = MakeMenu<MenuMain>();
+        BuildSafeArea(manager);
     }
 
     static T MakeMenu<T>() where T : GameEngineMenu

@@ -114,6 +114,18 @@ namespace UnityEngine
         public static int height = 1080;
         public static float dpi = 326f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+
+        /// <summary>The screen less a notch: SCREEN_NOTCH pixels off the left and the right edge, as a notched phone
+        /// held sideways reports it; the whole screen when unset.</summary>
+        public static Rect safeArea
+        {
+            get
+            {
+                int notch;
+                int.TryParse(Environment.GetEnvironmentVariable("SCREEN_NOTCH"), out notch);
+                return new Rect(notch, 0, width - 2 * notch, height);
+            }
+        }
     }
 
     public class YieldInstruction

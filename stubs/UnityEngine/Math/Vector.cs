@@ -42,6 +42,7 @@ namespace UnityEngine
 
         public float sqrMagnitude => x * x + y * y;
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
+        public Vector2 normalized => magnitude > kEpsilon ? this / magnitude : zero;
 
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
         {

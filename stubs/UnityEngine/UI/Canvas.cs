@@ -1,6 +1,8 @@
 // Stand-in for Unity's UnityEngine.Canvas, UnityEngine.CanvasGroup, UnityEngine.Font and UnityEngine.UI.CanvasScaler:
-// no rendering; a root Canvas makes its RectTransform the screen's size, a CanvasGroup holds alpha and the
-// interactable/blocksRaycasts flags that Selectables below it obey, and ForceUpdateCanvases runs pending layout.
+// no rendering; a root Canvas covers the screen as a screen-space overlay does (its RectTransform the screen's size,
+// at the screen's centre, so world positions below it are pixels from the bottom left), a CanvasScaler scales it so
+// the reference width fills the screen's width, a CanvasGroup holds alpha and the interactable/blocksRaycasts flags
+// that Selectables below it obey, and ForceUpdateCanvases runs pending layout.
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -9,6 +11,14 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
+        protected internal override void EngineAwake()
+        {
+            if (transform.parent == null)
+            {
+                transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+            }
+        }
+
         public static void ForceUpdateCanvases()
         {
             LayoutRebuilder.RebuildPending();
@@ -67,7 +77,18 @@ namespace UnityEngine.UI
         public Vector2 referenceResolution
         {
             get { return m_ReferenceResolution; }
-            set { m_ReferenceResolution = value; }
+            set { m_ReferenceResolution = value; Scale(); }
+        }
+
+        protected internal override void EngineAwake()
+        {
+            Scale();
+        }
+
+        void Scale()
+        {
+            float scale = Screen.width / m_ReferenceResolution.x;
+            transform.localScale = new Vector3(scale, scale, scale);
         }
     }
 }

@@ -1,16 +1,49 @@
-// Stand-in for Unity's UnityEngine.UI.Graphic, MaskableGraphic, Image, Text and VertexHelper (com.unity.ugui):
-// no rendering. A Graphic holds its colour, material and raycast flag; Image holds its sprites; Text holds its
-// string and font settings and reports a plain size estimate to layout. Changes that affect size mark the layout
-// for rebuild as Unity does.
+// Stand-in for Unity's UnityEngine.UI.Graphic, MaskableGraphic, Image, Text and VertexHelper, and UnityEngine.UIVertex
+// (com.unity.ugui): no rendering; a VertexHelper keeps the vertices and triangles a graphic gives it. A Graphic holds
+// its colour, material and raycast flag; Image holds its sprites; Text holds its string and font settings and reports
+// a plain size estimate to layout. Changes that affect size mark the layout for rebuild as Unity does.
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Color32 color;
+    }
+}
 
 namespace UnityEngine.UI
 {
     public class VertexHelper
     {
+        readonly List<UIVertex> vertices = new List<UIVertex>();
+        readonly List<int> indices = new List<int>();
+
         public void Clear()
         {
+            vertices.Clear();
+            indices.Clear();
+        }
+
+        /// <summary>Four corners in order, as the two triangles 0-1-2 and 2-3-0.</summary>
+        public void AddUIVertexQuad(UIVertex[] verts)
+        {
+            int start = vertices.Count;
+            vertices.AddRange(verts);
+            indices.AddRange(new[] { start, start + 1, start + 2, start + 2, start + 3, start });
+        }
+
+        /// <summary>The triangles' vertices, three a triangle.</summary>
+        public void GetUIVertexStream(List<UIVertex> stream)
+        {
+            stream.Clear();
+            foreach (int i in indices)
+            {
+                stream.Add(vertices[i]);
+            }
         }
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.RectTransform (plus DrivenRectTransformTracker and DrivenTransformProperties):
 // a Transform with anchors, pivot and size. The local position stays the one source of position; anchoredPosition
-// and the offsets are read from it. `rect` comes from the parent rect (a root with a Canvas is the screen), and a
-// change of size keeps the children's anchored positions and tells the components (OnRectTransformDimensionsChange).
+// and the offsets are read from it. `rect` comes from the parent rect (a root with a Canvas is the screen, in the
+// canvas's scaled units), and a change of size keeps the children's anchored positions and tells the components
+// (OnRectTransformDimensionsChange).
 using System;
 using System.Collections.Generic;
 
@@ -111,7 +112,7 @@ namespace UnityEngine
             get
             {
                 Vector2 size = IsCanvasRoot()
-                    ? new Vector2(Screen.width, Screen.height)
+                    ? new Vector2(Screen.width, Screen.height) / m_LocalScale.x
                     : Vector2.Scale(ParentRect().size, m_AnchorMax - m_AnchorMin) + m_SizeDelta;
                 return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
             }
