@@ -66,5 +66,6 @@ public class MenuSummaryMultiplayer : Menu
         Time.timeScale      = 1f;
         Global.global.hud.UnregisterCallbacks();
         Global.global.game.RemoveDelegates();
+        SceneManager.LoadScene("Menu");
     }
 }

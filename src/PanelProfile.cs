@@ -71,7 +71,7 @@ public class PanelProfile : MonoBehaviour
 		
 		// The fill stays 4 units narrower than the frame; at 50% with a 204-wide frame it is 100
 		// wide.
-		xpBarFill.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (xpBarFrame.rect.width - 4) * rankInfo.xpRequiredForNextRankPercent);
+		xpBarFill.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (xpBarFrame.rect.width - 4) * (float)rankInfo.xpRequiredForNextRankPercent);
 		
 		labelXP.text = string.Empty + rankInfo.xpRelativeToRank + " / " + rankInfo.xpRequiredForNextRank;
 

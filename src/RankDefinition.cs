@@ -45,4 +45,19 @@ public class RankDefinition : ScriptableObject
         }
         return leagues[leagues.Length - 1];
     }
+
+    /// <summary>
+    /// The tournament of the local player's league from the title data, or null when the league
+    /// has none.
+    /// </summary>
+    public PlayerAccountTitleDataTournamentConfiguration GetTournamentForLeague()
+    {
+        PlayerAccountTitleDataTournamentsConfiguration tournaments = GameEngineSingleton<PlayerAccount>.Instance.titleData.Tournaments;
+        if (tournaments.Leagues == null)
+            return null;
+
+        PlayerAccountTitleDataTournamentConfiguration tournament;
+        tournaments.Leagues.TryGetValue(GetRankInfo(GameEngineSingleton<PlayerAccount>.Instance.userProfile.xp).league.name, out tournament);
+        return tournament;
+    }
 }

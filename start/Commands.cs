@@ -41,6 +41,19 @@ public static class Commands
                 Input.SetKey(key, false);
                 EngineHost.RunFrames(1);
                 return true;
+            case "click":
+                Button control = Object.FindObjectsOfType<Button>().LastOrDefault(b => b.name == rest
+                    || b.GetComponentsInChildren<Text>().Any(t => t.text == rest));
+                if (control == null)
+                {
+                    Console.WriteLine("No control " + rest + " on the screen.");
+                }
+                else
+                {
+                    control.Press();
+                }
+                EngineHost.RunFrames(1);
+                return true;
             case "press":
                 Rewired.ReInput.SetButton(rest, true);
                 EngineHost.RunFrames(1);

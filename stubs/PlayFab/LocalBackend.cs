@@ -1,6 +1,6 @@
 // Stand-in for the PlayFab service itself: a local backend that keeps the title's players in a folder
 // (env PLAYFAB_DATA, else <EngineHost.DataPath>/playfab, file state.json) and reads the server content
-// (catalog.json, stores.json, title_data.json, currencies.json) from PlayFab/Content beside the program.
+// (catalog.json, stores.json, title_data.json, currencies.json, statistics.json) from PlayFab/Content beside the program.
 // PlayFabClientAPI answers through it on the next frame; Offline (or env PLAYFAB_OFFLINE=1) makes it unreachable.
 using System;
 using System.Collections.Generic;
@@ -41,6 +41,12 @@ namespace PlayFab.Local
         public Dictionary<string, int> VirtualCurrency = new Dictionary<string, int>();
         public Dictionary<string, DateTime> RechargeFrom = new Dictionary<string, DateTime>();
         public List<ItemInstance> Inventory = new List<ItemInstance>();
+    }
+
+    // A statistic's settings on the server: how often its leaderboard resets (Hour, Day, Week, Month).
+    public class LocalStatisticDefinition
+    {
+        public string VersionChangeInterval;
     }
 
     public class LocalState
@@ -273,6 +279,32 @@ namespace PlayFab.Local
         internal static Dictionary<string, string> TitleData()
         {
             return ReadContent<Dictionary<string, string>>("title_data.json");
+        }
+
+        internal static Dictionary<string, LocalStatisticDefinition> Statistics()
+        {
+            return ReadContent<Dictionary<string, LocalStatisticDefinition>>("statistics.json");
+        }
+
+        // The next reset of a statistic with a reset interval, in UTC (weeks start on Monday), or null.
+        internal static DateTime? NextReset(string statisticName)
+        {
+            LocalStatisticDefinition definition;
+            if (statisticName == null || !Statistics().TryGetValue(statisticName, out definition))
+                return null;
+            DateTime now = DateTime.UtcNow;
+            switch (definition.VersionChangeInterval)
+            {
+                case "Hour":
+                    return new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0, DateTimeKind.Utc).AddHours(1);
+                case "Day":
+                    return now.Date.AddDays(1);
+                case "Week":
+                    return now.Date.AddDays(7 - ((int)now.DayOfWeek + 6) % 7);
+                case "Month":
+                    return new DateTime(now.Year, now.Month, 1, 0, 0, 0, DateTimeKind.Utc).AddMonths(1);
+            }
+            return null;
         }
 
         internal static Dictionary<string, LocalCurrency> Currencies()

@@ -340,7 +340,7 @@ namespace PlayFab
             LocalBackend.Call("GetLeaderboard", resultCallback, errorCallback, true, () =>
             {
                 List<PlayerLeaderboardEntry> ranking = LocalBackend.Ranking(request.StatisticName, LocalBackend.State.Players.Values, request.ProfileConstraints);
-                return new GetLeaderboardResult { Leaderboard = LocalBackend.Page(ranking, request.StartPosition, request.MaxResultsCount) };
+                return new GetLeaderboardResult { Leaderboard = LocalBackend.Page(ranking, request.StartPosition, request.MaxResultsCount), NextReset = LocalBackend.NextReset(request.StatisticName) };
             });
         }
 
