@@ -69,6 +69,7 @@ public static partial class Scenes
         manager.teamTutorialAway = Resources.Load<TeamDefinition>("Teams/Team02");
         manager.intialMenu = manager.menuMain = MakeMenu<MenuMain>();
         BuildSafeArea(manager);
+        BuildAccount(manager);
     }
 
     static T MakeMenu<T>() where T : GameEngineMenu
@@ -105,5 +106,6 @@ public static partial class Scenes
             Bind(dialog.panelButtonMiddle, dialog, "OnMiddleButtonClicked");
             Bind(dialog.panelButtonRight, dialog, "OnRightButtonClicked");
         }
+        BindAccount(manager);
     }
 }
