@@ -54,6 +54,7 @@ public static partial class Scenes
         MakeMenu<MenuPause>();
         MakeMenu<MenuRecord>();
         MakeMenu<Dialog>();
+        MakeMenu<MenuSummaryMultiplayer>();
         MenuSummary summary = MakeMenu<MenuSummary>();
         // Sparkles over the summary, from a template that the manager copies.
         var glitter = new GameObject("Glitter", typeof(RectTransform));
@@ -131,6 +132,8 @@ public static partial class Scenes
         MenuSummary summary = game.menuSummary;
         Bind(summary.buttonRestart, summary, "OnRestartClicked");
         Bind(summary.buttonBack, summary, "OnBackToMenuClicked");
+        var multiplayer = Object.FindObjectOfType<MenuSummaryMultiplayer>();
+        Bind(multiplayer.buttonBack, multiplayer, "OnBackToMenuClicked");
         Bind(hud.prefabDialog.panelButtonLeft, hud.prefabDialog, "OnLeftButtonClicked");
     }
 
