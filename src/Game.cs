@@ -114,6 +114,7 @@ public class Game : MonoBehaviour
     int     kicker     = -1;
     float   kickTimer;
     float   decisionTimer;
+    float   switchTimer;
     float   possessionTimer;
     Team    restartTeam;
     Team    kickoffTeam;
@@ -605,11 +606,12 @@ public class Game : MonoBehaviour
         Vector3 p = ball.transform.position;
         Team holding = LastTeamHolding();
 
-        if (userTeam != Team.NotSet && (hasBall == -1 || stick[hasBall].team != userTeam) && (controlled == -1 || decisionTimer <= 0)) {
+        switchTimer -= deltaTime;
+        if (userTeam != Team.NotSet && (hasBall == -1 || stick[hasBall].team != userTeam) && (controlled == -1 || switchTimer <= 0)) {
             // Without the ball the user controls the field player nearest to it.
             controlled = Nearest(userTeam, p, false);
+            switchTimer = 0.5f;
         }
-        decisionTimer -= deltaTime;
 
         int chaser1 = Nearest(Team.Team1, getBall == -1 ? p : ball.preview[20], false);
         int chaser2 = Nearest(Team.Team2, getBall == -1 ? p : ball.preview[20], false);
@@ -683,7 +685,8 @@ public class Game : MonoBehaviour
     {
         Stick s = stick[index];
         Vector3 goal = new Vector3(AttackedGoalX(s.team), 0, 0);
-        s.runTo = goal;
+        // The goalkeeper keeps his place; a field player dribbles towards the goal.
+        s.runTo = s.role == Role.Goal ? s.pos3d : goal;
         s.speed = kDribbleSpeed;
 
         decisionTimer -= deltaTime;
@@ -691,7 +694,8 @@ public class Game : MonoBehaviour
         decisionTimer = 0.5f;
 
         float toGoal = Flat(goal - s.pos3d).magnitude;
-        bool pressed = Nearest(Other(s.team), s.pos3d, true) is int o && o != -1 && Flat(stick[o].pos3d - s.pos3d).magnitude < 3;
+        int opponent = Nearest(Other(s.team), s.pos3d, true);
+        bool pressed = opponent != -1 && Flat(stick[opponent].pos3d - s.pos3d).magnitude < 3;
         if (toGoal < 22 && s.role == Role.Field) {
             Shoot(index, 0);
         } else if (pressed || s.role == Role.Goal) {
@@ -705,16 +709,13 @@ public class Game : MonoBehaviour
     void KeeperKI(int index)
     {
         Stick s = stick[index];
-        if (goalieDelay > 0 || index == hasBall && s.holdingBall && decisionTimer > 0) {
-            if (index == hasBall) {
-                HolderKI(index);
-            }
-            return;
-        }
         if (index == hasBall) {
             HolderKI(index);
             return;
         }
+        // Still in his dive.
+        if (goalieDelay > 0) return;
+
         float goalX = -AttackedGoalX(s.team);
         Vector3 p = ball.transform.position;
         s.runTo = new Vector3(goalX - Mathf.Sign(goalX) * 1.5f, 0, Mathf.Clamp(p.z * 0.3f, -kPostZ + 0.5f, kPostZ - 0.5f));
