@@ -112,14 +112,20 @@ namespace UnityEngine
             }
         }
 
+        static readonly Dictionary<string, Type> typesFound = new Dictionary<string, Type>();
+
         internal static Type FindType(string name)
         {
+            if (typesFound.TryGetValue(name, out Type found))
+            {
+                return found;
+            }
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
                 Type t = a.GetType(name) ?? a.GetTypes().FirstOrDefault(x => x.Name == name);
                 if (t != null)
                 {
-                    return t;
+                    return typesFound[name] = t;
                 }
             }
             throw new InvalidOperationException("No type named " + name);
@@ -214,8 +220,15 @@ namespace UnityEngine
             return null;
         }
 
+        // "path#Type" names one component of the object at path (a persistent call's target, say).
         static Object Resolve(string path, Type type)
         {
+            int hash = path.IndexOf('#');
+            if (hash >= 0)
+            {
+                type = FindType(path.Substring(hash + 1));
+                path = path.Substring(0, hash);
+            }
             if (path.StartsWith("."))
             {
                 Transform t = path == "." ? prefabRoot.transform : prefabRoot.transform.Find(path.Substring(2));

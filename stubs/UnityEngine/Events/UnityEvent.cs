@@ -21,6 +21,8 @@ namespace UnityEngine.Events
     {
         public Object target;
         public string methodName;
+        // The inspector's static argument for the call (null: the event's own arguments).
+        public string argument;
         public UnityEventCallState callState = UnityEventCallState.RuntimeOnly;
     }
 
@@ -51,9 +53,9 @@ namespace UnityEngine.Events
         }
 
         // Stand-in addition: what the inspector does when it binds a handler (used by scene set-up in the host).
-        public void AddPersistentListener(Object target, string methodName)
+        public void AddPersistentListener(Object target, string methodName, string argument = null)
         {
-            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
         public void RemoveAllListeners()
@@ -70,7 +72,7 @@ namespace UnityEngine.Events
                 {
                     continue;
                 }
-                object[] callArgs = (object[])args.Clone();
+                object[] callArgs = call.argument != null ? new object[] { call.argument } : (object[])args.Clone();
                 MethodInfo method = FindMethod(call.target.GetType(), call.methodName, callArgs.Length);
                 if (method == null && callArgs.Length > 0)
                 {
