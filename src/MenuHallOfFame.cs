@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Lists the trophies the player has won, one entry each, rebuilt every time the menu opens.
+/// Lists the game's trophies, one entry each, won or not yet won, rebuilt every time the menu opens.
 /// </summary>
 public class MenuHallOfFame : Menu
 {
@@ -27,15 +27,14 @@ public class MenuHallOfFame : Menu
         foreach (TrophyDefinition trophy in GameEngineSingleton<GameProfile>.Instance.trophyDefinitions)
         {
             total++;
-            if (!trophy.unlocked)
+            if (trophy.unlocked)
             {
-                continue;
+                won++;
             }
-            won++;
 
             GameObject gob = (GameObject)Instantiate(prefabTrophyEntry.gameObject, listContent, false);
             gob.SetActive(true);
-            gob.GetComponent<Text>().text = trophy.itemName.ToUpper() + "\n" + trophy.GetTrophyDescription(true, true);
+            gob.GetComponent<Text>().text = trophy.itemName.ToUpper() + "\n" + trophy.GetTrophyDescription(true, true) + "\n" + (trophy.unlocked ? "WON" : "NOT WON YET");
         }
 
         labelNoTrophies.gameObject.SetActive(won == 0);
