@@ -64,19 +64,28 @@ public static class Commands
         return true;
     }
 
-    /// <summary>The active object of the named type that was made last (the one on top).</summary>
-    static Component Find(string typeName)
+    /// <summary>The active object of the named type that was made last (the one on top); else the component
+    /// with that method on the active object of that name (a control that binds itself, such as a MenuButton).</summary>
+    static Component Find(string typeName, string method = null)
     {
         Type type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
             .FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t));
-        return type == null ? null : (Component)Object.FindObjectsOfType(type).LastOrDefault();
+        if (type != null)
+        {
+            return (Component)Object.FindObjectsOfType(type).LastOrDefault();
+        }
+        GameObject named = GameObject.Find(typeName);
+        return named?.GetComponents<Component>().FirstOrDefault(c => method != null && c.GetType().GetMethod(method) != null)
+            ?? named?.GetComponent<Button>();
     }
 
-    static bool BoundTo(UnityEventBase e, Component target, string method)
+    /// <summary>Bound to the handler; a call with a static argument only when that is the argument given.</summary>
+    static bool BoundTo(UnityEventBase e, Component target, string method, string argument = null)
     {
         for (int i = 0; i < e.GetPersistentEventCount(); i++)
         {
-            if (e.GetPersistentTarget(i) == target && e.GetPersistentMethodName(i) == method)
+            string bound = e.m_PersistentCalls[i].argument;
+            if (e.GetPersistentTarget(i) == target && e.GetPersistentMethodName(i) == method && (bound == null || bound == argument))
             {
                 return true;
             }
@@ -86,12 +95,13 @@ public static class Commands
 
     static string Press(string typeName, string method, string argument)
     {
-        Component target = Find(typeName);
+        Component target = Find(typeName, method);
         if (target == null)
         {
             return "No active " + typeName + " on the screen.";
         }
-        Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => BoundTo(b.onClick, target, method));
+        Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => BoundTo(b.onClick, target, method, argument))
+            ?? (target.GetType().Name != typeName ? target.GetComponent<Button>() : null);
         if (button != null)
         {
             button.Press();

@@ -16,6 +16,12 @@ public static class ScreenText
             text.AppendLine("[" + menu.GetType().Name + (menu.IsOpen ? "" : ", closing") + "]");
             Describe(menu.transform, text, "  ");
         }
+        // The newsfeed shows over the menus without being one.
+        foreach (GameEngineNewsfeedMenu feed in Object.FindObjectsOfType<GameEngineNewsfeedMenu>())
+        {
+            text.AppendLine("[GameEngineNewsfeedMenu]");
+            Describe(feed.transform, text, "  ");
+        }
         return text.ToString();
     }
 

@@ -11,9 +11,10 @@ using Xunit;
 /// <summary>Boots the engine stand-in afresh for a test, with a new data folder and the host's scenes.</summary>
 public static class TestHost
 {
-    public static string Boot(string scene = null)
+    /// <summary>With a data folder given, the app starts again on that device's data (a restart).</summary>
+    public static string Boot(string scene = null, string data = null)
     {
-        string data = Path.Combine(Path.GetTempPath(), "football-test-" + Guid.NewGuid().ToString("N"));
+        data = data ?? Path.Combine(Path.GetTempPath(), "football-test-" + Guid.NewGuid().ToString("N"));
         EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         ForgetStaticHandlers();
         EngineHost.Boot(data);

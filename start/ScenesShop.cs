@@ -1,0 +1,211 @@
+// The Menu scene's shop and the menus around it: the game-mode menu's buttons to the shop, the team editor and
+// the hall of fame; the shop with its category panels, the out-of-coins, reward and offer popups; the options and
+// the more-games menus (opened by the title menu's buttons).
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static void BuildShop(MenuManager manager)
+    {
+        // The game-mode menu (PLAY): the manager and the title menu both name it.
+        var gameMode = MakeMenu<MenuGameMode>();
+        gameMode.location = "GameMode";
+        manager.menuGameMode = gameMode;
+
+        var shop = MakeMenu<MenuShop>();
+        shop.location = "Shop";
+        manager.menuItems = shop;
+        shop.menuMain = manager.menuMain;
+        shop.menuGameModeSelect = gameMode;
+        shop.prefabCategoryItem = Resources.Load<GameEngineShopCategoryPanel>("Shop/CategoryPanel");
+        shop.showPanelItems = ShopPart<GameEngineShopPanel>(shop, "panelItems");
+        GameObject scroll = ShopPart<RectTransform>(shop.showPanelItems, "scrollItems").gameObject;
+        shop.showPanelItems.scrollRect = scroll.AddComponent<ScrollRect>();
+        shop.showPanelItems.scrollView = scroll.AddComponent<GameEngineScrollView>();
+        shop.showPanelItems.snapScrollView = scroll.AddComponent<GameEngineSnapScrollView>();
+        shop.showPanelItems.snapScrollView.scrollIndicators = ShopIndicators(shop.showPanelItems);
+        foreach (string[] category in new[] { new[] { "Character", "PLAYERS" }, new[] { "Coins", "COINS" }, new[] { "Cash", "CASH" } })
+        {
+            shop.showPanelItems.categoriesList.Add(new GameEngineShopPanelCategory
+            {
+                categoryName = category[0],
+                categoryTitle = category[1],
+                prefabCategoryPanel = shop.prefabCategoryItem,
+            });
+        }
+        // One category node a store of the server content.
+        shop.shopCategoryOverview = ShopPart<ShopCategoryOverview>(shop, "shopCategoryOverview");
+        shop.shopCategoryOverview.shopCategoryNodes = new[]
+        {
+            ShopCategory(shop, "CategoryCharacters", "Characters", "CharacterPack,Character", "PLAYERS", "NEW PLAYERS FOR YOUR TEAM"),
+            ShopCategory(shop, "CategoryCoins", "Coins", "Coins", "COINS", "GET MORE COINS"),
+            ShopCategory(shop, "CategoryCash", "Cash", "Cash", "CASH", "GET MORE CASH"),
+        };
+
+        var outOfCoins = MakeMenu<MenuOutOfCoinsPopup>();
+        outOfCoins.dontShowNewsFeed = true;
+        shop.menuOutOfCoinsPopup = outOfCoins;
+        outOfCoins.prefabRewardsNodeCurrency = Resources.Load<GameEngineRewardPopupNodeCurrency>("Shop/RewardNodeCurrency");
+        outOfCoins.panelJust = ShopPart<RectTransform>(outOfCoins, "panelJust");
+        outOfCoins.panelBest = ShopPart<RectTransform>(outOfCoins, "panelBest");
+        var currencyNode = Resources.Load<ShopItemPurchasableCurrency>("Shop/NodeCurrency");
+        outOfCoins.itemJust = Object.Instantiate(currencyNode, outOfCoins.panelJust, false);
+        outOfCoins.itemBest = Object.Instantiate(currencyNode, outOfCoins.panelBest, false);
+
+        var reward = MakeMenu<MenuRewardPopup>();
+        reward.dontShowNewsFeed = true;
+        manager.menuRewardPopup = reward;
+        reward.prefabRewardButton = Resources.Load<RewardButton>("Shop/RewardButton");
+        reward.prefabNodeCurrency = Resources.Load<GameEngineRewardPopupNodeCurrency>("Shop/RewardNodeCurrency");
+
+        // The offer popup places its time and button panels and tints them, so both carry an image.
+        var offer = MakeMenu<MenuOfferPopup>();
+        offer.dontShowNewsFeed = true;
+        manager.menuOfferPopup = offer;
+        offer.panelTime = ShopPart<RectTransform>(offer, "panelTime");
+        offer.panelTime.gameObject.AddComponent<Image>();
+        offer.labelTime = ShopPart<Text>(offer.panelTime, "labelTime");
+        offer.panelButton = ShopPart<RectTransform>(offer, "panelButton");
+        offer.panelButton.gameObject.AddComponent<Image>();
+        offer.labelButton = ShopPart<Text>(offer.panelButton, "labelButton");
+
+        var options = MakeMenu<MenuOptions>();
+        options.location = "Options";
+        manager.menuOptions = options;
+        options.menuGameMode = manager.menuMain;
+        options.colorInactiveSettingsButton = Color.white;
+        options.colorActiveSettingsButton = Color.yellow;
+
+        var teamEditor = MakeMenu<MenuTeamEditor>();
+        teamEditor.location = "TeamEditor";
+        manager.menuTeamEditor = teamEditor;
+        teamEditor.changeDress = ShopPart<ChangeDress>(teamEditor, "changeDress");
+        teamEditor.changeDress.scrollIndicators = ShopIndicators(teamEditor.changeDress);
+
+        var hallOfFame = MakeMenu<MenuHallOfFame>();
+        hallOfFame.location = "HallOfFame";
+        manager.menuHallOfFame = hallOfFame;
+
+        foreach (var opens in new[] { new { name = "buttonShop", menu = (Menu)shop }, new { name = "buttonTeamEditor", menu = (Menu)teamEditor }, new { name = "buttonHallOfFame", menu = (Menu)hallOfFame } })
+        {
+            GameObject button = ShopPart<RectTransform>(gameMode, opens.name).gameObject;
+            button.AddComponent<Button>();
+            button.AddComponent<CanvasGroup>();
+            button.AddComponent<MenuButton>().menuToOpen = opens.menu;
+        }
+
+        // More games: the first entry of the list is the template of every game's entry.
+        var moreGames = MakeMenu<GameEngineMoreGamesMenu>();
+        moreGames.location = "MoreGames";
+        ((MenuMain)manager.menuMain).menuMoreGames = moreGames;
+        moreGames.prefabGameEngineMoreGames = Resources.Load<GameEngineMoreGames>("GameEngineMoreGames");
+        GameObject gamesScroll = ShopPart<RectTransform>(moreGames, "scrollRect").gameObject;
+        moreGames.scrollRect = gamesScroll.AddComponent<ScrollRect>();
+        gamesScroll.AddComponent<GameEngineSnapScrollView>().scrollIndicators = ShopIndicators(moreGames);
+        moreGames.scrollRect.content = moreGames.entriesList = ShopPart<RectTransform>(moreGames.scrollRect, "content");
+        var entry = ShopPart<GameEngineMoreGamesEntry>(moreGames.entriesList, "entry");
+        entry.labelDescription = ShopPart<Text>(entry, "labelDescription");
+        entry.imagePreview = ShopPart<Image>(entry, "imagePreview");
+        entry.imageGet = ShopPart<Image>(entry, "imageGet");
+        entry.imagePlayVideo = ShopPart<Image>(entry, "imagePlayVideo");
+    }
+
+    static void BindShop(MenuManager manager)
+    {
+        var main = (MenuMain)manager.menuMain;
+        // The title menu shows the offers and rewards the account holds once the player is ready.
+        main.notificationsAllowed |= GameEnginePlayerAccountNotification.NotificationType.Offer | GameEnginePlayerAccountNotification.NotificationType.Reward;
+
+        var gameMode = (MenuGameMode)manager.menuGameMode;
+        Bind(ShopPart<RectTransform>(gameMode, "buttonBack").gameObject, gameMode, "OnBackClicked");
+
+        MenuShop shop = manager.menuItems;
+        Bind(shop.buttonBack, shop, "OnBackClicked");
+        Bind(ShopPart<RectTransform>(shop, "buttonHome").gameObject, shop, "OnHomeClicked");
+
+        MenuOutOfCoinsPopup outOfCoins = shop.menuOutOfCoinsPopup;
+        Bind(ShopPart<RectTransform>(outOfCoins, "buttonFreeCoins").gameObject, outOfCoins, "OnFreeCoinsClicked");
+        Bind(ShopPart<RectTransform>(outOfCoins, "buttonBack").gameObject, outOfCoins, "OnBackClicked");
+
+        MenuRewardPopup reward = manager.menuRewardPopup;
+        reward.labelTitle.text = "YOU GOT IT";
+        Bind(reward.buttonDefault, reward, "OnDefaultClicked");
+
+        MenuOfferPopup offer = manager.menuOfferPopup;
+        Bind(offer.panelButton.gameObject, offer, "OnActionClicked");
+        Bind(offer.buttonPrev, offer, "OnPrevOfferClicked");
+        Bind(offer.buttonNext, offer, "OnNextOfferClicked");
+        Bind(ShopPart<RectTransform>(offer, "buttonClose").gameObject, offer, "OnBackClicked");
+
+        var options = (MenuOptions)manager.menuOptions;
+        Bind(options.imageQualityLow.gameObject, options, "OnQualityChanged", "0");
+        Bind(options.imageQualityMedium.gameObject, options, "OnQualityChanged", "1");
+        Bind(options.imageQualityHigh.gameObject, options, "OnQualityChanged", "2");
+        Bind(options.imageSoundOn.gameObject, options, "OnAudioChanged", "true");
+        Bind(options.imageSoundOff.gameObject, options, "OnAudioChanged", "false");
+        Bind(options.panelRestorePurchases.gameObject, options, "OnRestorePurchases");
+        Bind(ShopPart<RectTransform>(options, "buttonResetProgress").gameObject, options, "ResetGameProgress");
+        Bind(ShopPart<RectTransform>(options, "buttonBack").gameObject, options, "OnBackClicked");
+        Bind(ShopPart<RectTransform>(options, "buttonHome").gameObject, options, "OnHomeClicked");
+
+        MenuTeamEditor teamEditor = manager.menuTeamEditor;
+        Bind(teamEditor.panelTabTeam.gameObject, teamEditor, "OnTabTeamClicked");
+        Bind(teamEditor.panelTabChangePlayers.gameObject, teamEditor, "OnTabChangePlayersClicked");
+        Bind(ShopPart<RectTransform>(teamEditor, "buttonPrevPlayer").gameObject, teamEditor, "OnPrevPlayerClicked");
+        Bind(ShopPart<RectTransform>(teamEditor, "buttonNextPlayer").gameObject, teamEditor, "OnNextPlayerClicked");
+        teamEditor.inputPlayerName.onEndEdit.AddPersistentListener(teamEditor, "OnPlayerNameChanged");
+        Bind(ShopPart<RectTransform>(teamEditor, "buttonPrevDress").gameObject, teamEditor, "OnPrevDressClicked");
+        Bind(ShopPart<RectTransform>(teamEditor, "buttonNextDress").gameObject, teamEditor, "OnNextDressClicked");
+        Bind(ShopPart<RectTransform>(teamEditor, "buttonBack").gameObject, teamEditor, "OnBackClicked");
+
+        MenuHallOfFame hallOfFame = manager.menuHallOfFame;
+        hallOfFame.prefabTrophyEntry.gameObject.SetActive(false);
+        hallOfFame.labelNoTrophies.text = "NO TROPHY WON YET";
+        Bind(ShopPart<RectTransform>(hallOfFame, "buttonBack").gameObject, hallOfFame, "OnBackClicked");
+
+        GameEngineMoreGamesMenu moreGames = main.menuMoreGames;
+        GameEngineMoreGamesEntry entry = moreGames.entriesList.GetChild(0).GetComponent<GameEngineMoreGamesEntry>();
+        Bind(entry.gameObject, entry, "OnClick");
+        Bind(entry.imagePlayVideo.gameObject, entry, "OnPlayVideoClicked");
+        Bind(ShopPart<RectTransform>(moreGames, "buttonClose").gameObject, moreGames, "OnCloseClicked");
+        Bind(ShopPart<RectTransform>(moreGames, "buttonTrailers").gameObject, moreGames, "OnTrailersClicked");
+        Bind(ShopPart<RectTransform>(moreGames, "buttonFacebook").gameObject, moreGames, "OnFacebookClicked");
+    }
+
+    static ShopCategoryNode ShopCategory(MenuShop shop, string name, string storeID, string categories, string header, string headerSmall)
+    {
+        var node = ShopPart<ShopCategoryNode>(shop.shopCategoryOverview, name);
+        node.gameObject.AddComponent<Button>();
+        node.shopPanel = shop.showPanelItems;
+        node.storeID = storeID;
+        node.categories = categories;
+        node.headerText = header;
+        node.headerTextSmall = headerSmall;
+        ShopPart<Text>(node, "labelName").text = header;
+        return node;
+    }
+
+    /// <summary>Page dots: the first dot is the template of the others.</summary>
+    static GameEngineScrollIndicators ShopIndicators(Component parent)
+    {
+        var indicators = ShopPart<GameEngineScrollIndicators>(parent, "scrollIndicators");
+        indicators.content = indicators.transform;
+        ShopPart<Image>(indicators, "indicator");
+        return indicators;
+    }
+
+    /// <summary>A child object of a scene object, with a rect transform and the given component.</summary>
+    static T ShopPart<T>(Component parent, string name) where T : Component
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent.transform, false);
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    /// <summary>Binds a button that passes the inspector's static argument to the handler.</summary>
+    static void Bind(GameObject panel, Component target, string method, string argument)
+    {
+        (panel.GetComponent<Button>() ?? panel.AddComponent<Button>()).onClick.AddPersistentListener(target, method, argument);
+    }
+}
