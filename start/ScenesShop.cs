@@ -150,8 +150,8 @@ public static partial class Scenes
         Bind(ShopPart<RectTransform>(options, "buttonHome").gameObject, options, "OnHomeClicked");
 
         MenuTeamEditor teamEditor = manager.menuTeamEditor;
-        Bind(teamEditor.panelTabTeam.gameObject, teamEditor, "OnTabTeamClicked");
-        Bind(teamEditor.panelTabChangePlayers.gameObject, teamEditor, "OnTabChangePlayersClicked");
+        Bind(ShopPart<RectTransform>(teamEditor, "buttonTabTeam").gameObject, teamEditor, "OnTabTeamClicked");
+        Bind(ShopPart<RectTransform>(teamEditor, "buttonTabChangePlayers").gameObject, teamEditor, "OnTabChangePlayersClicked");
         Bind(ShopPart<RectTransform>(teamEditor, "buttonPrevPlayer").gameObject, teamEditor, "OnPrevPlayerClicked");
         Bind(ShopPart<RectTransform>(teamEditor, "buttonNextPlayer").gameObject, teamEditor, "OnNextPlayerClicked");
         teamEditor.inputPlayerName.onEndEdit.AddPersistentListener(teamEditor, "OnPlayerNameChanged");

@@ -43,7 +43,7 @@ public class ShopTests
         foreach (string command in commands)
         {
             Commands.Run(command);
-            EngineHost.Wait(1);
+            EngineHost.Wait(0.5f);
         }
     }
 
@@ -180,7 +180,6 @@ public class ShopTests
         Assert.Contains("[MenuMain]", ScreenText.Describe());
         Assert.DoesNotContain("[MenuOptions]", ScreenText.Describe());
 
-        Run("MenuOptions.OnQualityChanged 1");
         Restart(data);
         Assert.True(GameEngineSingleton<GameEngineAudio>.Instance.muteAllAudio);
         Assert.Equal(0f, AudioListener.volume);
@@ -244,7 +243,7 @@ public class ShopTests
         Directory.CreateDirectory(bucket);
         Directory.CreateDirectory(Path.Combine(web, "news.example.com"));
         File.WriteAllText(Path.Combine(bucket, "appconfig_v1.android.plist"), Plist(
-            "<key>Newsfeed</key><dict><key>Enabled</key><true/><key>ShowLocations</key><string>All</string>" +
+            "<key>Newsfeed</key><dict><key>Enabled</key><true/><key>ShowLocations</key><string>All</string><key>CloseButtonPosition</key><string>Left</string>" +
             "<key>Feeds</key><array><dict><key>Enabled</key><true/><key>Name</key><string>Cup</string>" +
             "<key>Link</key><string>https://news.example.com/cup</string><key>ImageLocalFileNameLandscape</key><string>cup.png</string>" +
             "<key>ImageURLLandscape</key><string>https://news.example.com/cup.png</string></dict></array></dict>"));
