@@ -147,7 +147,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void TheOfferTheTutorialRewardBroughtShowsAndTakingItUnpaidGrantsNothing()
+    public void TheOfferTheTutorialRewardBroughtShowsAndIsTakenWhenPaid()
     {
         AfterTutorial();
         string offer = ScreenText.Describe();
@@ -155,9 +155,11 @@ public class ShopTests
         Assert.Contains("labelTime: \"ENDS IN 23:59:", offer);
         Assert.Contains("labelButton: \"GET IT FOR", offer);
 
+        UnityPurchasing.SetPaid("CashPack1");
         Run("MenuOfferPopup.OnActionClicked");
-        Assert.DoesNotContain("[MenuOfferPopup]", ScreenText.Describe());
-        Assert.Equal(10, Balance("CA"));
+        string taken = ScreenText.Describe();
+        Assert.DoesNotContain("[MenuOfferPopup]", taken);
+        Assert.Contains("labelTitle: \"YOU GOT NEW STUFF!\"", taken);
     }
 
     [Fact]
