@@ -68,8 +68,12 @@ public static partial class Scenes
         manager.teamTutorialHome = Resources.Load<TeamDefinition>("Teams/Team01");
         manager.teamTutorialAway = Resources.Load<TeamDefinition>("Teams/Team02");
         manager.intialMenu = manager.menuMain = MakeMenu<MenuMain>();
+        // The game-mode menu (PLAY): the manager and the title menu both name it; each part adds its buttons.
+        manager.menuGameMode = MakeMenu<MenuGameMode>();
+        manager.menuGameMode.location = "GameMode";
         BuildSafeArea(manager);
         BuildAccount(manager);
+        BuildShop(manager);
     }
 
     static T MakeMenu<T>() where T : GameEngineMenu
@@ -107,5 +111,6 @@ public static partial class Scenes
             Bind(dialog.panelButtonRight, dialog, "OnRightButtonClicked");
         }
         BindAccount(manager);
+        BindShop(manager);
     }
 }

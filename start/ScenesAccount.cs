@@ -54,11 +54,7 @@ public static partial class Scenes
         challenges.prefabEventInfo = eventInfo;
 
         // The game modes menu opens the online menus; they are locked while the player is offline.
-        MenuGameMode gameMode = Object.FindObjectOfType<MenuGameMode>() ?? MakeMenu<MenuGameMode>();
-        if (manager.menuGameMode == null)
-        {
-            manager.menuGameMode = gameMode;
-        }
+        var gameMode = (MenuGameMode)manager.menuGameMode;
         profile.menuGameModeSelect = gameMode;
         MakeMenuButton(gameMode, "buttonOnlineChallenges", challenges, true);
         MakeMenuButton(gameMode, "buttonProfile", profile, false);
@@ -196,11 +192,5 @@ public static partial class Scenes
         EventCollectionButton collectionButton = challenges.panelEventCollections.prefabEventCollectionButton;
         Bind(collectionButton.gameObject, collectionButton, "OnClicked");
         Bind(MakeButton(collectionButton, "buttonInfo"), collectionButton, "OnInfoClicked");
-
-        MenuGameMode gameMode = Object.FindObjectOfType<MenuGameMode>();
-        if (gameMode.transform.Find("buttonBack") == null)
-        {
-            Bind(MakeButton(gameMode, "buttonBack"), gameMode, "OnBackClicked");
-        }
     }
 }

@@ -21,6 +21,12 @@ public static class ScreenText
             text.AppendLine("[HUD]");
             Describe(hud.transform, text, "  ");
         }
+        // The newsfeed shows over the menus without being one.
+        foreach (GameEngineNewsfeedMenu feed in Object.FindObjectsOfType<GameEngineNewsfeedMenu>())
+        {
+            text.AppendLine("[GameEngineNewsfeedMenu]");
+            Describe(feed.transform, text, "  ");
+        }
         return text.ToString();
     }
 

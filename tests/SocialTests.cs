@@ -40,11 +40,9 @@ public class SocialTests : IDisposable
         GameEngineSingleton<Items>.Instance.AccountForReward(RewardConditionType.TutorialPlayed, null);
         SceneManager.LoadScene("Menu");
         EngineHost.Wait(3);
-        if (offline)
-        {
-            Commands.Run("Dialog.OnLeftButtonClicked");
-            EngineHost.Wait(1);
-        }
+        // Offline the dialog asks first; online the offer that the tutorial reward brought shows, and is closed.
+        Commands.Run(offline ? "Dialog.OnLeftButtonClicked" : "MenuOfferPopup.OnBackClicked");
+        EngineHost.Wait(1);
         return data;
     }
 
