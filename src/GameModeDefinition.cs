@@ -5,7 +5,8 @@ public enum GameMode
     Tutorial,
     League,
     Season,
-    Worldcup
+    Worldcup,
+    QuickGame
 }
 
 [System.Serializable]

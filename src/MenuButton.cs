@@ -11,6 +11,7 @@ public class MenuButton : MonoBehaviour {
 	public MenuGameMode menuGameMode;
 	// target menu
 	public Menu menuToOpen;
+	public GameModeDefinition gameModeDefinition;
 	// hide if locked
 	public bool hideIfLocked;
 	// disable ifLock
@@ -62,6 +63,7 @@ public class MenuButton : MonoBehaviour {
 	// clicked
 	public virtual void OnClicked () {
 		if (menuToOpen != null) {
+			if (gameModeDefinition != null) gameProfile.selectedGameModeDefinition = gameModeDefinition;
 			GameEngineSingleton<GameEngineAudio>.Instance.Click(false);
 			GameEngineMenuManager.menuManager.ShowMenu(menuToOpen, null, null, null, null);
 			return;
