@@ -79,6 +79,21 @@ public class GameProfile : GameEngineGameProfile<GameProfile>
         return seasonDefinitions.FindAll(division => division.isQuickGameEligible);
     }
 
+    /// <summary>
+    /// XP of a won match: 20 against an equal team on the normal level, more the stronger the
+    /// opponent is than the own team; the level multiplies it (easy 1/2, normal 1, hard 3/2). A
+    /// difficulty of -1 takes the profile's level.
+    /// </summary>
+    public int GetXP(GameModeDefinition gameMode, EventConfiguration eventConfiguration, DivisionDefinition division, TeamDefinition team1, TeamDefinition team2, int difficulty = -1)
+    {
+        if (difficulty < 0)
+        {
+            difficulty = gameSettingDifficultyLevel;
+        }
+        float strength = (team1 != null && team2 != null) ? team2.GetOverallSkill() / team1.GetOverallSkill() : 1f;
+        return Mathf.RoundToInt(10f * (difficulty + 1) * strength);
+    }
+
     public void SendGameAnalytics(string result)
     {
         GameEngineSingleton<GameEngineAnalytics>.Instance.DesignEvent("Game:" + selectedGameModeDefinition.gameMode + ":" + result);
