@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using PlayFab;
 using PlayFab.ClientModels;
 
@@ -81,9 +82,50 @@ public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
     }
 
     /// <summary>
-    /// Books the prize money of a won match as coins; a match without prize needs no call.
+    /// Books the last match: its XP on the "XP" statistic (all of it for a win, half for a draw,
+    /// none for a loss or a give-up), then the prize money of a won match as coins.
     /// </summary>
     public void FinishMatch(int priceMoney, Action onResult, Action<GameEnginePlayerAccountError> onError)
+    {
+        GameProfile profile = GameEngineSingleton<GameProfile>.Instance;
+        MatchResults results = profile.matchResults;
+        int xp = profile.GetXP(profile.selectedGameModeDefinition, profile.selectedEventConfiguration, profile.selectedDivisionDefinition, profile.selectedTeam1, profile.selectedTeam2, profile.gameSettingDifficultyLevel);
+        if (results.didGiveUp || results.score[1] < results.score[2])
+        {
+            xp = 0;
+        }
+        else if (results.score[1] == results.score[2])
+        {
+            xp /= 2;
+        }
+
+        AddXP(xp, () => AddPrizeMoney(priceMoney, onResult, onError), onError);
+    }
+
+    void AddXP(int xp, Action onResult, Action<GameEnginePlayerAccountError> onError)
+    {
+        if (xp <= 0)
+        {
+            onResult();
+            return;
+        }
+
+        int total = userProfile.xp + xp;
+        UpdatePlayerStatisticsRequest request = new UpdatePlayerStatisticsRequest();
+        request.Statistics = new List<StatisticUpdate> { new StatisticUpdate { StatisticName = "XP", Value = total } };
+
+        PlayFabClientAPI.UpdatePlayerStatistics(request, (UpdatePlayerStatisticsResult result) =>
+        {
+            userProfile.userStatistics["XP"] = total;
+            RaiseAccountInfoUpdated();
+            onResult();
+        }, (PlayFabError error) =>
+        {
+            if (onError != null) onError(FormatError(error));
+        });
+    }
+
+    void AddPrizeMoney(int priceMoney, Action onResult, Action<GameEnginePlayerAccountError> onError)
     {
         if (priceMoney <= 0)
         {
