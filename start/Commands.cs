@@ -84,17 +84,38 @@ public static class Commands
         return false;
     }
 
+    /// <summary>The active object of the named type; of several, the one that the given words name: it or its
+    /// parents carry all the names (as `MenuButton.OnClicked buttonQuickGame`).</summary>
+    static Component FindNamed(string typeName, string words)
+    {
+        Component last = Find(typeName);
+        Component[] all = last == null ? new Component[0] : Object.FindObjectsOfType(last.GetType()).Cast<Component>().ToArray();
+        string[] names = words.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (all.Length < 2 || names.Length == 0)
+        {
+            return last;
+        }
+        return all.Reverse().FirstOrDefault(c => names.All(n => c.GetComponentsInParent<Transform>(true).Any(t => t.name == n)));
+    }
+
     static string Press(string typeName, string method, string argument)
     {
-        Component target = Find(typeName);
+        Component target = FindNamed(typeName, argument);
         if (target == null)
         {
-            return "No active " + typeName + " on the screen.";
+            return "No active " + typeName + " " + argument + " on the screen.";
         }
         Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => BoundTo(b.onClick, target, method));
         if (button != null)
         {
             button.Press();
+            return null;
+        }
+        // A handler that the object adds at run time to its own button (as MenuButton does).
+        Button own = target.GetComponent<Button>();
+        if (own != null && own.onClick.GetPersistentEventCount() == 0 && target.GetType().GetMethod(method) != null)
+        {
+            own.Press();
             return null;
         }
         Slider slider = Object.FindObjectsOfType<Slider>().FirstOrDefault(s => BoundTo(s.onValueChanged, target, method));
