@@ -67,6 +67,7 @@ public static partial class Scenes
         manager.teamTutorialHome = Resources.Load<TeamDefinition>("Teams/Team01");
         manager.teamTutorialAway = Resources.Load<TeamDefinition>("Teams/Team02");
         manager.intialMenu = manager.menuMain = MakeMenu<MenuMain>();
+        BuildPlay(manager);
     }
 
     static T MakeMenu<T>() where T : GameEngineMenu
@@ -103,5 +104,6 @@ public static partial class Scenes
             Bind(dialog.panelButtonMiddle, dialog, "OnMiddleButtonClicked");
             Bind(dialog.panelButtonRight, dialog, "OnRightButtonClicked");
         }
+        BindPlay(manager);
     }
 }
