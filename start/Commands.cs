@@ -103,7 +103,7 @@ public static class Commands
         Component target = FindNamed(typeName, argument);
         if (target == null)
         {
-            return "No active " + typeName + " " + argument + " on the screen.";
+            return "No active " + (typeName + " " + argument).Trim() + " on the screen.";
         }
         Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => BoundTo(b.onClick, target, method));
         if (button != null)
