@@ -74,6 +74,7 @@ public static partial class Scenes
         BuildSafeArea(manager);
         BuildAccount(manager);
         BuildShop(manager);
+        BuildPlay(manager);
     }
 
     static T MakeMenu<T>() where T : GameEngineMenu
@@ -112,5 +113,6 @@ public static partial class Scenes
         }
         BindAccount(manager);
         BindShop(manager);
+        BindPlay(manager);
     }
 }

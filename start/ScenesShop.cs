@@ -114,8 +114,6 @@ public static partial class Scenes
         // The title menu shows the offers and rewards the account holds once the player is ready.
         main.notificationsAllowed |= GameEnginePlayerAccountNotification.NotificationType.Offer | GameEnginePlayerAccountNotification.NotificationType.Reward;
 
-        var gameMode = (MenuGameMode)manager.menuGameMode;
-        Bind(ShopPart<RectTransform>(gameMode, "buttonBack").gameObject, gameMode, "OnBackClicked");
 
         MenuShop shop = manager.menuItems;
         Bind(shop.buttonBack, shop, "OnBackClicked");
