@@ -102,6 +102,23 @@ public class GameProfile : GameEngineGameProfile<GameProfile>
         return Mathf.RoundToInt(10f * (difficulty + 1) * strength);
     }
 
+    /// <summary>
+    /// Whether the player owns an in-app package of the "NoAds" category.
+    /// </summary>
+    public bool HasNoAdsPackage()
+    {
+        return inappDefinitions.Exists(item => item.itemCategory == "NoAds" && item.unlockedOrOfflineCacheUnlocked);
+    }
+
+    /// <summary>
+    /// Whether the last match ended the selected division; with won, also whether the player won it.
+    /// </summary>
+    public bool IsDivisionEnd(bool won)
+    {
+        SeasonManager seasons = GameEngineSingleton<SeasonManager>.Instance;
+        return seasons.isSeasonFinished(selectedDivisionDefinition) && (!won || seasons.DidWinSeason(selectedDivisionDefinition));
+    }
+
     public void SendGameAnalytics(string result)
     {
         GameEngineSingleton<GameEngineAnalytics>.Instance.DesignEvent("Game:" + selectedGameModeDefinition.gameMode + ":" + result);

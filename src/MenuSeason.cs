@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using System;
 using Rewired;
-using Game;
 
 /// <summary>
 /// Season screen: builds the next-game, round-table, knockout, finished and reset pages into one

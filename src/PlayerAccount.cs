@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PlayFab;
 using PlayFab.ClientModels;
+using PlayFab.Json;
 
 /// <summary>
 /// The game's account: its profile and title data types and the match calls. Everything else
@@ -158,6 +159,17 @@ public class PlayerAccount : GameEnginePlayerAccount<PlayerAccount>
             return 0;
         }
         return Convert.ToInt32(division.itemCustomStoreData["VideoLockCount"]);
+    }
+
+    /// <summary>
+    /// Keeps the season state of a division in the game's storage, where a new DivisionStorage
+    /// reads it back after a restart.
+    /// </summary>
+    public void UpdateDivision(DivisionDefinition division, DivisionStats statistics, Action onResult, Action<GameEnginePlayerAccountError> onError)
+    {
+        GameEngineSingleton<GameEngineStorage>.Instance.plist.setString("Division_" + division.seasonID, JsonWrapper.SerializeObject(statistics));
+        GameEngineSingleton<GameEngineStorage>.Instance.Save();
+        if (onResult != null) onResult();
     }
 
     void OnVirtualCurrencyChanged(ModifyUserVirtualCurrencyResult result)

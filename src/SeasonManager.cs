@@ -677,7 +677,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         {
             // Computer-only matches are decided on a random score. A lead of more than 15 wins;
             // anything closer is a draw.
-            float num11 = UnityEngine.Random.value * (float)team1.winFactor + (float)team2.winFactor;
+            float num11 = UnityEngine.Random.value * (float)team1.winFactor + (float)team1.winFactor;
             float num12 = UnityEngine.Random.value * (float)team2.winFactor + (float)team2.winFactor;
             if (num11 - num12 > 15f)
             {

@@ -75,6 +75,7 @@ public static partial class Scenes
         BuildAccount(manager);
         BuildShop(manager);
         BuildPlay(manager);
+        BuildSeason(manager);
     }
 
     static T MakeMenu<T>() where T : GameEngineMenu
@@ -114,5 +115,6 @@ public static partial class Scenes
         BindAccount(manager);
         BindShop(manager);
         BindPlay(manager);
+        BindSeason(manager);
     }
 }

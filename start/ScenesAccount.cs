@@ -187,6 +187,10 @@ public static partial class Scenes
         Bind(notification.panelAction.gameObject, notification, "OnActionClicked");
 
         var challenges = Object.FindObjectOfType<MenuOnlineChallenges>();
+        // An event's match is prepared by the prepare-match menu, and its result leads back to the events.
+        var prepare = Object.FindObjectOfType<MenuPrepareMatch>();
+        challenges.menuPrepareMatch = prepare;
+        prepare.menuOnlineChallenges = Object.FindObjectOfType<MenuMatchResult>().menuOnlineChallenges = challenges;
         Bind(MakeButton(challenges, "buttonBack"), challenges, "OnBackClicked");
         Bind(MakeButton(challenges.panelEventCollectionInfo, "buttonClose"), challenges, "OnEventCollectionInfoClose");
         EventCollectionButton collectionButton = challenges.panelEventCollections.prefabEventCollectionButton;
