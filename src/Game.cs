@@ -135,6 +135,8 @@ public class Game : MonoBehaviour
         isTutor = profile.selectedGameModeDefinition.gameMode == GameMode.Tutorial;
         calculatedDifficultyLevel = isTutor ? 0 : profile.gameSettingDifficultyLevel;
         userTeam = (profile.demo || profile.players == 0) ? Team.NotSet : profile.playersTeam[0];
+        // A knockout match of a season needs a winner: a draw goes into overtime.
+        overtime = profile.selectedDivisionDefinition != null && GameEngineSingleton<SeasonManager>.Instance.isKOPhase(profile.selectedDivisionDefinition, profile.selectedTeam1);
 
         for (int i = 0; i < stick.Length; i++) {
             TeamDefinition team = i < 11 ? profile.selectedTeam1 : profile.selectedTeam2;
@@ -307,6 +309,17 @@ public class Game : MonoBehaviour
         ball.SetAcceleration(0, 0, 0);
         if (isTutor) {
             tutorial.Complete();
+        }
+
+        // A season match goes into its division with its score.
+        GameProfile profile = GameEngineSingleton<GameProfile>.Instance;
+        if (profile.selectedDivisionDefinition != null) {
+            int score1 = profile.matchResults.score[1];
+            int score2 = profile.matchResults.score[2];
+            Team won = score1 > score2 ? Team.Team1 : (score2 > score1 ? Team.Team2 : Team.NotSet);
+            SeasonManager seasons = GameEngineSingleton<SeasonManager>.Instance;
+            seasons.simuRound(profile.selectedDivisionDefinition, profile.selectedTeam1, profile.selectedTeam2, won, score1, score2);
+            seasons.SaveDivision(profile.selectedDivisionDefinition);
         }
     }
 

@@ -99,13 +99,6 @@ public class MenuMain : Menu
 		// is cleared whether or not it matched, so the jump happens only once.
 		if (gameProfile.returnToMenuAfterGame != string.Empty) {
 			
-			// A season match that has just ended goes into the season with its real score.
-			if (gameProfile.returnToMenuAfterGame != null && gameProfile.selectedDivisionDefinition != null) {
-				int score1 = gameProfile.matchResults.score[(int)Game.Team.Team1], score2 = gameProfile.matchResults.score[(int)Game.Team.Team2];
-				Game.Team won = (gameProfile.matchResults.didGiveUp || score1 < score2) ? Game.Team.Team2 : ((score1 > score2) ? Game.Team.Team1 : Game.Team.NotSet);
-				GameEngineSingleton<SeasonManager>.Instance.simuRound(gameProfile.selectedDivisionDefinition, gameProfile.selectedTeam1, gameProfile.selectedTeam2, won, score1, score2);
-				GameEngineSingleton<SeasonManager>.Instance.SaveDivision(gameProfile.selectedDivisionDefinition);
-			}
 			foreach (Menu menu in backToMenus) {
 				if (menu.name == gameProfile.returnToMenuAfterGame) {
 					if (GameEngineSingleton<PlayerAccount>.Instance.IsUserLoggedIn ()) {

@@ -4,10 +4,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>League, cup and world cup seasons through the season menus of the Menu scene. MenuGameMode's mode
-/// buttons are not in this scene yet, so a test picks the mode and opens the division picker through the manager;
-/// a match is not playable yet, so a test ends it as the match leaves it: its score in the profile, and back
-/// to the Menu scene.</summary>
+/// <summary>League, cup and world cup seasons, from the game-mode menu's buttons through the season menus of the
+/// Menu scene; a season match is played in the stadium.</summary>
 public class SeasonTests
 {
     static MenuSeason Season
@@ -26,18 +24,22 @@ public class SeasonTests
         string data = TestHost.Boot("Menu");
         EngineHost.Wait(3);
         Commands.Run("Dialog.OnRightButtonClicked");
+        EngineHost.Wait(1);
+        // As the tutorial's end: its reward, back to the title menu, and the offer the reward brought closed.
         GameEngineSingleton<Items>.Instance.AccountForReward(RewardConditionType.TutorialPlayed, null);
-        EngineHost.Wait(2);
+        SceneManager.LoadScene("Menu");
+        EngineHost.Wait(3);
+        Commands.Run("MenuOfferPopup.OnBackClicked");
+        EngineHost.Wait(1);
         return data;
     }
 
-    /// <summary>Picks a mode as MenuGameMode would and opens its division picker.</summary>
+    /// <summary>PLAY, and the game mode's button, which opens its division picker.</summary>
     static void OpenMode(GameMode mode)
     {
-        var definition = ScriptableObject.CreateInstance<GameModeDefinition>();
-        definition.gameMode = mode;
-        GameEngineSingleton<GameProfile>.Instance.selectedGameModeDefinition = definition;
-        GameEngineMenuManager.menuManager.ShowMenu(Season.menuSeasonSelect);
+        Commands.Run("MenuMain.OnPlayClicked");
+        EngineHost.Wait(1);
+        Commands.Run("MenuButton.OnClicked button" + mode);
         EngineHost.Wait(2);
     }
 
@@ -59,16 +61,24 @@ public class SeasonTests
         EngineHost.Wait(2);
     }
 
-    /// <summary>The match ends with this score for the player's team (left) and the opponent, and the game
-    /// goes back to the Menu scene, which passes on to the season.</summary>
+    /// <summary>The season's next match, from START in the season menu: in the stadium it ends with this score for
+    /// the player's team (left) and the opponent, as the debug menu's "Sim Win" ends it; MENU in the summary, and
+    /// NEXT in the match result lead back to the season.</summary>
     static void EndMatch(int score, int scoreOpponent)
     {
+        Commands.Run("MenuSeason.OnNextClicked");
+        EngineHost.Wait(4);
+        Game game = Object.FindObjectOfType<Game>();
         GameProfile profile = GameEngineSingleton<GameProfile>.Instance;
-        profile.matchResults = new MatchResults();
         profile.matchResults.score[1] = score;
         profile.matchResults.score[2] = scoreOpponent;
-        profile.returnToMenuAfterGame = "MenuSeason";
-        SceneManager.LoadScene("Menu");
+        game.period = game.overtime ? 3 : 1;
+        game.timeAdd = 1;
+        game.time = (game.timeTable[game.period] + 0.9f) * 3600;
+        EngineHost.Wait(3);
+        Commands.Run("MenuSummary.OnBackToMenuClicked");
+        EngineHost.Wait(4);
+        Commands.Run("MenuMatchResult.OnNextClicked");
         EngineHost.Wait(2);
     }
 
@@ -258,6 +268,8 @@ public class SeasonTests
 
         TestHost.Boot("Menu", data);
         EngineHost.Wait(5);
+        Commands.Run("MenuOfferPopup.OnBackClicked");
+        EngineHost.Wait(1);
         OpenMode(GameMode.League);
         string select = ScreenText.Describe();
         Assert.Contains("labelRound: \"ROUND 2 OF 3\"", select);
