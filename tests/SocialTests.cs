@@ -232,6 +232,19 @@ public class SocialTests : IDisposable
         Assert.Equal(250, selected.Fee);
         Assert.Equal(800, selected.Prize);
         Assert.NotEqual(GameEngineSingleton<GameProfile>.Instance.selectedTeam1, GameEngineSingleton<GameProfile>.Instance.selectedTeam2);
+
+        // The prepare-match menu takes the fee and the stadium loads; the match, won as the debug menu's "Sim Win"
+        // ends it, leads to the result with the event's prize.
+        Run("wait 4");
+        Game game = UnityEngine.Object.FindObjectOfType<Game>();
+        GameEngineSingleton<GameProfile>.Instance.matchResults.score[1] = 1;
+        game.period = 1;
+        game.timeAdd = 1;
+        game.time = (game.timeTable[1] + 0.9f) * 3600;
+        string result = Run("wait 3", "MenuSummary.OnBackToMenuClicked", "wait 5");
+        Assert.Contains("[MenuMatchResult]", result);
+        Assert.Contains("labelResult: \"YOU WON THE MATCH\"", result);
+        Assert.Contains("labelPrice: \"800\"", result);
     }
 
     [Fact]
