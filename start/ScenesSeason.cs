@@ -66,6 +66,17 @@ public static partial class Scenes
                 node.logoTeamRight = Part<GameEngineSpriteResource>(node, "logoTeamRight").GetComponent<Image>();
             }
         }
+        // The tree's lines, from each tie to the one its winner goes on to, towards the final in the middle.
+        for (int level = 0; level < ties.Length; level++)
+        {
+            int next = level < 3 ? level + 1 : level - 1;
+            for (int index = 0; index < ties[level] && level != 3; index++)
+            {
+                var line = Part<GameEngineUILineConnection>(season.panelSeasonInfoKnockout, "Line_" + level + "." + index);
+                line.from = (RectTransform)season.panelSeasonInfoKnockout.Find("PanelKnockoutNode_" + level + "." + index);
+                line.to = (RectTransform)season.panelSeasonInfoKnockout.Find("PanelKnockoutNode_" + next + "." + index * ties[next] / ties[level]);
+            }
+        }
         season.panelSeasonInfoComplete = Part<PanelSeasonInfoComplete>(pages, "panelSeasonInfoComplete");
         season.panelSeasonInfoReset = Part<RectTransform>(pages, "panelSeasonInfoReset");
         season.labelButtonReset = Part<Text>(Part<Button>(season.panelSeasonInfoReset, "buttonReset"), "labelButtonReset");
