@@ -206,6 +206,13 @@ public class ShopTests
         TeamDefinition team = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId("T01");
         Assert.Equal("Ace", team.players[1].playerName);
         Assert.Equal("Team01_Away", team.selectedMaterialTeam1.name);
+
+        // The next match's team: a quick game at home with Riverton Rovers.
+        Commands.Run("MenuOfferPopup.OnBackClicked");
+        Run("MenuMain.OnPlayClicked", "MenuButton.OnClicked buttonQuickGame",
+            "PanelTeamLeagueSelectTeamNode.OnClicked panelTeamLeagueSelectLeagueHome T01", "MenuQuickGame.OnNextClicked");
+        EngineHost.Wait(4);
+        Assert.Equal("Ace", UnityEngine.Object.FindObjectOfType<Game>().stick[1].playerName);
     }
 
     [Fact]
