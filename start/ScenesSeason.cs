@@ -19,51 +19,51 @@ public static partial class Scenes
 
         select.menuSeasonTeamSelect = teamSelect;
         select.menuSeason = season;
-        select.panelSeasonSelectSeason = Part<PanelSeasonSelectSeason>(select, "panelSeasonSelectSeason");
-        select.panelSeasonSelectSeason.scrollView = SnapScrollView(select.panelSeasonSelectSeason, "scrollView");
+        select.panelSeasonSelectSeason = MakeChild<PanelSeasonSelectSeason>(select, "panelSeasonSelectSeason");
+        select.panelSeasonSelectSeason.scrollView = MakeSnapScrollView(select.panelSeasonSelectSeason, "scrollView");
         select.panelSeasonSelectSeason.prefabNode = Resources.Load<GameObject>("PanelSeasonSelectSeasonNode").GetComponent<PanelSeasonSelectSeasonNode>();
         // No node is selected until the list is built.
         select.selectedDivision = select.panelSeasonSelectSeason.prefabNode;
-        select.panelSeasonStart = Part<PanelSeasonStart>(select, "panelSeasonStart");
-        select.panelSeasonNextRound = Part<PanelSeasonInfoNextGame>(select, "panelSeasonNextRound");
-        select.panelSeasonComplete = Part<PanelSeasonInfoComplete>(select, "panelSeasonComplete");
+        select.panelSeasonStart = MakeChild<PanelSeasonStart>(select, "panelSeasonStart");
+        select.panelSeasonNextRound = MakeChild<PanelSeasonInfoNextGame>(select, "panelSeasonNextRound");
+        select.panelSeasonComplete = MakeChild<PanelSeasonInfoComplete>(select, "panelSeasonComplete");
         select.panelSeasonInfos = new[] { Rect(select.panelSeasonStart), Rect(select.panelSeasonNextRound), Rect(select.panelSeasonComplete) };
-        select.panelPriceInfo = Part<PanelPriceInfo>(select, "panelPriceInfo");
+        select.panelPriceInfo = MakeChild<PanelPriceInfo>(select, "panelPriceInfo");
 
         teamSelect.menuSeason = season;
-        teamSelect.panelDivisionInfo = Part<PanelSeasonInfo>(teamSelect, "panelDivisionInfo");
-        teamSelect.panelSeasonPrizeInfo = Part<PanelSeasonPrizeInfo>(teamSelect, "panelSeasonPrizeInfo");
-        teamSelect.panelSeasonSelectTeam = Part<PanelSeasonSelectTeam>(teamSelect, "panelSeasonSelectTeam");
-        teamSelect.panelSeasonSelectTeam.scrollView = SnapScrollView(teamSelect.panelSeasonSelectTeam, "scrollView");
+        teamSelect.panelDivisionInfo = MakeChild<PanelSeasonInfo>(teamSelect, "panelDivisionInfo");
+        teamSelect.panelSeasonPrizeInfo = MakeChild<PanelSeasonPrizeInfo>(teamSelect, "panelSeasonPrizeInfo");
+        teamSelect.panelSeasonSelectTeam = MakeChild<PanelSeasonSelectTeam>(teamSelect, "panelSeasonSelectTeam");
+        teamSelect.panelSeasonSelectTeam.scrollView = MakeSnapScrollView(teamSelect.panelSeasonSelectTeam, "scrollView");
         teamSelect.panelSeasonSelectTeam.prefabNode = Resources.Load<GameObject>("PanelSeasonSelectTeamNode").GetComponent<PanelSeasonSelectTeamNode>();
         teamSelect.selectedTeam = teamSelect.panelSeasonSelectTeam.prefabNode;
-        teamSelect.panelPriceInfo = Part<PanelPriceInfo>(teamSelect, "panelPriceInfo");
-        teamSelect.panelOptions = Part<PanelOptions>(teamSelect, "panelOptions");
+        teamSelect.panelPriceInfo = MakeChild<PanelPriceInfo>(teamSelect, "panelPriceInfo");
+        teamSelect.panelOptions = MakeChild<PanelOptions>(teamSelect, "panelOptions");
 
         season.menuSeasonTeamSelect = teamSelect;
         season.menuSeasonSelect = select;
-        season.panelDivisionInfo = Part<PanelSeasonInfo>(season, "panelDivisionInfo");
-        season.panelPriceInfoSeason = Part<PanelPriceInfo>(season, "panelPriceInfoSeason");
-        season.panelPriceInfoGame = Part<PanelPriceInfo>(season, "panelPriceInfoGame");
+        season.panelDivisionInfo = MakeChild<PanelSeasonInfo>(season, "panelDivisionInfo");
+        season.panelPriceInfoSeason = MakeChild<PanelPriceInfo>(season, "panelPriceInfoSeason");
+        season.panelPriceInfoGame = MakeChild<PanelPriceInfo>(season, "panelPriceInfoGame");
         // The pages lie side by side in the snap scroll view's content.
-        season.scrollViewPanelSeasonInfos = SnapScrollView(season, "scrollViewPanelSeasonInfos");
-        Transform pages = season.scrollViewPanelSeasonInfos.GetComponent<ScrollRect>().content = Part<RectTransform>(season.scrollViewPanelSeasonInfos, "content");
-        season.panelSeasonInfoNextGame = Part<PanelSeasonInfoNextGame>(pages, "panelSeasonInfoNextGame");
-        season.panelSeasonInfoRoundTable = Part<RectTransform>(pages, "panelSeasonInfoRoundTable");
-        season.scrollViewRoundTable = Part<GameEngineScrollView>(season.panelSeasonInfoRoundTable, "scrollViewRoundTable");
-        season.panelRoundTableContent = season.scrollViewRoundTable.GetComponent<ScrollRect>().content = Part<RectTransform>(season.scrollViewRoundTable, "panelRoundTableContent");
+        season.scrollViewPanelSeasonInfos = MakeSnapScrollView(season, "scrollViewPanelSeasonInfos");
+        Transform pages = season.scrollViewPanelSeasonInfos.GetComponent<ScrollRect>().content;
+        season.panelSeasonInfoNextGame = MakeChild<PanelSeasonInfoNextGame>(pages, "panelSeasonInfoNextGame");
+        season.panelSeasonInfoRoundTable = MakeChild<RectTransform>(pages, "panelSeasonInfoRoundTable");
+        season.scrollViewRoundTable = MakeChild<GameEngineScrollView>(season.panelSeasonInfoRoundTable, "scrollViewRoundTable");
+        season.panelRoundTableContent = season.scrollViewRoundTable.GetComponent<ScrollRect>().content = MakeChild<RectTransform>(season.scrollViewRoundTable, "panelRoundTableContent");
         season.prefabRoundTableEntry = Resources.Load<GameObject>("PanelRoundTableEntry").GetComponent<PanelRoundTableEntry>();
-        season.panelSeasonInfoKnockout = Part<RectTransform>(pages, "panelSeasonInfoKnockout");
+        season.panelSeasonInfoKnockout = MakeChild<RectTransform>(pages, "panelSeasonInfoKnockout");
         // The tree's ties, found by name: seven columns of 4, 2, 1, 1, 1, 2 and 4.
         int[] ties = { 4, 2, 1, 1, 1, 2, 4 };
         for (int level = 0; level < ties.Length; level++)
         {
             for (int index = 0; index < ties[level]; index++)
             {
-                PanelKnockoutNode node = Part<PanelKnockoutNode>(season.panelSeasonInfoKnockout, "PanelKnockoutNode_" + level + "." + index);
+                PanelKnockoutNode node = MakeChild<PanelKnockoutNode>(season.panelSeasonInfoKnockout, "PanelKnockoutNode_" + level + "." + index);
                 node.gameObject.AddComponent<Image>();
-                node.logoTeamLeft = Part<GameEngineSpriteResource>(node, "logoTeamLeft").GetComponent<Image>();
-                node.logoTeamRight = Part<GameEngineSpriteResource>(node, "logoTeamRight").GetComponent<Image>();
+                node.logoTeamLeft = MakeChild<GameEngineSpriteResource>(node, "logoTeamLeft").GetComponent<Image>();
+                node.logoTeamRight = MakeChild<GameEngineSpriteResource>(node, "logoTeamRight").GetComponent<Image>();
             }
         }
         // The tree's lines, from each tie to the one its winner goes on to, towards the final in the middle.
@@ -72,24 +72,24 @@ public static partial class Scenes
             int next = level < 3 ? level + 1 : level - 1;
             for (int index = 0; index < ties[level] && level != 3; index++)
             {
-                var line = Part<GameEngineUILineConnection>(season.panelSeasonInfoKnockout, "Line_" + level + "." + index);
+                var line = MakeChild<GameEngineUILineConnection>(season.panelSeasonInfoKnockout, "Line_" + level + "." + index);
                 line.from = (RectTransform)season.panelSeasonInfoKnockout.Find("PanelKnockoutNode_" + level + "." + index);
                 line.to = (RectTransform)season.panelSeasonInfoKnockout.Find("PanelKnockoutNode_" + next + "." + index * ties[next] / ties[level]);
             }
         }
-        season.panelSeasonInfoComplete = Part<PanelSeasonInfoComplete>(pages, "panelSeasonInfoComplete");
-        season.panelSeasonInfoReset = Part<RectTransform>(pages, "panelSeasonInfoReset");
-        season.labelButtonReset = Part<Text>(Part<Button>(season.panelSeasonInfoReset, "buttonReset"), "labelButtonReset");
+        season.panelSeasonInfoComplete = MakeChild<PanelSeasonInfoComplete>(pages, "panelSeasonInfoComplete");
+        season.panelSeasonInfoReset = MakeChild<RectTransform>(pages, "panelSeasonInfoReset");
+        season.labelButtonReset = MakeChild<Text>(MakeChild<Button>(season.panelSeasonInfoReset, "buttonReset"), "labelButtonReset");
         season.labelButtonReset.text = "RESET SEASON";
         season.panelSeasonInfos = new[] { Rect(season.panelSeasonInfoNextGame), season.panelSeasonInfoRoundTable, season.panelSeasonInfoKnockout, Rect(season.panelSeasonInfoComplete), season.panelSeasonInfoReset };
 
         foreach (Menu menu in new Menu[] { select, teamSelect, season })
         {
-            Part<Button>(menu, "buttonHome");
+            MakeChild<Button>(menu, "buttonHome");
         }
-        Part<Button>(teamSelect, "buttonBack");
-        Part<Button>(teamSelect, "buttonTeamManager");
-        Part<Button>(season, "buttonTeamManager");
+        MakeChild<Button>(teamSelect, "buttonBack");
+        MakeChild<Button>(teamSelect, "buttonTeamManager");
+        MakeChild<Button>(season, "buttonTeamManager");
     }
 
     static void BindSeason(MenuManager manager)
@@ -139,24 +139,6 @@ public static partial class Scenes
     }
 
     /// <summary>A snap scroll view with its page dots (one dot that the indicators copy for each page).</summary>
-    static GameEngineSnapScrollView SnapScrollView(Component parent, string name)
-    {
-        GameEngineSnapScrollView view = Part<GameEngineSnapScrollView>(parent, name);
-        view.scrollIndicators = Part<GameEngineScrollIndicators>(view, "scrollIndicators");
-        view.scrollIndicators.content = view.scrollIndicators.transform;
-        Part<Image>(view.scrollIndicators, "dot");
-        return view;
-    }
-
-    /// <summary>A part of a menu or panel: a child object with the component, readied as the scene loader readies it.</summary>
-    static T Part<T>(Component parent, string name) where T : Component
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        EngineHost.PrepareSceneObject(go, typeof(T));
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
     static T Child<T>(Component parent, string name) where T : Component
     {
         return parent.transform.Find(name).GetComponent<T>();

@@ -16,8 +16,8 @@ public static partial class Scenes
         shop.menuMain = manager.menuMain;
         shop.menuGameModeSelect = gameMode;
         shop.prefabCategoryItem = Resources.Load<GameEngineShopCategoryPanel>("Shop/CategoryPanel");
-        shop.showPanelItems = ShopPart<GameEngineShopPanel>(shop, "panelItems");
-        GameObject scroll = ShopPart<RectTransform>(shop.showPanelItems, "scrollItems").gameObject;
+        shop.showPanelItems = MakeChild<GameEngineShopPanel>(shop, "panelItems");
+        GameObject scroll = MakeChild<RectTransform>(shop.showPanelItems, "scrollItems").gameObject;
         shop.showPanelItems.scrollRect = scroll.AddComponent<ScrollRect>();
         shop.showPanelItems.scrollView = scroll.AddComponent<GameEngineScrollView>();
         shop.showPanelItems.snapScrollView = scroll.AddComponent<GameEngineSnapScrollView>();
@@ -32,7 +32,7 @@ public static partial class Scenes
             });
         }
         // One category node a store of the server content.
-        shop.shopCategoryOverview = ShopPart<ShopCategoryOverview>(shop, "shopCategoryOverview");
+        shop.shopCategoryOverview = MakeChild<ShopCategoryOverview>(shop, "shopCategoryOverview");
         shop.shopCategoryOverview.shopCategoryNodes = new[]
         {
             ShopCategory(shop, "CategoryCharacters", "Characters", "CharacterPack,Character", "PLAYERS", "NEW PLAYERS FOR YOUR TEAM"),
@@ -44,8 +44,8 @@ public static partial class Scenes
         outOfCoins.dontShowNewsFeed = true;
         shop.menuOutOfCoinsPopup = outOfCoins;
         outOfCoins.prefabRewardsNodeCurrency = Resources.Load<GameEngineRewardPopupNodeCurrency>("Shop/RewardNodeCurrency");
-        outOfCoins.panelJust = ShopPart<RectTransform>(outOfCoins, "panelJust");
-        outOfCoins.panelBest = ShopPart<RectTransform>(outOfCoins, "panelBest");
+        outOfCoins.panelJust = MakeChild<RectTransform>(outOfCoins, "panelJust");
+        outOfCoins.panelBest = MakeChild<RectTransform>(outOfCoins, "panelBest");
         var currencyNode = Resources.Load<ShopItemPurchasableCurrency>("Shop/NodeCurrency");
         outOfCoins.itemJust = Object.Instantiate(currencyNode, outOfCoins.panelJust, false);
         outOfCoins.itemBest = Object.Instantiate(currencyNode, outOfCoins.panelBest, false);
@@ -60,12 +60,12 @@ public static partial class Scenes
         var offer = MakeMenu<MenuOfferPopup>();
         offer.dontShowNewsFeed = true;
         manager.menuOfferPopup = offer;
-        offer.panelTime = ShopPart<RectTransform>(offer, "panelTime");
+        offer.panelTime = MakeChild<RectTransform>(offer, "panelTime");
         offer.panelTime.gameObject.AddComponent<Image>();
-        offer.labelTime = ShopPart<Text>(offer.panelTime, "labelTime");
-        offer.panelButton = ShopPart<RectTransform>(offer, "panelButton");
+        offer.labelTime = MakeChild<Text>(offer.panelTime, "labelTime");
+        offer.panelButton = MakeChild<RectTransform>(offer, "panelButton");
         offer.panelButton.gameObject.AddComponent<Image>();
-        offer.labelButton = ShopPart<Text>(offer.panelButton, "labelButton");
+        offer.labelButton = MakeChild<Text>(offer.panelButton, "labelButton");
 
         var options = MakeMenu<MenuOptions>();
         options.location = "Options";
@@ -77,7 +77,7 @@ public static partial class Scenes
         var teamEditor = MakeMenu<MenuTeamEditor>();
         teamEditor.location = "TeamEditor";
         manager.menuTeamEditor = teamEditor;
-        teamEditor.changeDress = ShopPart<ChangeDress>(teamEditor, "changeDress");
+        teamEditor.changeDress = MakeChild<ChangeDress>(teamEditor, "changeDress");
         teamEditor.changeDress.scrollIndicators = ShopIndicators(teamEditor.changeDress);
 
         var hallOfFame = MakeMenu<MenuHallOfFame>();
@@ -86,7 +86,7 @@ public static partial class Scenes
 
         foreach (var opens in new[] { new { name = "buttonShop", menu = (Menu)shop }, new { name = "buttonTeamEditor", menu = (Menu)teamEditor }, new { name = "buttonHallOfFame", menu = (Menu)hallOfFame } })
         {
-            GameObject button = ShopPart<RectTransform>(gameMode, opens.name).gameObject;
+            GameObject button = MakeChild<RectTransform>(gameMode, opens.name).gameObject;
             button.AddComponent<Button>();
             button.AddComponent<CanvasGroup>();
             button.AddComponent<MenuButton>().menuToOpen = opens.menu;
@@ -97,15 +97,15 @@ public static partial class Scenes
         moreGames.location = "MoreGames";
         ((MenuMain)manager.menuMain).menuMoreGames = moreGames;
         moreGames.prefabGameEngineMoreGames = Resources.Load<GameEngineMoreGames>("GameEngineMoreGames");
-        GameObject gamesScroll = ShopPart<RectTransform>(moreGames, "scrollRect").gameObject;
+        GameObject gamesScroll = MakeChild<RectTransform>(moreGames, "scrollRect").gameObject;
         moreGames.scrollRect = gamesScroll.AddComponent<ScrollRect>();
         gamesScroll.AddComponent<GameEngineSnapScrollView>().scrollIndicators = ShopIndicators(moreGames);
-        moreGames.scrollRect.content = moreGames.entriesList = ShopPart<RectTransform>(moreGames.scrollRect, "content");
-        var entry = ShopPart<GameEngineMoreGamesEntry>(moreGames.entriesList, "entry");
-        entry.labelDescription = ShopPart<Text>(entry, "labelDescription");
-        entry.imagePreview = ShopPart<Image>(entry, "imagePreview");
-        entry.imageGet = ShopPart<Image>(entry, "imageGet");
-        entry.imagePlayVideo = ShopPart<Image>(entry, "imagePlayVideo");
+        moreGames.scrollRect.content = moreGames.entriesList = MakeChild<RectTransform>(moreGames.scrollRect, "content");
+        var entry = MakeChild<GameEngineMoreGamesEntry>(moreGames.entriesList, "entry");
+        entry.labelDescription = MakeChild<Text>(entry, "labelDescription");
+        entry.imagePreview = MakeChild<Image>(entry, "imagePreview");
+        entry.imageGet = MakeChild<Image>(entry, "imageGet");
+        entry.imagePlayVideo = MakeChild<Image>(entry, "imagePlayVideo");
     }
 
     static void BindShop(MenuManager manager)
@@ -117,11 +117,11 @@ public static partial class Scenes
 
         MenuShop shop = manager.menuItems;
         Bind(shop.buttonBack, shop, "OnBackClicked");
-        Bind(ShopPart<RectTransform>(shop, "buttonHome").gameObject, shop, "OnHomeClicked");
+        Bind(MakeChild<RectTransform>(shop, "buttonHome").gameObject, shop, "OnHomeClicked");
 
         MenuOutOfCoinsPopup outOfCoins = shop.menuOutOfCoinsPopup;
-        Bind(ShopPart<RectTransform>(outOfCoins, "buttonFreeCoins").gameObject, outOfCoins, "OnFreeCoinsClicked");
-        Bind(ShopPart<RectTransform>(outOfCoins, "buttonBack").gameObject, outOfCoins, "OnBackClicked");
+        Bind(MakeChild<RectTransform>(outOfCoins, "buttonFreeCoins").gameObject, outOfCoins, "OnFreeCoinsClicked");
+        Bind(MakeChild<RectTransform>(outOfCoins, "buttonBack").gameObject, outOfCoins, "OnBackClicked");
 
         MenuRewardPopup reward = manager.menuRewardPopup;
         reward.labelTitle.text = "YOU GOT IT";
@@ -131,7 +131,7 @@ public static partial class Scenes
         Bind(offer.panelButton.gameObject, offer, "OnActionClicked");
         Bind(offer.buttonPrev, offer, "OnPrevOfferClicked");
         Bind(offer.buttonNext, offer, "OnNextOfferClicked");
-        Bind(ShopPart<RectTransform>(offer, "buttonClose").gameObject, offer, "OnBackClicked");
+        Bind(MakeChild<RectTransform>(offer, "buttonClose").gameObject, offer, "OnBackClicked");
 
         var options = (MenuOptions)manager.menuOptions;
         Bind(options.imageQualityLow.gameObject, options, "OnQualityChanged", "0");
@@ -140,62 +140,54 @@ public static partial class Scenes
         Bind(options.imageSoundOn.gameObject, options, "OnAudioChanged", "true");
         Bind(options.imageSoundOff.gameObject, options, "OnAudioChanged", "false");
         Bind(options.panelRestorePurchases.gameObject, options, "OnRestorePurchases");
-        Bind(ShopPart<RectTransform>(options, "buttonResetProgress").gameObject, options, "ResetGameProgress");
-        Bind(ShopPart<RectTransform>(options, "buttonBack").gameObject, options, "OnBackClicked");
-        Bind(ShopPart<RectTransform>(options, "buttonHome").gameObject, options, "OnHomeClicked");
+        Bind(MakeChild<RectTransform>(options, "buttonResetProgress").gameObject, options, "ResetGameProgress");
+        Bind(MakeChild<RectTransform>(options, "buttonBack").gameObject, options, "OnBackClicked");
+        Bind(MakeChild<RectTransform>(options, "buttonHome").gameObject, options, "OnHomeClicked");
 
         MenuTeamEditor teamEditor = manager.menuTeamEditor;
-        Bind(ShopPart<RectTransform>(teamEditor, "buttonTabTeam").gameObject, teamEditor, "OnTabTeamClicked");
-        Bind(ShopPart<RectTransform>(teamEditor, "buttonTabChangePlayers").gameObject, teamEditor, "OnTabChangePlayersClicked");
-        Bind(ShopPart<RectTransform>(teamEditor, "buttonPrevPlayer").gameObject, teamEditor, "OnPrevPlayerClicked");
-        Bind(ShopPart<RectTransform>(teamEditor, "buttonNextPlayer").gameObject, teamEditor, "OnNextPlayerClicked");
+        Bind(MakeChild<RectTransform>(teamEditor, "buttonTabTeam").gameObject, teamEditor, "OnTabTeamClicked");
+        Bind(MakeChild<RectTransform>(teamEditor, "buttonTabChangePlayers").gameObject, teamEditor, "OnTabChangePlayersClicked");
+        Bind(MakeChild<RectTransform>(teamEditor, "buttonPrevPlayer").gameObject, teamEditor, "OnPrevPlayerClicked");
+        Bind(MakeChild<RectTransform>(teamEditor, "buttonNextPlayer").gameObject, teamEditor, "OnNextPlayerClicked");
         teamEditor.inputPlayerName.onEndEdit.AddPersistentListener(teamEditor, "OnPlayerNameChanged");
-        Bind(ShopPart<RectTransform>(teamEditor, "buttonPrevDress").gameObject, teamEditor, "OnPrevDressClicked");
-        Bind(ShopPart<RectTransform>(teamEditor, "buttonNextDress").gameObject, teamEditor, "OnNextDressClicked");
-        Bind(ShopPart<RectTransform>(teamEditor, "buttonBack").gameObject, teamEditor, "OnBackClicked");
+        Bind(MakeChild<RectTransform>(teamEditor, "buttonPrevDress").gameObject, teamEditor, "OnPrevDressClicked");
+        Bind(MakeChild<RectTransform>(teamEditor, "buttonNextDress").gameObject, teamEditor, "OnNextDressClicked");
+        Bind(MakeChild<RectTransform>(teamEditor, "buttonBack").gameObject, teamEditor, "OnBackClicked");
 
         MenuHallOfFame hallOfFame = manager.menuHallOfFame;
         hallOfFame.prefabTrophyEntry.gameObject.SetActive(false);
         hallOfFame.labelNoTrophies.text = "NO TROPHY WON YET";
-        Bind(ShopPart<RectTransform>(hallOfFame, "buttonBack").gameObject, hallOfFame, "OnBackClicked");
+        Bind(MakeChild<RectTransform>(hallOfFame, "buttonBack").gameObject, hallOfFame, "OnBackClicked");
 
         GameEngineMoreGamesMenu moreGames = main.menuMoreGames;
         GameEngineMoreGamesEntry entry = moreGames.entriesList.GetChild(0).GetComponent<GameEngineMoreGamesEntry>();
         Bind(entry.gameObject, entry, "OnClick");
         Bind(entry.imagePlayVideo.gameObject, entry, "OnPlayVideoClicked");
-        Bind(ShopPart<RectTransform>(moreGames, "buttonClose").gameObject, moreGames, "OnCloseClicked");
-        Bind(ShopPart<RectTransform>(moreGames, "buttonTrailers").gameObject, moreGames, "OnTrailersClicked");
-        Bind(ShopPart<RectTransform>(moreGames, "buttonFacebook").gameObject, moreGames, "OnFacebookClicked");
+        Bind(MakeChild<RectTransform>(moreGames, "buttonClose").gameObject, moreGames, "OnCloseClicked");
+        Bind(MakeChild<RectTransform>(moreGames, "buttonTrailers").gameObject, moreGames, "OnTrailersClicked");
+        Bind(MakeChild<RectTransform>(moreGames, "buttonFacebook").gameObject, moreGames, "OnFacebookClicked");
     }
 
     static ShopCategoryNode ShopCategory(MenuShop shop, string name, string storeID, string categories, string header, string headerSmall)
     {
-        var node = ShopPart<ShopCategoryNode>(shop.shopCategoryOverview, name);
+        var node = MakeChild<ShopCategoryNode>(shop.shopCategoryOverview, name);
         node.gameObject.AddComponent<Button>();
         node.shopPanel = shop.showPanelItems;
         node.storeID = storeID;
         node.categories = categories;
         node.headerText = header;
         node.headerTextSmall = headerSmall;
-        ShopPart<Text>(node, "labelName").text = header;
+        MakeChild<Text>(node, "labelName").text = header;
         return node;
     }
 
     /// <summary>Page dots: the first dot is the template of the others.</summary>
     static GameEngineScrollIndicators ShopIndicators(Component parent)
     {
-        var indicators = ShopPart<GameEngineScrollIndicators>(parent, "scrollIndicators");
+        var indicators = MakeChild<GameEngineScrollIndicators>(parent, "scrollIndicators");
         indicators.content = indicators.transform;
-        ShopPart<Image>(indicators, "indicator");
+        MakeChild<Image>(indicators, "indicator");
         return indicators;
-    }
-
-    /// <summary>A child object of a scene object, with a rect transform and the given component.</summary>
-    static T ShopPart<T>(Component parent, string name) where T : Component
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
     /// <summary>Binds a button that passes the inspector's static argument to the handler.</summary>
