@@ -485,7 +485,7 @@ public class Game : MonoBehaviour
             // A fast ball is stopped only by the player it was passed to, or the goalkeeper.
             if (new Vector2(ball.accX, ball.accZ).magnitude > 12 && i != getBall && s.role != Role.Goal) continue;
             // The goalkeeper reaches higher and further, with his hands.
-            float reach = s.role == Role.Goal ? kReach * 1.5f : kReach;
+            float reach = s.role == Role.Goal ? kReach * 1.2f : kReach;
             if (p.y > (s.role == Role.Goal ? 2.6f : 1.2f)) continue;
             float d = distToBall(i);
             if (d < reach && d < bestDistance) {
@@ -575,9 +575,10 @@ public class Game : MonoBehaviour
         if (Mathf.Abs(distance) < 35) {
             GameEngineSingleton<GameProfile>.Instance.matchResults.shotsOnGoal[(int)shooter.team]++;
         }
-        // The goalkeeper dives to where the shot crosses his line, as far as he gets.
+        // The goalkeeper dives to where the shot crosses his line, as far as he gets: further on a
+        // harder level, and by some luck.
         float flight = Mathf.Abs(goalX - ball.x) / Mathf.Max(1, Mathf.Abs(ball.accX));
-        float dive = (2.5f + 1.5f * calculatedDifficultyLevel) * flight;
+        float dive = 0.8f + 0.6f * calculatedDifficultyLevel + RandomRange(0, 0.8f);
         float crossZ = ball.z + ball.accZ * flight;
         keeper.runTo = new Vector3(keeper.pos3d.x, 0, keeper.pos3d.z + Mathf.Clamp(crossZ - keeper.pos3d.z, -dive, dive));
         keeper.doGoalJump(flight);
