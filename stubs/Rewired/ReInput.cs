@@ -1,5 +1,5 @@
 // Stand-in for Rewired's ReInput (Guavaman Rewired input system): the static entry point with players,
-// controllers and controller events. There is no device: the host feeds actions with SetButton/SetAxis
+// controllers and controller events. There is no device: the host feeds actions with SetAxis
 // (by action name), and no joystick is connected.
 using System;
 using System.Collections.Generic;
@@ -48,12 +48,6 @@ namespace Rewired
         public static void DefineAction(int actionId, string actionName)
         {
             actionIds[actionName] = actionId;
-        }
-
-        // Presses (down = true) or releases an action by name for a player.
-        public static void SetButton(string actionName, bool down, int playerId = 0)
-        {
-            SetAxis(actionName, down ? 1f : 0f, playerId);
         }
 
         // Sets an action's axis value (-1..1); a negative value holds its negative button.
