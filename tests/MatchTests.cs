@@ -33,7 +33,7 @@ public class MatchTests
         // Past the end of the second half, as the clock gets there.
         game.period = 1;
         game.timeAdd = 1;
-        game.time = (game.timeTable[1] + 0.9f) * 3600;
+        game.time = (game.timeTable[1] + 1) * 3600;
         EngineHost.Wait(3);
         Assert.Contains("[MenuSummary]", ScreenText.Describe());
 
@@ -193,7 +193,7 @@ public class MatchTests
         game.foul = (int)Game.Team.Team2;
         game.foulStick = 20;
         game.foulPos = new Vector3(10, 0, 5);
-        EngineHost.Wait(1.6f);
+        EngineHost.Wait(1.55f);
         Assert.Equal(0, Results.penalties[2]);
         Assert.Equal(20, game.hasBall);
         Assert.True(Vector3.Distance(game.foulPos, game.stick[20].pos3d) < 1.5f);

@@ -130,7 +130,7 @@ public class PlayTests
         profile.matchResults.score[2] = 1;
         game.period = 1;
         game.timeAdd = 1;
-        game.time = (game.timeTable[1] + 0.9f) * 3600;
+        game.time = (game.timeTable[1] + 1) * 3600;
         EngineHost.Wait(3);
         Assert.Contains("labelWinner: \"HARBOR CITY WINS\"", ScreenText.Describe());
         Commands.Run("MenuSummary.OnBackToMenuClicked");

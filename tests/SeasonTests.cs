@@ -74,7 +74,7 @@ public class SeasonTests
         profile.matchResults.score[2] = scoreOpponent;
         game.period = game.overtime ? 3 : 1;
         game.timeAdd = 1;
-        game.time = (game.timeTable[game.period] + 0.9f) * 3600;
+        game.time = (game.timeTable[game.period] + 1) * 3600;
         EngineHost.Wait(3);
         Commands.Run("MenuSummary.OnBackToMenuClicked");
         EngineHost.Wait(4);

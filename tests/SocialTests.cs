@@ -240,7 +240,7 @@ public class SocialTests : IDisposable
         GameEngineSingleton<GameProfile>.Instance.matchResults.score[1] = 1;
         game.period = 1;
         game.timeAdd = 1;
-        game.time = (game.timeTable[1] + 0.9f) * 3600;
+        game.time = (game.timeTable[1] + 1) * 3600;
         string result = Run("wait 3", "MenuSummary.OnBackToMenuClicked", "wait 5");
         Assert.Contains("[MenuMatchResult]", result);
         Assert.Contains("labelResult: \"YOU WON THE MATCH\"", result);
