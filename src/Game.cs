@@ -90,6 +90,7 @@ public class Game : MonoBehaviour
     [HideInInspector] public float[] timeTable = { 45, 90, 105, 120 };
     [HideInInspector] public int     period;
     [HideInInspector] public bool    overtime;
+    // 0 while the match runs, 1 after the final whistle, 2 once the summary shows.
     [HideInInspector] public int     endMatch;
 
     [HideInInspector] public int     out_;
@@ -228,8 +229,9 @@ public class Game : MonoBehaviour
         kickTimer -= deltaTime;
 
         if (endMatch != 0) {
-            // Two seconds after the final whistle the summary opens.
-            if (timer >= 2 && !menuSummary.IsOpen) {
+            // Two seconds after the final whistle the summary opens, once.
+            if (timer >= 2 && endMatch == 1) {
+                endMatch = 2;
                 ShowSummary();
             }
             return;
