@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// One player figure on the pitch. The match (Game) tells it where to run (runTo) and how fast; it
-/// turns and runs there unless it lies on the ground after a slide or a foul, or dives for the ball.
+/// turns and runs there unless it lies on the ground after a slide or a foul, or kicks, or dives for
+/// the ball.
 /// </summary>
 public class Stick : MonoBehaviour
 {
@@ -46,7 +47,8 @@ public class Stick : MonoBehaviour
     {
         downTimer -= deltaTime;
         kickTimer -= deltaTime;
-        if (downTimer <= 0 && active) {
+        // A player on the ground, or in the middle of a kick, keeps his place.
+        if (downTimer <= 0 && kickTimer <= 0 && active) {
             Vector3 to = new Vector3(runTo.x, 0, runTo.z) - new Vector3(pos3d.x, 0, pos3d.z);
             float step = speed * deltaTime;
             if (jumpTimer > 0) {
