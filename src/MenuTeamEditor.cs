@@ -30,8 +30,6 @@ public class MenuTeamEditor : Menu
     [HideInInspector]
     public TeamDefinition selectedTeam;
     [HideInInspector]
-    public Tab selectedTab;
-    [HideInInspector]
     public int selectedPlayer;
 
     public override void Awake()
@@ -127,7 +125,6 @@ public class MenuTeamEditor : Menu
 
     public void ShowTab(Tab tab)
     {
-        selectedTab = tab;
         panelTabTeam.gameObject.SetActive(tab == Tab.Team);
         panelTabChangePlayers.gameObject.SetActive(tab == Tab.ChangePlayers);
     }

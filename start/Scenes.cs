@@ -85,14 +85,15 @@ public static partial class Scenes
         return go.AddComponent<T>();
     }
 
-    static void Bind(Button button, Component target, string method)
+    // A button bound to the handler; with an argument, the inspector's static argument that it passes.
+    static void Bind(Button button, Component target, string method, string argument = null)
     {
-        button.onClick.AddPersistentListener(target, method);
+        button.onClick.AddPersistentListener(target, method, argument);
     }
 
-    static void Bind(GameObject panel, Component target, string method)
+    static void Bind(GameObject panel, Component target, string method, string argument = null)
     {
-        Bind(panel.GetComponent<Button>() ?? panel.AddComponent<Button>(), target, method);
+        Bind(panel.GetComponent<Button>() ?? panel.AddComponent<Button>(), target, method, argument);
     }
 
     static void BindMenu()

@@ -20,23 +20,23 @@ public static partial class Scenes
         manager.menuPlayerProfile = profile;
 
         var friends = MakeMenu<MenuFriends>();
-        friends.scrollView = MakeScrollView(friends, "scrollView");
+        friends.scrollView = MakeChild<GameEngineScrollView>(friends, "scrollView");
         friends.scrollRect = friends.scrollView.GetComponent<ScrollRect>();
         friends.prefabFriendEntry = new GameObject("FriendEntry", typeof(RectTransform)).AddComponent<FriendEntry>();
         friends.prefabFriendEntry.buttonViewProfile = MakeChild<GameEngineFocusable>(friends.prefabFriendEntry, "buttonViewProfile").GetComponent<Button>();
         manager.menuFriends = friends;
 
         var leaderboard = MakeMenu<MenuLeaderboard>();
-        leaderboard.scrollViewRankings = MakeScrollView(leaderboard, "scrollViewRankings");
+        leaderboard.scrollViewRankings = MakeChild<GameEngineScrollView>(leaderboard, "scrollViewRankings");
         leaderboard.panelLeaderboard = MakeChild<PanelLeaderboard>(leaderboard, "panelLeaderboard");
-        leaderboard.panelLeaderboard.scrollRect = MakeScrollView(leaderboard.panelLeaderboard, "scrollRect").GetComponent<ScrollRect>();
+        leaderboard.panelLeaderboard.scrollRect = MakeChild<GameEngineScrollView>(leaderboard.panelLeaderboard, "scrollRect").GetComponent<ScrollRect>();
         leaderboard.panelLeaderboard.prefabEntry = MakeFocusableButton("LeaderboardEntry").GetComponent<GameEngineFocusable>();
         MakeChild<Text>(leaderboard.panelLeaderboard.prefabEntry, "label");
         leaderboard.prefabRankingNode = MakeFocusableButton("RankingNode").gameObject.AddComponent<RankingNode>();
         manager.menuLeaderboard = leaderboard;
 
         var messageCenter = MakeMenu<MenuMessageCenter>();
-        messageCenter.scrollView = MakeScrollView(messageCenter, "scrollView");
+        messageCenter.scrollView = MakeChild<GameEngineScrollView>(messageCenter, "scrollView");
         messageCenter.scrollRect = messageCenter.scrollView.GetComponent<ScrollRect>();
         messageCenter.prefabNewsEntry = MakeFocusableButton("NewsEntry").gameObject.AddComponent<NewsEntry>();
         manager.menuMessageCenter = messageCenter;
@@ -47,7 +47,7 @@ public static partial class Scenes
         challenges.panelEventCollections.prefabEventCollectionButton.labelLockedCurrency = MakeChild<GameEnginePlayerAccountCurrencyLabelRepresentation>(challenges.panelEventCollections.prefabEventCollectionButton, "labelLockedCurrency");
         challenges.panelEventCollectionInfo = MakeChild<PanelEventCollectionInfo>(challenges, "panelEventCollectionInfo");
         var eventInfo = new GameObject("PanelEventInfo", typeof(RectTransform), typeof(Button)).AddComponent<PanelEventInfo>();
-        eventInfo.scrollViewTable = MakeScrollView(eventInfo, "scrollViewTable");
+        eventInfo.scrollViewTable = MakeChild<GameEngineScrollView>(eventInfo, "scrollViewTable");
         eventInfo.scrollRectTable = eventInfo.scrollViewTable.GetComponent<ScrollRect>();
         eventInfo.prefabPrizeMoney = new GameObject("EventPrizeMoney", typeof(RectTransform)).AddComponent<EventPrizeMoney>();
         eventInfo.prefabPrizeMoney.labelPrize = MakeChild<GameEnginePlayerAccountCurrencyLabelRepresentation>(eventInfo.prefabPrizeMoney, "labelPrize");
@@ -72,11 +72,6 @@ public static partial class Scenes
         go.transform.SetParent(parent.transform, false);
         EngineHost.PrepareSceneObject(go, typeof(T));
         return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
-    static GameEngineScrollView MakeScrollView(Component parent, string name)
-    {
-        return MakeChild<GameEngineScrollView>(parent, name);
     }
 
     /// <summary>A prefab of a list row: a focusable button.</summary>
@@ -105,11 +100,6 @@ public static partial class Scenes
         return button;
     }
 
-    static Button MakeButton(Component parent, string name)
-    {
-        return MakeChild<Button>(parent, name);
-    }
-
     static void MoveInto(Component panel, params Component[] controls)
     {
         foreach (Component control in controls)
@@ -133,24 +123,24 @@ public static partial class Scenes
             login.panelLoginFacebook, login.panelLoginGooglePlay, login.panelLoginGameCenter);
         MoveInto(login.panelRegister, login.inputRegisterUserName, login.inputRegisterEMail, login.inputRegisterPassword, login.labelStatusRegister);
         MoveInto(login.panelForgotPassword, login.inputForgotPasswordEMail, login.labelStatusForgotPassword);
-        Bind(MakeButton(login, "buttonBack"), login, "OnBackClicked");
-        Bind(MakeButton(login.panelLogin, "buttonLogin"), login, "OnLogin");
-        Bind(MakeButton(login.panelLogin, "buttonRegister"), login, "OnShowRegisterPanel");
-        Bind(MakeButton(login.panelLogin, "buttonForgotPassword"), login, "OnShowForgotPasswordPaneFl");
-        Bind(MakeButton(login.panelLogin, "buttonCancel"), login, "OnCancel");
+        Bind(MakeChild<Button>(login, "buttonBack"), login, "OnBackClicked");
+        Bind(MakeChild<Button>(login.panelLogin, "buttonLogin"), login, "OnLogin");
+        Bind(MakeChild<Button>(login.panelLogin, "buttonRegister"), login, "OnShowRegisterPanel");
+        Bind(MakeChild<Button>(login.panelLogin, "buttonForgotPassword"), login, "OnShowForgotPasswordPaneFl");
+        Bind(MakeChild<Button>(login.panelLogin, "buttonCancel"), login, "OnCancel");
         Bind(login.panelLoginFacebook.gameObject, login, "OnLoginFacebook");
         Bind(login.panelLoginGooglePlay.gameObject, login, "OnLoginGooglePlay");
         Bind(login.panelLoginGameCenter.gameObject, login, "OnLoginGameCenter");
-        Bind(MakeButton(login.panelRegister, "buttonRegister"), login, "OnRegister");
-        Bind(MakeButton(login.panelRegister, "buttonLogin"), login, "OnShowLoginPanel");
-        Bind(MakeButton(login.panelRegister, "buttonCancel"), login, "OnCancel");
-        Bind(MakeButton(login.panelForgotPassword, "buttonSend"), login, "OnSend");
-        Bind(MakeButton(login.panelForgotPassword, "buttonCancel"), login, "OnCancel");
+        Bind(MakeChild<Button>(login.panelRegister, "buttonRegister"), login, "OnRegister");
+        Bind(MakeChild<Button>(login.panelRegister, "buttonLogin"), login, "OnShowLoginPanel");
+        Bind(MakeChild<Button>(login.panelRegister, "buttonCancel"), login, "OnCancel");
+        Bind(MakeChild<Button>(login.panelForgotPassword, "buttonSend"), login, "OnSend");
+        Bind(MakeChild<Button>(login.panelForgotPassword, "buttonCancel"), login, "OnCancel");
 
         var profile = (MenuPlayerProfile)manager.menuPlayerProfile;
         profile.menuLoginZendator = login;
-        Bind(MakeButton(profile, "buttonBack"), profile, "OnBackClicked");
-        Bind(MakeButton(profile, "buttonHome"), profile, "OnHomeClicked");
+        Bind(MakeChild<Button>(profile, "buttonBack"), profile, "OnBackClicked");
+        Bind(MakeChild<Button>(profile, "buttonHome"), profile, "OnHomeClicked");
         Bind(profile.buttonLinkZendatorID, profile, "OnLinkZendatorID");
         Bind(profile.buttonUnlinkZendatorID, profile, "OnUnlinkZendatorID");
         Bind(profile.buttonLinkToFacebook, profile, "OnLinkToFacebook");
@@ -158,7 +148,7 @@ public static partial class Scenes
 
         var friends = (MenuFriends)manager.menuFriends;
         var popup = friends.menuProfilePopup;
-        Bind(MakeButton(popup, "buttonBack"), popup, "OnBackClicked");
+        Bind(MakeChild<Button>(popup, "buttonBack"), popup, "OnBackClicked");
         Bind(popup.panelProfile.panelProfile.gameObject, popup.panelProfile, "OnShareClicked");
 
         friends.menuLogin = login;
@@ -166,7 +156,7 @@ public static partial class Scenes
         MoveInto(friends.panelAddFriend, friends.inputUsername, friends.labelMessage, friends.buttonBackAddFriendPanel);
         Bind(friends.buttonBack, friends, "OnBackClicked");
         Bind(friends.buttonAdd, friends, "OnAddNewFriend");
-        Bind(MakeButton(friends.panelAddFriend, "buttonSearch"), friends, "OnAddNewFriendSearch");
+        Bind(MakeChild<Button>(friends.panelAddFriend, "buttonSearch"), friends, "OnAddNewFriendSearch");
         Bind(friends.buttonBackAddFriendPanel, friends, "OnAddNewFriendClose");
         Bind(friends.panelFacebook.gameObject, friends, "OnConnectFacebook");
         Bind(friends.panelFacebookInvite.gameObject, friends, "OnInviteFacebookFriends");
@@ -174,12 +164,12 @@ public static partial class Scenes
         var leaderboard = (MenuLeaderboard)manager.menuLeaderboard;
         Focusable(leaderboard.buttonBack);
         Bind(leaderboard.buttonBack, leaderboard, "OnBackClicked");
-        Bind(MakeButton(leaderboard, "buttonHome"), leaderboard, "OnHomeClicked");
+        Bind(MakeChild<Button>(leaderboard, "buttonHome"), leaderboard, "OnHomeClicked");
 
         var messageCenter = manager.menuMessageCenter;
         Focusable(messageCenter.buttonBack);
         Bind(messageCenter.buttonBack, messageCenter, "OnBackClicked");
-        Bind(MakeButton(messageCenter, "buttonHome"), messageCenter, "OnHomeClicked");
+        Bind(MakeChild<Button>(messageCenter, "buttonHome"), messageCenter, "OnHomeClicked");
         Bind(messageCenter.prefabNewsEntry.gameObject, messageCenter.prefabNewsEntry, "OnClicked");
 
         var notification = manager.menuNotificationPopup;
@@ -191,10 +181,10 @@ public static partial class Scenes
         var prepare = Object.FindObjectOfType<MenuPrepareMatch>();
         challenges.menuPrepareMatch = prepare;
         prepare.menuOnlineChallenges = Object.FindObjectOfType<MenuMatchResult>().menuOnlineChallenges = challenges;
-        Bind(MakeButton(challenges, "buttonBack"), challenges, "OnBackClicked");
-        Bind(MakeButton(challenges.panelEventCollectionInfo, "buttonClose"), challenges, "OnEventCollectionInfoClose");
+        Bind(MakeChild<Button>(challenges, "buttonBack"), challenges, "OnBackClicked");
+        Bind(MakeChild<Button>(challenges.panelEventCollectionInfo, "buttonClose"), challenges, "OnEventCollectionInfoClose");
         EventCollectionButton collectionButton = challenges.panelEventCollections.prefabEventCollectionButton;
         Bind(collectionButton.gameObject, collectionButton, "OnClicked");
-        Bind(MakeButton(collectionButton, "buttonInfo"), collectionButton, "OnInfoClicked");
+        Bind(MakeChild<Button>(collectionButton, "buttonInfo"), collectionButton, "OnInfoClicked");
     }
 }

@@ -58,10 +58,7 @@ public static partial class Scenes
     /// of the scene add theirs to manager.menuGameMode with it, after BuildPlay.</summary>
     static MenuButton MakeGameModeButton(MenuGameMode gameMode, string name, Menu menuToOpen, string gameModeDefinition)
     {
-        var go = new GameObject(name);
-        go.transform.SetParent(gameMode.transform, false);
-        EngineHost.PrepareSceneObject(go, typeof(MenuButton));
-        MenuButton button = go.AddComponent<MenuButton>();
+        MenuButton button = MakeChild<MenuButton>(gameMode, name);
         button.menuToOpen = menuToOpen;
         button.gameModeDefinition = Resources.Load<GameModeDefinition>(gameModeDefinition);
         return button;

@@ -98,14 +98,10 @@ public static partial class Scenes
         MenuSeasonSelect select = Object.FindObjectOfType<MenuSeasonSelect>();
         MenuSeasonTeamSelect teamSelect = Object.FindObjectOfType<MenuSeasonTeamSelect>();
         MenuSeason season = Object.FindObjectOfType<MenuSeason>();
-        // The way back leads to the game modes; the match is prepared by the prepare-match menu where
-        // the scene has one.
-        Menu prepareMatch = Object.FindObjectsOfType<Menu>().FirstOrDefault(m => m.name == "MenuPrepareMatch");
+        // The way back leads to the game modes; the match is prepared by the prepare-match menu.
+        Menu prepareMatch = Object.FindObjectOfType<MenuPrepareMatch>();
         select.menuGameModeSelect = teamSelect.menuGameModeSelect = season.menuGameModeSelect = main.menuGameMode;
-        if (prepareMatch != null)
-        {
-            select.menuGameSettings = teamSelect.menuGameSettings = season.menuGameSettings = prepareMatch;
-        }
+        select.menuGameSettings = teamSelect.menuGameSettings = season.menuGameSettings = prepareMatch;
         // After a season match the title menu passes on to the season.
         main.backToMenus = main.backToMenus.Concat(new Menu[] { season }).ToArray();
         Object.FindObjectOfType<MenuMatchResult>().menuSeason = season;
@@ -125,6 +121,7 @@ public static partial class Scenes
         Bind(Child<Button>(teamSelect, "buttonBack"), teamSelect, "OnBackClicked");
         Bind(Child<Button>(teamSelect, "buttonHome"), teamSelect, "OnHomeClicked");
         Bind(Child<Button>(teamSelect, "buttonTeamManager"), teamSelect, "OnTeamManagerClicked");
+        Bind(MakeChild<Button>(teamSelect.panelOptions, "buttonDifficulty"), teamSelect.panelOptions, "OnDifficultyClicked");
         PanelSeasonSelectTeamNode teamNode = teamSelect.panelSeasonSelectTeam.prefabNode;
         if (teamNode.GetComponent<Button>().onClick.GetPersistentEventCount() == 0)
         {
@@ -138,7 +135,7 @@ public static partial class Scenes
         Bind(Child<Button>(season.panelSeasonInfoReset, "buttonReset"), season, "OnRestartSeasonClicked");
     }
 
-    /// <summary>A snap scroll view with its page dots (one dot that the indicators copy for each page).</summary>
+    /// <summary>A part of a scene object, found by its name.</summary>
     static T Child<T>(Component parent, string name) where T : Component
     {
         return parent.transform.Find(name).GetComponent<T>();

@@ -189,10 +189,4 @@ public static partial class Scenes
         MakeChild<Image>(indicators, "indicator");
         return indicators;
     }
-
-    /// <summary>Binds a button that passes the inspector's static argument to the handler.</summary>
-    static void Bind(GameObject panel, Component target, string method, string argument)
-    {
-        (panel.GetComponent<Button>() ?? panel.AddComponent<Button>()).onClick.AddPersistentListener(target, method, argument);
-    }
 }

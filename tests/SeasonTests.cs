@@ -109,6 +109,11 @@ public class SeasonTests
         Assert.DoesNotContain("RIVERTON ROVERS", teams);
 
         Tap("T06");
+        // The level of the options panel prices the season and its XP.
+        string xp = ((MenuSeasonTeamSelect)Season.menuSeasonTeamSelect).labelXP.text;
+        Commands.Run("PanelOptions.OnDifficultyClicked");
+        Assert.Contains("labelDifficulty: \"DIFFICULTY HARD\"", ScreenText.Describe());
+        Assert.NotEqual(xp, ((MenuSeasonTeamSelect)Season.menuSeasonTeamSelect).labelXP.text);
         Commands.Run("MenuSeasonTeamSelect.OnNextClicked");
         EngineHost.Wait(2);
         string season = ScreenText.Describe();
