@@ -23,17 +23,14 @@ public class MatchTests
     [Fact]
     public void TheTutorialIsPlayedToItsEndAndUnlocksPlayForGood()
     {
-        Game game = StartTutorial(out string data);
+        StartTutorial(out string data);
         string hud = ScreenText.Describe();
         Assert.Contains("Scene: Level_Stadium1", hud);
         Assert.Contains("labelMatchInfo: \"TRAINING\"", hud);
         Assert.Contains("labelScore: \"0 - 0\"", hud);
         Assert.Contains("labelText: \"MOVE YOUR PLAYER\"", hud);
 
-        // Past the end of the second half, as the clock gets there.
-        game.period = 1;
-        game.timeAdd = 1;
-        game.time = (game.timeTable[1] + 1) * 3600;
+        TestHost.RunOutTheClock();
         EngineHost.Wait(3);
         Assert.Contains("[MenuSummary]", ScreenText.Describe());
 

@@ -124,13 +124,10 @@ public class PlayTests
         int coins = BackendCoins();
 
         // The match in the stadium, won as the debug menu's "Sim Win" does: the score, and the clock at its end.
-        Game game = Object.FindObjectOfType<Game>();
         GameProfile profile = GameEngineSingleton<GameProfile>.Instance;
         profile.matchResults.score[1] = 2;
         profile.matchResults.score[2] = 1;
-        game.period = 1;
-        game.timeAdd = 1;
-        game.time = (game.timeTable[1] + 1) * 3600;
+        TestHost.RunOutTheClock();
         EngineHost.Wait(3);
         Assert.Contains("labelWinner: \"HARBOR CITY WINS\"", ScreenText.Describe());
         Commands.Run("MenuSummary.OnBackToMenuClicked");

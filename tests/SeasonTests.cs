@@ -68,13 +68,10 @@ public class SeasonTests
     {
         Commands.Run("MenuSeason.OnNextClicked");
         EngineHost.Wait(4);
-        Game game = Object.FindObjectOfType<Game>();
         GameProfile profile = GameEngineSingleton<GameProfile>.Instance;
         profile.matchResults.score[1] = score;
         profile.matchResults.score[2] = scoreOpponent;
-        game.period = game.overtime ? 3 : 1;
-        game.timeAdd = 1;
-        game.time = (game.timeTable[game.period] + 1) * 3600;
+        TestHost.RunOutTheClock();
         EngineHost.Wait(3);
         Commands.Run("MenuSummary.OnBackToMenuClicked");
         EngineHost.Wait(4);

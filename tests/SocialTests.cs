@@ -236,11 +236,8 @@ public class SocialTests : IDisposable
         // The prepare-match menu takes the fee and the stadium loads; the match, won as the debug menu's "Sim Win"
         // ends it, leads to the result with the event's prize.
         Run("wait 4");
-        Game game = UnityEngine.Object.FindObjectOfType<Game>();
         GameEngineSingleton<GameProfile>.Instance.matchResults.score[1] = 1;
-        game.period = 1;
-        game.timeAdd = 1;
-        game.time = (game.timeTable[1] + 1) * 3600;
+        TestHost.RunOutTheClock();
         string result = Run("wait 3", "MenuSummary.OnBackToMenuClicked", "wait 5");
         Assert.Contains("[MenuMatchResult]", result);
         Assert.Contains("labelResult: \"YOU WON THE MATCH\"", result);

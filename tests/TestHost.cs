@@ -27,6 +27,16 @@ public static class TestHost
         return data;
     }
 
+    /// <summary>The match's clock at the end of its last period, as the debug menu's "End Period" puts it: the
+    /// final whistle comes in the next frame.</summary>
+    public static void RunOutTheClock()
+    {
+        Game game = UnityEngine.Object.FindObjectOfType<Game>();
+        game.period = game.overtime ? 3 : 1;
+        game.timeAdd = 1;
+        game.time = (game.timeTable[game.period] + 1) * 3600;
+    }
+
     /// <summary>As at a new start of the app: no handler of an earlier test's objects stays subscribed to the
     /// game's static events, and no singleton still counts the app as quitting.</summary>
     static void ForgetStaticHandlers()
