@@ -110,6 +110,7 @@ public class Game : MonoBehaviour
     [HideInInspector] public float   goalieDelay;
 
     Team    userTeam;
+    CameraMove cameraMove;
     int     controlled = -1;
     int     passFrom   = -1;
     int     kicker     = -1;
@@ -155,7 +156,8 @@ public class Game : MonoBehaviour
         hud.InitInfo();
         hud.UpdateGameControlBlocking();
         joypad.UpdateControls();
-        mainCamera.GetComponent<CameraMove>().Follow(ball.gameObject, 0, 0, 15, -30);
+        cameraMove = mainCamera.GetComponent<CameraMove>();
+        cameraMove.Follow(ball.gameObject, 0, 0, 15, -30);
         GameEngineInput.onControllerDisconnected += OnControllerDisconnected;
 
         Kickoff(Team.Team1);
@@ -267,7 +269,7 @@ public class Game : MonoBehaviour
     {
         if (playbackModeActive) return;
 
-        mainCamera.GetComponent<CameraMove>().LateUpdateCamera();
+        cameraMove.LateUpdateCamera();
     }
 
     //-------------------------------------------------------------------------

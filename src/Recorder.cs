@@ -30,21 +30,24 @@ public class Recorder : MonoBehaviour
     int     count;
     int     position;
     Frame   sounds = new Frame();
+    List<Transform> transforms;
 
     Frame At(int index)
     {
         return frames[(first + index) % kMaxFrames];
     }
 
-    // The ball first, then the players.
+    // The ball first, then the players; the same objects for the whole match.
     List<Transform> Recorded()
     {
-        Game game = Global.global.game;
-        var list = new List<Transform> { game.ball.transform };
-        foreach (Stick stick in game.stick) {
-            list.Add(stick.transform);
+        if (transforms == null) {
+            Game game = Global.global.game;
+            transforms = new List<Transform> { game.ball.transform };
+            foreach (Stick stick in game.stick) {
+                transforms.Add(stick.transform);
+            }
         }
-        return list;
+        return transforms;
     }
 
     void LateUpdate()
