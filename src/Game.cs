@@ -122,6 +122,16 @@ public class Game : MonoBehaviour
     Team    kickoffTeam;
     Vector3 restartPos;
 
+    // The penalty shootout after a drawn overtime: the team to shoot, shots and goals by team, and
+    // its winner.
+    bool    shootout;
+    Team    penaltyTeam;
+    int[]   penaltyShots = new int[3];
+    int[]   penaltyGoals = new int[3];
+    Team    shootoutWinner;
+    // The pass in flight is a cross: its receiver (getBall) heads it at the goal.
+    bool    cross;
+
     Vector3 ballSaved;
     Vector3 ballVelocitySaved;
     Vector3[] sticksSaved;
@@ -216,6 +226,12 @@ public class Game : MonoBehaviour
         return team == Team.Team1 ? kGoalLineX : -kGoalLineX;
     }
 
+    // The penalty spot in front of the goal that the team attacks.
+    static Vector3 PenaltySpot(Team team)
+    {
+        return new Vector3(team == Team.Team1 ? kGoalLineX - 11 : 11 - kGoalLineX, 0, 0);
+    }
+
     //-------------------------------------------------------------------------
 
     void Update()
@@ -236,6 +252,10 @@ public class Game : MonoBehaviour
                 endMatch = 2;
                 ShowSummary();
             }
+            return;
+        }
+        if (shootout) {
+            UpdateShootout();
             return;
         }
 
@@ -295,6 +315,10 @@ public class Game : MonoBehaviour
         bool draw = results.score[1] == results.score[2];
 
         timeAdd = 0;
+        if (period == 3 && draw) {
+            StartShootout();
+            return;
+        }
         if (period == 0 || period == 2 || (period == 1 && overtime && draw)) {
             time = timeTable[period] * 3600;
             period++;
@@ -321,6 +345,9 @@ public class Game : MonoBehaviour
             int score1 = profile.matchResults.score[1];
             int score2 = profile.matchResults.score[2];
             Team won = score1 > score2 ? Team.Team1 : (score2 > score1 ? Team.Team2 : Team.NotSet);
+            if (won == Team.NotSet) {
+                won = shootoutWinner;
+            }
             SeasonManager seasons = GameEngineSingleton<SeasonManager>.Instance;
             seasons.simuRound(profile.selectedDivisionDefinition, profile.selectedTeam1, profile.selectedTeam2, won, score1, score2);
             seasons.SaveDivision(profile.selectedDivisionDefinition);
@@ -332,6 +359,9 @@ public class Game : MonoBehaviour
         GameProfile profile = GameEngineSingleton<GameProfile>.Instance;
         int score1 = profile.matchResults.score[1];
         int score2 = profile.matchResults.score[2];
+        // A drawn match is decided by its shootout.
+        score1 += penaltyGoals[1];
+        score2 += penaltyGoals[2];
 
         if (score1 == score2) {
             menuSummary.labelWinner.text = "DRAW";
@@ -340,6 +370,81 @@ public class Game : MonoBehaviour
             menuSummary.labelWinner.text = winner.nameTeam.ToUpper() + " WINS";
         }
         Global.global.menuManager.ShowMenu(menuSummary);
+    }
+
+    //-------------------------------------------------------------------------
+    // Penalty shootout: the sides take turns from the penalty spot, Team1 first, five each and then
+    // one each, until one side is ahead after as many shots as the other.
+
+    void StartShootout()
+    {
+        shootout = true;
+        out_ = (int)OutState.kOutState_Inactive;
+        hud.ShowPenaltyScore(true);
+        NextPenalty();
+    }
+
+    // The team's field players shoot in turn; the other side's goalkeeper stands on his line.
+    void NextPenalty()
+    {
+        penaltyTeam = penaltyShots[1] > penaltyShots[2] ? Team.Team2 : Team.Team1;
+        ReleaseBall();
+        foreach (Goal goal in goals) {
+            goal.Reset();
+        }
+        for (int i = 0; i < stick.Length; i++) {
+            stick[i].Place(HomePosition(i, 0, false));
+        }
+        Vector3 spot = PenaltySpot(penaltyTeam);
+        int taker = Keeper(penaltyTeam) + 10 - penaltyShots[(int)penaltyTeam] % 10;
+        stick[taker].Place(spot - new Vector3(Mathf.Sign(spot.x) * 0.7f, 0, 0));
+        stick[Keeper(Other(penaltyTeam))].Place(new Vector3(AttackedGoalX(penaltyTeam) - Mathf.Sign(spot.x), 0, 0));
+        ball.Reset(spot.x, 0.335f, 0);
+        TakeBall(taker);
+        timer = 0;
+    }
+
+    // The user shoots with his aim and Button2 as in play, the computer after a moment; the
+    // goalkeeper dives and may catch the ball. The shot is decided after it has had its time.
+    void UpdateShootout()
+    {
+        Stick shooter = HasBall();
+        if (shooter != null && shooter.role == Role.Field) {
+            bool user = shooter.team == userTeam;
+            if (user ? joypad.button2Down : timer > 1) {
+                Shoot(hasBall, user ? joypad.direction.y : RandomRange(-1, 1));
+                timer = 0;
+            }
+        } else if (timer > 2.5f) {
+            PenaltyTaken();
+        } else if (shooter == null) {
+            UpdatePossession();
+        }
+        foreach (Stick s in stick) {
+            s.Step(deltaTime);
+        }
+        HoldBall();
+    }
+
+    void PenaltyTaken()
+    {
+        int team = (int)penaltyTeam;
+        bool scored = false;
+        foreach (Goal goal in goals) {
+            scored |= !goal.colliderInside.gameObject.activeSelf;
+        }
+        hud.SetPenaltyResult(team, scored, penaltyShots[team]++);
+        if (scored) {
+            penaltyGoals[team]++;
+        }
+
+        if (penaltyShots[1] == penaltyShots[2] && penaltyShots[1] >= 5 && penaltyGoals[1] != penaltyGoals[2]) {
+            shootout = false;
+            shootoutWinner = penaltyGoals[1] > penaltyGoals[2] ? Team.Team1 : Team.Team2;
+            EndMatch();
+        } else {
+            NextPenalty();
+        }
     }
 
     //-------------------------------------------------------------------------
@@ -481,6 +586,7 @@ public class Game : MonoBehaviour
         }
 
         Vector3 p = ball.transform.position;
+        if (HeadBall(p)) return;
         int best = -1;
         float bestDistance = float.MaxValue;
         for (int i = 0; i < stick.Length; i++) {
@@ -553,7 +659,17 @@ public class Game : MonoBehaviour
         float distance = Flat(target - stick[from].pos3d).magnitude;
         stick[from].doKick(false, false);
         ReleaseBall();
-        ball.PassTo(target.x, target.z, Mathf.Clamp(distance / 40, 0.3f, 0.55f));
+        cross = OnWing(stick[from]);
+        if (cross) {
+            // A cross goes high into the penalty area, for the receiver to head.
+            target = PenaltySpot(stick[from].team);
+            ball.PassTo(target.x, target.z, 0.3f, true);
+        } else if (distance > 30) {
+            // A far team-mate gets a lofted pass; it carries about 37 units a power.
+            ball.PassHigh(target.x, target.z, distance / 37);
+        } else {
+            ball.PassTo(target.x, target.z, Mathf.Clamp(distance / 40, 0.3f, 0.55f));
+        }
         GameEngineSingleton<GameProfile>.Instance.matchResults.passes[(int)stick[from].team]++;
         passFrom = from;
         getBall = to;
@@ -614,6 +730,32 @@ public class Game : MonoBehaviour
             foulPos = ball.transform.position;
             timer = 0;
         }
+    }
+
+    // Beside the penalty area that the player's team attacks, as at a corner: a pass from there is
+    // a cross.
+    bool OnWing(Stick s)
+    {
+        return Mathf.Sign(s.pos3d.x) == Mathf.Sign(AttackedGoalX(s.team)) && Mathf.Abs(s.pos3d.x) > kPenaltyAreaX
+               && Mathf.Abs(s.pos3d.z) > kPenaltyAreaZ;
+    }
+
+    // A cross reaching its receiver above his feet: he heads it at the goal. Aimed halfway there,
+    // the header comes down under the bar at the goal.
+    bool HeadBall(Vector3 p)
+    {
+        if (!cross || getBall == -1 || p.y < 1.2f || p.y > 2.6f || distToBall(getBall) > kReach * 1.5f) return false;
+
+        Stick s = stick[getBall];
+        Vector3 aim = Vector3.Lerp(Flat(p), new Vector3(AttackedGoalX(s.team), 0, RandomRange(-kPostZ, kPostZ) * 0.8f), 0.5f);
+        s.doKick(true, false);
+        ball.PassHeader(aim.x, aim.z, false);
+        GameEngineSingleton<GameProfile>.Instance.matchResults.shotsOnGoal[(int)s.team]++;
+        cross = false;
+        hadBall = getBall;
+        lastShot = getBall;
+        getBall = -1;
+        return true;
     }
 
     //-------------------------------------------------------------------------
@@ -716,7 +858,7 @@ public class Game : MonoBehaviour
         bool pressed = opponent != -1 && Flat(stick[opponent].pos3d - s.pos3d).magnitude < 3;
         if (toGoal < 22 && s.role == Role.Field) {
             Shoot(index, 0);
-        } else if (pressed || s.role == Role.Goal) {
+        } else if (pressed || s.role == Role.Goal || OnWing(s)) {
             int mate = PassTarget(index, goal - s.pos3d);
             if (mate != -1) {
                 Pass(index, mate);

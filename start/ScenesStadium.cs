@@ -107,6 +107,12 @@ public static partial class Scenes
         hud.menuPause.labelStatsPassesCompleted = StatsLabels(hud.menuPause, "PassesCompleted");
         hud.menuPause.labelStatsCorners = StatsLabels(hud.menuPause, "Corners");
         hud.menuPause.labelStatsPenalties = StatsLabels(hud.menuPause, "Penalties");
+        // The penalty shootout's display, hidden until a shootout: six shots a side, a sprite for a goal and a miss.
+        hud.hudPenaltiesResult1 = PenaltySlots(hud, 1);
+        hud.hudPenaltiesResult2 = PenaltySlots(hud, 2);
+        hud.resultGoal = Resources.Load<Sprite>("HUD/PenaltyGoal");
+        hud.resultMiss = Resources.Load<Sprite>("HUD/PenaltyMiss");
+        hud.hudPenalties.gameObject.SetActive(false);
 
         Bind(hud.buttonPause, hud, "OnPauseClicked");
         Bind(hud.buttonRecord, hud, "OnRecordClicked");
@@ -135,6 +141,16 @@ public static partial class Scenes
         var multiplayer = Object.FindObjectOfType<MenuSummaryMultiplayer>();
         Bind(multiplayer.buttonBack, multiplayer, "OnBackToMenuClicked");
         Bind(hud.prefabDialog.panelButtonLeft, hud.prefabDialog, "OnLeftButtonClicked");
+    }
+
+    static Image[] PenaltySlots(HUD hud, int team)
+    {
+        var slots = new Image[6];
+        for (int i = 0; i < slots.Length; i++)
+        {
+            slots[i] = MakeChild<Image>(hud.hudPenalties, "hudPenaltiesResult" + team + "_" + i);
+        }
+        return slots;
     }
 
     // The two teams' figures of one statistic, left and right.

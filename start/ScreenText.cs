@@ -74,6 +74,12 @@ public static class ScreenText
         {
             return button.interactable ? "[button]" : "[button, disabled]";
         }
+        // An image shows the sprite that the code put over its own.
+        Image image = go.GetComponent<Image>();
+        if (image != null && image.overrideSprite != image.sprite)
+        {
+            return "[" + image.overrideSprite.name + "]";
+        }
         return null;
     }
 }

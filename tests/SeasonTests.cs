@@ -19,7 +19,7 @@ public class SeasonTests
     }
 
     /// <summary>A player after the tutorial, at the title menu.</summary>
-    static string StartAfterTutorial()
+    internal static string StartAfterTutorial()
     {
         string data = TestHost.Boot("Menu");
         EngineHost.Wait(3);
@@ -50,7 +50,7 @@ public class SeasonTests
         EngineHost.Wait(1);
     }
 
-    static void StartSeason(GameMode mode, string division, string team)
+    internal static void StartSeason(GameMode mode, string division, string team)
     {
         OpenMode(mode);
         Tap(division);
@@ -64,7 +64,7 @@ public class SeasonTests
     /// <summary>The season's next match, from START in the season menu: in the stadium it ends with this score for
     /// the player's team (left) and the opponent, as the debug menu's "Sim Win" ends it; MENU in the summary, and
     /// NEXT in the match result lead back to the season.</summary>
-    static void EndMatch(int score, int scoreOpponent)
+    internal static void EndMatch(int score, int scoreOpponent)
     {
         Commands.Run("MenuSeason.OnNextClicked");
         EngineHost.Wait(4);
