@@ -146,6 +146,8 @@ public class MatchTests
         Assert.Equal(2, game.period);
         Assert.Equal(0, game.endMatch);
 
+        // Decided after overtime, the match ends (drawn, it would go to a shootout).
+        Results.score[2] = 1;
         game.period = 3;
         game.timeAdd = 1;
         game.time = 121 * 3600;
