@@ -74,8 +74,8 @@ public class MenuOnlineChallenges : Menu
     }
 
     /// <summary>
-    /// The event's match: the player's last team (else the first team) against another team, one
-    /// player, with the event's fee and prize.
+    /// The event's match: the player's last team (else the first team) against another team of the
+    /// quick game's first division, in the quick game's mode, one player, with the event's fee and prize.
     /// </summary>
     public void OnEventClicked(EventConfiguration eventConfiguration)
     {
@@ -94,6 +94,7 @@ public class MenuOnlineChallenges : Menu
         while (gameProfile.selectedTeam2 == gameProfile.selectedTeam1);
 
         gameProfile.homeMatch = true;
+        gameProfile.selectedGameModeDefinition = gameProfile.gameModeDefinitions.Find(m => m.gameMode == GameMode.QuickGame);
         gameProfile.selectedDivisionDefinition = null;
         gameProfile.selectedEventConfiguration = eventConfiguration;
         gameProfile.selectedNumberOfPlayers = 1;

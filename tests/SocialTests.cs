@@ -235,7 +235,13 @@ public class SocialTests : IDisposable
 
         // The prepare-match menu takes the fee and the stadium loads; the match, won as the debug menu's "Sim Win"
         // ends it, leads to the result with the event's prize.
-        Run("wait 4");
+        // The match is played in the quick game's mode: the HUD names both teams and the match, and the clock runs.
+        string hud = Run("wait 4");
+        GameProfile profile = GameEngineSingleton<GameProfile>.Instance;
+        Assert.Contains("labelTeamLeft: \"" + profile.selectedTeam1.nameShort + "\"", hud);
+        Assert.Contains("labelTeamRight: \"" + profile.selectedTeam2.nameShort + "\"", hud);
+        Assert.Contains("labelMatchInfo: \"" + profile.GetSelectedDifficultyStringRepresentation().ToUpper() + "\"", hud);
+        Assert.DoesNotContain("labelTime: \"0:00\"", hud);
         GameEngineSingleton<GameProfile>.Instance.matchResults.score[1] = 1;
         TestHost.RunOutTheClock();
         string result = Run("wait 3", "MenuSummary.OnBackToMenuClicked", "wait 5");
