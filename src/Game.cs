@@ -122,6 +122,13 @@ public class Game : MonoBehaviour
     Team    kickoffTeam;
     Vector3 restartPos;
 
+    // The second user of a two-player match on one device: his team, the player he controls, and
+    // the joypad that reads the second player's input.
+    Team    userTeam2;
+    int     controlled2 = -1;
+    float   switchTimer2;
+    Joypad  joypad2;
+
     Vector3 ballSaved;
     Vector3 ballVelocitySaved;
     Vector3[] sticksSaved;
@@ -137,6 +144,11 @@ public class Game : MonoBehaviour
         isTutor = profile.selectedGameModeDefinition.gameMode == GameMode.Tutorial;
         calculatedDifficultyLevel = isTutor ? 0 : profile.gameSettingDifficultyLevel;
         userTeam = (profile.demo || profile.players == 0) ? Team.NotSet : profile.playersTeam[0];
+        if (profile.selectedNumberOfPlayers == 2) {
+            userTeam2 = profile.playersTeam[1];
+            joypad2 = joypad.gameObject.AddComponent<Joypad>();
+            joypad2.playerId = 1;
+        }
         // A knockout match of a season needs a winner: a draw goes into overtime.
         overtime = profile.selectedDivisionDefinition != null && GameEngineSingleton<SeasonManager>.Instance.isKOPhase(profile.selectedDivisionDefinition, profile.selectedTeam1);
 
@@ -226,6 +238,9 @@ public class Game : MonoBehaviour
         if (playbackModeActive || deltaTime <= 0) return;
 
         joypad.ReadInput();
+        if (joypad2 != null) {
+            joypad2.ReadInput();
+        }
         timer += deltaTime;
         goalieDelay -= deltaTime;
         kickTimer -= deltaTime;
@@ -262,7 +277,8 @@ public class Game : MonoBehaviour
         HoldBall();
 
         Stick left = controlled >= 0 ? stick[controlled] : null;
-        hud.ShowPlayerInfo(left, null);
+        Stick right = controlled2 >= 0 ? stick[controlled2] : null;
+        hud.ShowPlayerInfo(left, right);
     }
 
     void LateUpdate()
@@ -519,6 +535,9 @@ public class Game : MonoBehaviour
         if (stick[index].team == userTeam && stick[index].role == Role.Field) {
             controlled = index;
         }
+        if (stick[index].team == userTeam2 && stick[index].role == Role.Field) {
+            controlled2 = index;
+        }
     }
 
     void ReleaseBall()
@@ -630,6 +649,11 @@ public class Game : MonoBehaviour
             controlled = Nearest(userTeam, p, false);
             switchTimer = 0.5f;
         }
+        switchTimer2 -= deltaTime;
+        if (userTeam2 != Team.NotSet && (hasBall == -1 || stick[hasBall].team != userTeam2) && (controlled2 == -1 || switchTimer2 <= 0)) {
+            controlled2 = Nearest(userTeam2, p, false);
+            switchTimer2 = 0.5f;
+        }
 
         int chaser1 = Nearest(Team.Team1, getBall == -1 ? p : ball.preview[20], false);
         int chaser2 = Nearest(Team.Team2, getBall == -1 ? p : ball.preview[20], false);
@@ -638,8 +662,8 @@ public class Game : MonoBehaviour
             Stick s = stick[i];
             if (!s.active) continue;
 
-            if (i == controlled) {
-                UserControl(i);
+            if (i == controlled || i == controlled2) {
+                UserControl(i, i == controlled ? joypad : joypad2);
             } else if (s.role == Role.Goal) {
                 KeeperKI(i);
             } else if (i == hasBall) {
@@ -668,11 +692,12 @@ public class Game : MonoBehaviour
     // the tutorial they leave the user's player the ball.
     float TackleChance(Team team)
     {
-        if (team == userTeam) return 0.5f;
+        if (team == userTeam || team == userTeam2) return 0.5f;
         return isTutor ? 0 : 0.3f + 0.25f * calculatedDifficultyLevel;
     }
 
-    void UserControl(int index)
+    // The player follows the given joypad, his user's.
+    void UserControl(int index, Joypad joypad)
     {
         Stick s = stick[index];
         Vector3 direction = new Vector3(joypad.direction.x, 0, joypad.direction.y);

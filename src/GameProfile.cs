@@ -25,7 +25,8 @@ public class GameProfile : GameEngineGameProfile<GameProfile>
     public bool homeMatch;
     public bool demo;
     public int players;
-    public Game.Team[] playersTeam = { Game.Team.Team1 };
+    // The team of each player on the device: the first plays Team1, the second (two players) Team2.
+    public Game.Team[] playersTeam = { Game.Team.Team1, Game.Team.Team2 };
 
     // Selected in the menus for the next match
     [NonSerialized]

@@ -3,12 +3,14 @@ using UnityEngine;
 /// <summary>
 /// The match controls: the direction and the three buttons of the game's input actions
 /// ("Horizontal", "Vertical", "Button1" pass or defend, "Button2" shoot or slide, "Button3" sprint),
-/// read once a frame by the match, and the on-screen controls that show them.
+/// read once a frame by the match from the input of its player (playerId: 0 the first, 1 the second
+/// in a two-player match), and the on-screen controls that show them.
 /// </summary>
 public class Joypad : MonoBehaviour
 {
     public GameObject controls;
 
+    [HideInInspector] public int     playerId;
     [HideInInspector] public bool    ignoreInput;
     [HideInInspector] public bool    showButtons2and3 = true;
     [HideInInspector] public Vector2 direction;
@@ -23,12 +25,12 @@ public class Joypad : MonoBehaviour
         GameEngineInput input = GameEngineSingleton<GameEngineInput>.Instance;
         bool read = !ignoreInput;
 
-        direction   = read ? new Vector2(input.GetAxis("Horizontal"), input.GetAxis("Vertical")) : Vector2.zero;
-        button1     = read && input.GetButton("Button1");
-        button2     = read && input.GetButton("Button2");
-        button3     = read && input.GetButton("Button3");
-        button1Down = read && input.GetButtonDown("Button1");
-        button2Down = read && input.GetButtonDown("Button2");
+        direction   = read ? new Vector2(input.GetAxis("Horizontal", playerId), input.GetAxis("Vertical", playerId)) : Vector2.zero;
+        button1     = read && input.GetButton("Button1", playerId);
+        button2     = read && input.GetButton("Button2", playerId);
+        button3     = read && input.GetButton("Button3", playerId);
+        button1Down = read && input.GetButtonDown("Button1", playerId);
+        button2Down = read && input.GetButtonDown("Button2", playerId);
         if (direction.sqrMagnitude > 1) {
             direction = direction / direction.magnitude;
         }

@@ -56,10 +56,17 @@ public static class Commands
                 return true;
             case "press":
                 // "press Action [S]" holds the action's button for S seconds (a frame by default);
-                // "-Action" holds its negative side, as a stick pushed the other way.
+                // "-Action" holds its negative side, as a stick pushed the other way; a last word "P2"
+                // names the player whose action it is (player 1 by default).
                 string[] press = rest.Split(' ');
                 string action = press[0].TrimStart('-');
-                Rewired.ReInput.SetAxis(action, press[0].StartsWith("-") ? -1f : 1f);
+                int player = 0;
+                if (press.Length > 1 && press[press.Length - 1].StartsWith("P"))
+                {
+                    player = int.Parse(press[press.Length - 1].Substring(1)) - 1;
+                    press = press.Take(press.Length - 1).ToArray();
+                }
+                Rewired.ReInput.SetAxis(action, press[0].StartsWith("-") ? -1f : 1f, player);
                 if (press.Length > 1)
                 {
                     EngineHost.Wait(float.Parse(press[1], CultureInfo.InvariantCulture));
@@ -68,7 +75,23 @@ public static class Commands
                 {
                     EngineHost.RunFrames(1);
                 }
-                Rewired.ReInput.SetAxis(action, 0f);
+                Rewired.ReInput.SetAxis(action, 0f, player);
+                EngineHost.RunFrames(1);
+                return true;
+            case "joystick":
+                // A controller plugged in ("joystick connect") or pulled out ("joystick disconnect").
+                if (rest == "connect")
+                {
+                    Rewired.ReInput.ConnectJoystick();
+                }
+                else if (rest == "disconnect")
+                {
+                    Rewired.ReInput.DisconnectJoystick();
+                }
+                else
+                {
+                    Console.WriteLine("joystick connect or joystick disconnect.");
+                }
                 EngineHost.RunFrames(1);
                 return true;
         }

@@ -24,7 +24,7 @@ public class PlayTests
         EngineHost.Wait(1);
     }
 
-    static void ToQuickGame()
+    internal static void ToQuickGame()
     {
         AfterTheTutorial();
         Commands.Run("MenuMain.OnPlayClicked");
@@ -51,7 +51,7 @@ public class PlayTests
         EngineHost.Wait(5);
     }
 
-    static int BackendCoins()
+    internal static int BackendCoins()
     {
         int coins = -1;
         PlayFabClientAPI.GetUserInventory(new GetUserInventoryRequest(), r => coins = r.VirtualCurrency["CN"], e => { });

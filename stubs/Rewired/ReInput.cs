@@ -1,6 +1,7 @@
 // Stand-in for Rewired's ReInput (Guavaman Rewired input system): the static entry point with players,
 // controllers and controller events. There is no device: the host feeds actions with SetAxis
-// (by action name), and no joystick is connected.
+// (by action name and player), and connects and disconnects joysticks with ConnectJoystick and
+// DisconnectJoystick.
 using System;
 using System.Collections.Generic;
 
@@ -19,8 +20,10 @@ namespace Rewired
 
     public static class ReInput
     {
-        // The game's input manager defines one player; the host may change it before the game asks.
-        public static int playerCount = 1;
+        // The game's input manager defines two players (two on one device, each with a controller).
+        public static int playerCount = 2;
+
+        static int joystickCount;
 
         static readonly List<Player> playerList = new List<Player>();
         static readonly Dictionary<string, int> actionIds = new Dictionary<string, int>();
@@ -30,7 +33,13 @@ namespace Rewired
 
         static ReInput()
         {
-            UnityEngine.EngineHost.Booted += () => { playerList.Clear(); };
+            UnityEngine.EngineHost.Booted += () =>
+            {
+                playerList.Clear();
+                joystickCount = 0;
+                ControllerConnectedEvent = null;
+                ControllerDisconnectedEvent = null;
+            };
         }
 
         public static bool isReady
@@ -50,10 +59,26 @@ namespace Rewired
             actionIds[actionName] = actionId;
         }
 
-        // Sets an action's axis value (-1..1); a negative value holds its negative button.
+        // Sets an action's axis value (-1..1) of a player; a negative value holds its negative button.
         public static void SetAxis(string actionName, float value, int playerId = 0)
         {
-            players.GetPlayer(playerId).GetAction(ActionKey(actionName)).Set(value);
+            players.GetPlayer(playerId)?.GetAction(ActionKey(actionName)).Set(value);
+        }
+
+        // A joystick is plugged in; the next player without one gets it.
+        public static void ConnectJoystick()
+        {
+            joystickCount++;
+            ControllerConnectedEvent?.Invoke(new ControllerStatusChangedEventArgs());
+        }
+
+        // The last joystick plugged in is pulled out.
+        public static void DisconnectJoystick()
+        {
+            if (joystickCount == 0)
+                return;
+            joystickCount--;
+            ControllerDisconnectedEvent?.Invoke(new ControllerStatusChangedEventArgs());
         }
 
         internal static string ActionKey(string actionName)
@@ -85,7 +110,7 @@ namespace Rewired
         {
             public int joystickCount
             {
-                get { return 0; }
+                get { return ReInput.joystickCount; }
             }
 
             public string[] GetJoystickNames()
