@@ -6,7 +6,9 @@ using UnityEngine.UI;
 /// Team editor: shows the selected team of a division on tabs. Callers select the team before they
 /// show the menu and pick the tab after, since opening starts on the team tab. The player renames a
 /// player and picks the team's dress; the edits are kept in storage and put back on the teams when
-/// the menu scene loads.
+/// the menu scene loads. On CHANGE PLAYERS a picked player gets a picked character the player owns
+/// (deployed), or loses his (revoked: the character's use is consumed); deployments come back once
+/// the inventory holds their instances.
 /// </summary>
 public class MenuTeamEditor : Menu
 {
@@ -24,6 +26,12 @@ public class MenuTeamEditor : Menu
     public InputField inputPlayerName;
     public ChangeDress changeDress;
     public Text labelDress;
+    public RectTransform panelTeamNode;
+    public TeamNode prefabTeamNode;
+    public RectTransform panelPlayerNodes;
+    public PlayerNodeSmall prefabPlayerNode;
+    public RectTransform panelCharacters;
+    public Button prefabCharacterNode;
 
     [HideInInspector]
     public DivisionDefinition selectedDivision;
@@ -37,6 +45,13 @@ public class MenuTeamEditor : Menu
         base.Awake();
 
         LoadEdits();
+        LoadDeployments();
+        GameEnginePlayerAccount<PlayerAccount>.onInventoryUpdated += LoadDeployments;
+    }
+
+    void OnDestroy()
+    {
+        GameEnginePlayerAccount<PlayerAccount>.onInventoryUpdated -= LoadDeployments;
     }
 
     public override void OnMenuOpening()
@@ -60,6 +75,11 @@ public class MenuTeamEditor : Menu
     static string DressKey(TeamDefinition team)
     {
         return "TeamEditor_Dress_" + team.uniqueID;
+    }
+
+    static string DeployKey(TeamDefinition team, int index)
+    {
+        return "TeamEditor_Deployed_" + team.uniqueID + "_" + index;
     }
 
     /// <summary>
@@ -89,6 +109,33 @@ public class MenuTeamEditor : Menu
                     }
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// Deploys the stored characters again on the players that have none yet; an instance the
+    /// inventory does not hold (yet) deploys nothing.
+    /// </summary>
+    void LoadDeployments()
+    {
+        GameEnginePropertyList plist = GameEngineSingleton<GameEngineStorage>.Instance.plist;
+        foreach (DivisionDefinition division in GameEngineSingleton<GameProfile>.Instance.seasonDefinitions)
+        {
+            foreach (TeamDefinition team in division.teams)
+            {
+                for (int i = 0; i < team.players.Length; i++)
+                {
+                    string instanceID = plist.getString(DeployKey(team, i));
+                    if (!string.IsNullOrEmpty(instanceID) && !team.players[i].IsPurchased())
+                    {
+                        team.players[i].Assign(instanceID);
+                    }
+                }
+            }
+        }
+        if (IsOpen && selectedTeam != null)
+        {
+            UpdateTeam();
         }
     }
 
@@ -154,7 +201,74 @@ public class MenuTeamEditor : Menu
             changeDress.teamDefinition = selectedTeam;
             changeDress.SetSelectedDress(selectedTeam.selectedMaterialTeam1);
             labelDress.text = changeDress.selectedDress.name.ToUpper();
+            UpdatePlayers();
         }
+    }
+
+    // The team's card with its stats, a card a player (the picked one stands out) and a button
+    // a character the player owns with the count still to deploy.
+    void UpdatePlayers()
+    {
+        GameEngineMisc.DestroyChildGameObjects(panelTeamNode, true);
+        Instantiate(prefabTeamNode.gameObject, panelTeamNode).GetComponent<TeamNode>().teamDefinition = selectedTeam;
+
+        GameEngineMisc.DestroyChildGameObjects(panelPlayerNodes, true);
+        foreach (PlayerDefinition player in selectedTeam.players)
+        {
+            PlayerNodeSmall node = Instantiate(prefabPlayerNode.gameObject, panelPlayerNodes).GetComponent<PlayerNodeSmall>();
+            node.name = "Player" + player.no;
+            node.SetPlayer(player);
+            node.selected = player.index == selectedPlayer;
+            node.onPlayerNodeClicked = OnPlayerNodeClicked;
+            node.GetComponent<Button>().onClick.AddListener(node.OnClicked);
+        }
+
+        GameEngineMisc.DestroyChildGameObjects(panelCharacters, true);
+        foreach (CharacterDefinition character in GameEngineSingleton<Items>.Instance.characterItems)
+        {
+            if (character.RemainingUses() > 0)
+            {
+                Button node = Instantiate(prefabCharacterNode.gameObject, panelCharacters).GetComponent<Button>();
+                node.name = character.itemID;
+                node.GetComponentInChildren<Text>(true).text = character.itemName.ToUpper() + ": " + character.deployableCount + " TO DEPLOY";
+                node.onClick.AddListener(() => OnCharacterClicked(character));
+            }
+        }
+    }
+
+    void OnPlayerNodeClicked(PlayerNodeSmall node)
+    {
+        selectedPlayer = node.playerDefinition.index;
+        UpdateTeam();
+    }
+
+    /// <summary>
+    /// Deploys the character on the picked player, if he has none and one is left to deploy.
+    /// </summary>
+    public void OnCharacterClicked(CharacterDefinition character)
+    {
+        PlayerDefinition player = selectedTeam.players[selectedPlayer];
+        if (player.IsPurchased() || character.deployableCount == 0)
+        {
+            return;
+        }
+        player.Assign(character.GetConsumableItemInstance().instanceId);
+        GameEngineSingleton<GameEngineStorage>.Instance.plist.setString(DeployKey(selectedTeam, selectedPlayer), player.instanceID);
+        GameEngineSingleton<GameEngineStorage>.Instance.Save();
+        UpdateTeam();
+        panelPlayerNodes.Find("Player" + player.no).GetComponent<PlayerNodeSmall>().Deployed();
+    }
+
+    /// <summary>
+    /// Takes the picked player's character off; that uses the character up.
+    /// </summary>
+    public void OnRevokeClicked()
+    {
+        GameEngineSingleton<GameEngineAudio>.Instance.Click(false);
+        GameEngineSingleton<GameEngineStorage>.Instance.plist.setString(DeployKey(selectedTeam, selectedPlayer), string.Empty);
+        GameEngineSingleton<GameEngineStorage>.Instance.Save();
+        selectedTeam.players[selectedPlayer].Revoke();
+        UpdateTeam();
     }
 
     public void OnPrevPlayerClicked()

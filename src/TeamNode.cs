@@ -22,7 +22,7 @@ public class TeamNode : MonoBehaviour
         name = teamDefinition.nameTeam;
         labelName.text = teamDefinition.nameTeam.ToUpper();
         teamDefinition.SetTeamLogo(logo.GetComponent<GameEngineSpriteResource>());
-        stats.text = string.Format("Goal:{0}  Offense:{1}  Defense:{2}", teamDefinition.goal, teamDefinition.offense, teamDefinition.defense);
+        stats.text = string.Format("Goal:{0}+{1}  Offense:{2}+{3}  Defense:{4}+{5}", teamDefinition.goal, teamDefinition.GetStatsDeltaGoal(), teamDefinition.offense, teamDefinition.GetStatsDeltaOffense(), teamDefinition.defense, teamDefinition.GetStatsDeltaDefense());
         SetLocked(isNodeLocked);
     }
     public void SetLocked(bool showLocked)

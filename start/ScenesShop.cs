@@ -79,6 +79,13 @@ public static partial class Scenes
         manager.menuTeamEditor = teamEditor;
         teamEditor.changeDress = MakeChild<ChangeDress>(teamEditor, "changeDress");
         teamEditor.changeDress.scrollIndicators = ShopIndicators(teamEditor.changeDress);
+        // CHANGE PLAYERS: the team's card, a card a player, a button a character owned.
+        teamEditor.prefabTeamNode = Resources.Load<TeamNode>("TeamNode");
+        teamEditor.prefabPlayerNode = Resources.Load<PlayerNodeSmall>("PlayerNodeSmall");
+        teamEditor.prefabCharacterNode = Resources.Load<Button>("CharacterNode");
+        teamEditor.panelTabChangePlayers = MakeChild<RectTransform>(teamEditor, "panelTabChangePlayers");
+        teamEditor.panelPlayerNodes = MakeChild<RectTransform>(teamEditor.panelTabChangePlayers, "panelPlayerNodes");
+        teamEditor.panelCharacters = MakeChild<RectTransform>(teamEditor.panelTabChangePlayers, "panelCharacters");
 
         var hallOfFame = MakeMenu<MenuHallOfFame>();
         hallOfFame.location = "HallOfFame";
@@ -152,6 +159,7 @@ public static partial class Scenes
         teamEditor.inputPlayerName.onEndEdit.AddPersistentListener(teamEditor, "OnPlayerNameChanged");
         Bind(MakeChild<RectTransform>(teamEditor, "buttonPrevDress").gameObject, teamEditor, "OnPrevDressClicked");
         Bind(MakeChild<RectTransform>(teamEditor, "buttonNextDress").gameObject, teamEditor, "OnNextDressClicked");
+        Bind(MakeChild<RectTransform>(teamEditor.panelTabChangePlayers, "buttonRevoke").gameObject, teamEditor, "OnRevokeClicked");
         Bind(MakeChild<RectTransform>(teamEditor, "buttonBack").gameObject, teamEditor, "OnBackClicked");
 
         MenuHallOfFame hallOfFame = manager.menuHallOfFame;

@@ -1,0 +1,100 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The team editor's CHANGE PLAYERS and customizing, driven through the Menu scene by a player who has
+/// played the tutorial; the rules of the deployable count and the team's stat deltas.</summary>
+public class TeamEditorTests
+{
+    static string AtTitle()
+    {
+        string data = TestHost.Boot("Menu");
+        EngineHost.Wait(3);
+        Commands.Run("Dialog.OnRightButtonClicked");
+        EngineHost.Wait(1);
+        GameEngineSingleton<Items>.Instance.AccountForReward(RewardConditionType.TutorialPlayed, null);
+        EngineHost.Wait(1);
+        Restart(data);
+        return data;
+    }
+
+    static void Restart(string data)
+    {
+        EngineHost.Quit();
+        TestHost.Boot("Menu", data);
+        EngineHost.Wait(3);
+        Run("MenuOfferPopup.OnBackClicked");
+    }
+
+    static void Run(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            Commands.Run(command);
+            EngineHost.Wait(0.5f);
+        }
+    }
+
+    static CharacterDefinition Striker()
+    {
+        return (CharacterDefinition)GameEngineSingleton<Items>.Instance.GetItemDefinitionByID("CharacterStriker");
+    }
+
+    [Fact]
+    public void ABoughtStrikerIsDeployedOnPlayer9KeptPlaysTheNextMatchAndTakenOffIsUsedUp()
+    {
+        string data = AtTitle();
+        Run("MenuMain.OnPlayClicked", "buttonShop.OnClicked", "Character_Striker.OnPurchaseClicked", "MenuRewardPopup.OnDefaultClicked",
+            "MenuShop.OnBackClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnTeamManagerClicked");
+        string editor = ScreenText.Describe();
+        Assert.Equal(11, editor.Split('\n').Count(l => l.StartsWith("  Player")));
+        Assert.Contains("labelName: \"STRIKER: 1 TO DEPLOY\"", editor);
+
+        Run("PlayerNodeSmall.OnClicked Player9", "click CharacterStriker");
+        Assert.Contains("Player9: [button]\n  labelPlayerNo: \"9\"\n  labelPlayerName: \"Striker\"", ScreenText.Describe());
+        Assert.Contains("labelName: \"STRIKER: 0 TO DEPLOY\"", ScreenText.Describe());
+
+        Restart(data);
+        Run("MenuMain.OnPlayClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnNextClicked");
+        EngineHost.Wait(3);
+        Assert.Equal("Striker", Object.FindObjectOfType<Game>().stick[8].playerName);
+        Assert.Same(Striker(), GameEngineSingleton<GameProfile>.Instance.matchResults.playerResult[8].characterDefinition);
+
+        Restart(data);
+        Run("MenuMain.OnPlayClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnTeamManagerClicked",
+            "PlayerNodeSmall.OnClicked Player9", "MenuTeamEditor.OnRevokeClicked");
+        Assert.DoesNotContain("Striker", ScreenText.Describe());
+        Restart(data);
+        Assert.Equal(0, Striker().RemainingUses());
+        Assert.False(GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId("T02").players[8].IsPurchased());
+    }
+
+    /// <summary>Uses left minus those deployed, never below 0; the team's deltas from its players' Skill: the
+    /// goalkeeper's, twice the defenders' average and one and a half times the forwards', truncated, a positive
+    /// sum raised to at least 1.</summary>
+    [Fact]
+    public void TheDeployableCountAndTheStatDeltasFollowTheirRules()
+    {
+        TestHost.Boot();
+        CharacterDefinition striker = Resources.Load<CharacterDefinition>("Characters/CharacterStriker");
+        striker.InitItem();
+        striker.instances.Add(new GameEngineItemInstance { usageLeft = 2 });
+        striker.deployedInstances = 1;
+        Assert.Equal(1, striker.deployableCount);
+        striker.deployedInstances = 3;
+        Assert.Equal(0, striker.deployableCount);
+
+        TeamDefinition team = Resources.Load<TeamDefinition>("Teams/Team01");
+        CharacterDefinition stickman = team.players[0].defaultCharacterDefinition;
+        stickman.attributeSkill.value = 4.9f;
+        Assert.Equal(4, team.GetStatsDeltaGoal());
+        Assert.Equal(9, team.GetStatsDeltaDefense());
+        Assert.Equal(7, team.GetStatsDeltaOffense());
+        stickman.attributeSkill.value = 0.1f;
+        Assert.Equal(0, team.GetStatsDeltaGoal());
+        Assert.Equal(1, team.GetStatsDeltaDefense());
+        Assert.Equal(1, team.GetStatsDeltaOffense());
+        stickman.attributeSkill.value = 0;
+        Assert.Equal(0, team.GetStatsDeltaDefense());
+    }
+}
