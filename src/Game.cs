@@ -573,7 +573,7 @@ public class Game : MonoBehaviour
 
         shooter.doKick(false, true);
         ReleaseBall();
-        ball.ShotTo(goalX, z, Mathf.Clamp(0.5f + distance / 80, 0.5f, 0.8f));
+        ball.ShotTo(goalX, z, Mathf.Clamp(0.5f + distance / 80, 0.5f, 0.8f) * shooter.Boost(c => c.attributeShoot));
         lastShot = from;
         hadBall = from;
         if (Mathf.Abs(distance) < 35) {

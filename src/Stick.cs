@@ -50,7 +50,7 @@ public class Stick : MonoBehaviour
         // A player on the ground, or in the middle of a kick, keeps his place.
         if (downTimer <= 0 && kickTimer <= 0 && active) {
             Vector3 to = new Vector3(runTo.x, 0, runTo.z) - new Vector3(pos3d.x, 0, pos3d.z);
-            float step = speed * deltaTime;
+            float step = speed * Boost(c => c.attributeSpeed) * deltaTime;
             if (jumpTimer > 0) {
                 // A dive covers the rest of its way in the time it has left.
                 step = to.magnitude * Mathf.Min(1, deltaTime / jumpTimer);
@@ -62,6 +62,14 @@ public class Stick : MonoBehaviour
             }
         }
         pos3d = transform.position;
+    }
+
+    // The character he plays (a deployed one, or the team's own) runs and shoots harder than the
+    // team's own player by a tenth a point of Speed or Shoot over his.
+    public float Boost(System.Func<CharacterDefinition, GameEngineItemAttribute> attribute)
+    {
+        PlayerResult player = GameEngineSingleton<GameProfile>.Instance.matchResults.playerResult[KI];
+        return 1 + 0.1f * (attribute(player.characterDefinition).value - attribute(player.playerDefinition.defaultCharacterDefinition).value);
     }
 
     public bool IsDown()

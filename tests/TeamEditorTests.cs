@@ -69,6 +69,36 @@ public class TeamEditorTests
         Assert.False(GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId("T02").players[8].IsPurchased());
     }
 
+    [Fact]
+    public void TheDeployedStrikerRunsAndShootsHarderThanTheTeamsOwnPlayer()
+    {
+        AtTitle();
+        Run("MenuMain.OnPlayClicked", "buttonShop.OnClicked", "Character_Striker.OnPurchaseClicked", "MenuRewardPopup.OnDefaultClicked");
+        GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId("T02").players[8].Assign(Striker().instances[0].instanceId);
+        Run("MenuShop.OnBackClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnNextClicked");
+        EngineHost.Wait(3);
+        Game game = Object.FindObjectOfType<Game>();
+        float[] run = new float[2], shot = new float[2];
+        for (int i = 0; i < 2; i++)
+        {
+            Stick player = game.stick[8 + i];
+            game.hasBall = -1;
+            game.ball.Reset(30.7f, 0.335f, 0);
+            player.Place(new Vector3(30, 0, 0));
+            EngineHost.RunFrames(2);
+            Commands.Run("press Button2");
+            shot[i] = Mathf.Abs(game.ball.accX);
+            player.Place(Vector3.zero);
+            player.runTo = new Vector3(20, 0, 0);
+            player.speed = 5;
+            player.Step(0.5f);
+            run[i] = player.pos3d.x;
+        }
+        Assert.True(shot[0] > shot[1] * 1.15f);
+        Assert.Equal(3f, run[0], 3);
+        Assert.Equal(2.5f, run[1], 3);
+    }
+
     /// <summary>Uses left minus those deployed, never below 0; the team's deltas from its players' Skill: the
     /// goalkeeper's, twice the defenders' average and one and a half times the forwards', truncated, a positive
     /// sum raised to at least 1.</summary>
