@@ -151,6 +151,10 @@ public class Game : MonoBehaviour
         foreach (Goal goal in goals) {
             goal.Reset();
         }
+        // A league match is played with the league's ball.
+        if (profile.selectedDivisionDefinition != null && profile.selectedDivisionDefinition.ballTexture != null) {
+            ball.SetTexture(profile.selectedDivisionDefinition.ballTexture);
+        }
 
         tutorial.gameObject.SetActive(isTutor);
         hud.InitInfo();

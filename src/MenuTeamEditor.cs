@@ -1,4 +1,6 @@
+using System.IO;
 using System.Text;
+using PlayFab.Json;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,7 +10,8 @@ using UnityEngine.UI;
 /// player and picks the team's dress; the edits are kept in storage and put back on the teams when
 /// the menu scene loads. On CHANGE PLAYERS a picked player gets a picked character the player owns
 /// (deployed), or loses his (revoked: the character's use is consumed); deployments come back once
-/// the inventory holds their instances.
+/// the inventory holds their instances. The team's name, short name and logo and the league's name,
+/// logo and ball are customized too (pictures from the gallery) until RESET gives the data's back.
 /// </summary>
 public class MenuTeamEditor : Menu
 {
@@ -32,6 +35,9 @@ public class MenuTeamEditor : Menu
     public PlayerNodeSmall prefabPlayerNode;
     public RectTransform panelCharacters;
     public Button prefabCharacterNode;
+    public InputField inputTeamName;
+    public InputField inputTeamShortName;
+    public InputField inputDivisionName;
 
     [HideInInspector]
     public DivisionDefinition selectedDivision;
@@ -47,11 +53,13 @@ public class MenuTeamEditor : Menu
         LoadEdits();
         LoadDeployments();
         GameEnginePlayerAccount<PlayerAccount>.onInventoryUpdated += LoadDeployments;
+        GameEnginePlayerAccount<PlayerAccount>.onPlayerLogin += LoadDivisionNames;
     }
 
     void OnDestroy()
     {
         GameEnginePlayerAccount<PlayerAccount>.onInventoryUpdated -= LoadDeployments;
+        GameEnginePlayerAccount<PlayerAccount>.onPlayerLogin -= LoadDivisionNames;
     }
 
     public override void OnMenuOpening()
@@ -77,6 +85,16 @@ public class MenuTeamEditor : Menu
         return "TeamEditor_Dress_" + team.uniqueID;
     }
 
+    static string TeamNameKey(TeamDefinition team)
+    {
+        return "TeamEditor_TeamName_" + team.uniqueID;
+    }
+
+    static string ShortNameKey(TeamDefinition team)
+    {
+        return "TeamEditor_ShortName_" + team.uniqueID;
+    }
+
     static string DeployKey(TeamDefinition team, int index)
     {
         return "TeamEditor_Deployed_" + team.uniqueID + "_" + index;
@@ -92,6 +110,8 @@ public class MenuTeamEditor : Menu
         {
             foreach (TeamDefinition team in division.teams)
             {
+                team.nameTeam = plist.getString(TeamNameKey(team));
+                team.nameShort = plist.getString(ShortNameKey(team));
                 for (int i = 0; i < team.players.Length; i++)
                 {
                     string name = plist.getString(PlayerNameKey(team, i));
@@ -136,6 +156,21 @@ public class MenuTeamEditor : Menu
         if (IsOpen && selectedTeam != null)
         {
             UpdateTeam();
+        }
+    }
+
+    /// <summary>
+    /// The league names the player gave, from the player data that SeasonManager keeps them in.
+    /// </summary>
+    void LoadDivisionNames()
+    {
+        foreach (DivisionDefinition division in GameEngineSingleton<GameProfile>.Instance.seasonDefinitions)
+        {
+            string json;
+            if (GameEngineSingleton<PlayerAccount>.Instance.userProfile.userData.TryGetValue("DivisionConfiguration_" + division.seasonID, out json))
+            {
+                division.seasonName = JsonWrapper.DeserializeObject<DivisionConfiguration>(json).Name;
+            }
         }
     }
 
@@ -198,6 +233,9 @@ public class MenuTeamEditor : Menu
         if (selectedTeam != null)
         {
             inputPlayerName.text = selectedTeam.players[selectedPlayer].playerName;
+            inputTeamName.text = selectedTeam.nameTeam;
+            inputTeamShortName.text = selectedTeam.nameShort;
+            inputDivisionName.text = selectedDivision != null ? selectedDivision.seasonName : string.Empty;
             changeDress.teamDefinition = selectedTeam;
             changeDress.SetSelectedDress(selectedTeam.selectedMaterialTeam1);
             labelDress.text = changeDress.selectedDress.name.ToUpper();
@@ -293,6 +331,85 @@ public class MenuTeamEditor : Menu
         selectedTeam.players[selectedPlayer].playerName = name;
         GameEngineSingleton<GameEngineStorage>.Instance.plist.setString(PlayerNameKey(selectedTeam, selectedPlayer), name);
         GameEngineSingleton<GameEngineStorage>.Instance.Save();
+        UpdateTeam();
+    }
+
+    public void OnTeamNameChanged(string name)
+    {
+        selectedTeam.nameTeam = name;
+        GameEngineSingleton<GameEngineStorage>.Instance.plist.setString(TeamNameKey(selectedTeam), selectedTeam.nameTeamEdited_);
+        GameEngineSingleton<GameEngineStorage>.Instance.Save();
+        UpdateTeam();
+    }
+
+    public void OnTeamShortNameChanged(string name)
+    {
+        selectedTeam.nameShort = name;
+        GameEngineSingleton<GameEngineStorage>.Instance.plist.setString(ShortNameKey(selectedTeam), selectedTeam.nameShortEdited_);
+        GameEngineSingleton<GameEngineStorage>.Instance.Save();
+        UpdateTeam();
+    }
+
+    public void OnDivisionNameChanged(string name)
+    {
+        selectedDivision.seasonName = name;
+        GameEngineSingleton<SeasonManager>.Instance.SaveDivisionConfiguration(selectedDivision);
+        UpdateTeam();
+    }
+
+    // A picture from the gallery is copied into the game's folder, where RESET may delete it.
+    void PickPicture(string name, System.Action<string> load)
+    {
+        NativeGallery.GetImageFromGallery(path =>
+        {
+            if (path == null)
+            {
+                return;
+            }
+            string copy = Application.persistentDataPath + "/" + name + Path.GetExtension(path);
+            File.Copy(path, copy, true);
+            load(copy);
+            GameEngineSingleton<GameEngineStorage>.Instance.Save();
+            UpdateTeam();
+        }, "Select a picture", "image/*");
+    }
+
+    public void OnTeamLogoClicked()
+    {
+        PickPicture("TeamLogo_" + selectedTeam.no, selectedTeam.LoadCustomLogo);
+    }
+
+    public void OnDivisionLogoClicked()
+    {
+        PickPicture("DivisionLogo_" + selectedDivision.seasonID, selectedDivision.LoadCustomLogo);
+    }
+
+    public void OnBallClicked()
+    {
+        PickPicture("DivisionBall_" + selectedDivision.seasonID, selectedDivision.LoadCustomBall);
+    }
+
+    /// <summary>
+    /// Gives the team and its league the data's names and pictures back.
+    /// </summary>
+    public void OnResetClicked()
+    {
+        GameEngineSingleton<GameEngineAudio>.Instance.Click(false);
+        GameEnginePropertyList plist = GameEngineSingleton<GameEngineStorage>.Instance.plist;
+        selectedTeam.ResetCustomize();
+        selectedTeam.SetPlayerNameDefaults();
+        plist.setString(TeamNameKey(selectedTeam), string.Empty);
+        plist.setString(ShortNameKey(selectedTeam), string.Empty);
+        for (int i = 0; i < selectedTeam.players.Length; i++)
+        {
+            plist.setString(PlayerNameKey(selectedTeam, i), string.Empty);
+        }
+        GameEngineSingleton<GameEngineStorage>.Instance.Save();
+        if (selectedDivision != null)
+        {
+            selectedDivision.ResetCustomize();
+            GameEngineSingleton<SeasonManager>.Instance.SaveDivisionConfiguration(selectedDivision);
+        }
         UpdateTeam();
     }
 

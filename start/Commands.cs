@@ -54,6 +54,13 @@ public static class Commands
                 }
                 EngineHost.RunFrames(1);
                 return true;
+            case "pick":
+                if (!NativeGallery.Pick(rest))
+                {
+                    Console.WriteLine("No picture gallery is open.");
+                }
+                EngineHost.RunFrames(1);
+                return true;
             case "press":
                 // "press Action [S]" holds the action's button for S seconds (a frame by default);
                 // "-Action" holds its negative side, as a stick pushed the other way.

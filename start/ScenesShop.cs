@@ -160,6 +160,13 @@ public static partial class Scenes
         Bind(MakeChild<RectTransform>(teamEditor, "buttonPrevDress").gameObject, teamEditor, "OnPrevDressClicked");
         Bind(MakeChild<RectTransform>(teamEditor, "buttonNextDress").gameObject, teamEditor, "OnNextDressClicked");
         Bind(MakeChild<RectTransform>(teamEditor.panelTabChangePlayers, "buttonRevoke").gameObject, teamEditor, "OnRevokeClicked");
+        teamEditor.inputTeamName.onEndEdit.AddPersistentListener(teamEditor, "OnTeamNameChanged");
+        teamEditor.inputTeamShortName.onEndEdit.AddPersistentListener(teamEditor, "OnTeamShortNameChanged");
+        teamEditor.inputDivisionName.onEndEdit.AddPersistentListener(teamEditor, "OnDivisionNameChanged");
+        Bind(MakeChild<RectTransform>(teamEditor, "buttonTeamLogo").gameObject, teamEditor, "OnTeamLogoClicked");
+        Bind(MakeChild<RectTransform>(teamEditor, "buttonDivisionLogo").gameObject, teamEditor, "OnDivisionLogoClicked");
+        Bind(MakeChild<RectTransform>(teamEditor, "buttonBall").gameObject, teamEditor, "OnBallClicked");
+        Bind(MakeChild<RectTransform>(teamEditor, "buttonReset").gameObject, teamEditor, "OnResetClicked");
         Bind(MakeChild<RectTransform>(teamEditor, "buttonBack").gameObject, teamEditor, "OnBackClicked");
 
         MenuHallOfFame hallOfFame = manager.menuHallOfFame;

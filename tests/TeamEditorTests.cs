@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -97,6 +98,34 @@ public class TeamEditorTests
         Assert.True(shot[0] > shot[1] * 1.15f);
         Assert.Equal(3f, run[0], 3);
         Assert.Equal(2.5f, run[1], 3);
+    }
+
+    [Fact]
+    public void TheRenamedTeamShowsItsShortNameInTheMatchKeepsItsPickedLogoAndResetGivesTheDataBack()
+    {
+        string data = AtTitle();
+        string png = Path.Combine(data, "dock.png");
+        File.WriteAllBytes(png, new Texture2D(4, 4).EncodeToPNG());
+        Run("MenuMain.OnPlayClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnTeamManagerClicked", "MenuTeamEditor.inputTeamName = Dockers",
+            "MenuTeamEditor.inputTeamShortName = DOCK", "MenuTeamEditor.OnTeamLogoClicked", "pick " + png);
+        Assert.Contains("labelTeamName: \"DOCKERS\"", ScreenText.Describe());
+
+        Restart(data);
+        Run("MenuMain.OnPlayClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnNextClicked");
+        EngineHost.Wait(3);
+        TeamDefinition team = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId("T02");
+        Assert.Contains("labelTeamLeft: \"DOCK\"", ScreenText.Describe());
+        Assert.Same(team.customLogo, Object.FindObjectOfType<HUD>().LogoLeft.sprite);
+        Assert.True(File.Exists(png));
+
+        Restart(data);
+        Run("MenuMain.OnPlayClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnTeamManagerClicked", "MenuTeamEditor.OnResetClicked");
+        Restart(data);
+        team = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId("T02");
+        Run("MenuMain.OnPlayClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnTeamManagerClicked");
+        Assert.Contains("labelTeamName: \"HARBOR CITY\"", ScreenText.Describe());
+        Assert.False(team.isCustomized);
+        Assert.True(File.Exists(png));
     }
 
     /// <summary>Uses left minus those deployed, never below 0; the team's deltas from its players' Skill: the
