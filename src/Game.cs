@@ -163,6 +163,10 @@ public class Game : MonoBehaviour
         foreach (Goal goal in goals) {
             goal.Reset();
         }
+        // A league match is played with the league's ball.
+        if (profile.selectedDivisionDefinition != null && profile.selectedDivisionDefinition.ballTexture != null) {
+            ball.SetTexture(profile.selectedDivisionDefinition.ballTexture);
+        }
 
         tutorial.gameObject.SetActive(isTutor);
         hud.InitInfo();
@@ -592,7 +596,7 @@ public class Game : MonoBehaviour
 
         shooter.doKick(false, true);
         ReleaseBall();
-        ball.ShotTo(goalX, z, Mathf.Clamp(0.5f + distance / 80, 0.5f, 0.8f));
+        ball.ShotTo(goalX, z, Mathf.Clamp(0.5f + distance / 80, 0.5f, 0.8f) * shooter.Boost(c => c.attributeShoot));
         lastShot = from;
         hadBall = from;
         if (Mathf.Abs(distance) < 35) {
