@@ -360,7 +360,7 @@ public class MenuTeamEditor : Menu
     // A picture from the gallery is copied into the game's folder, where RESET may delete it.
     void PickPicture(string name, System.Action<string> load)
     {
-        NativeGallery.GetImageFromGallery(path =>
+        PictureGallery.PickImage(path =>
         {
             if (path == null)
             {
@@ -371,7 +371,7 @@ public class MenuTeamEditor : Menu
             load(copy);
             GameEngineSingleton<GameEngineStorage>.Instance.Save();
             UpdateTeam();
-        }, "Select a picture", "image/*");
+        });
     }
 
     public void OnTeamLogoClicked()

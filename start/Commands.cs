@@ -55,7 +55,7 @@ public static class Commands
                 EngineHost.RunFrames(1);
                 return true;
             case "pick":
-                if (!NativeGallery.Pick(rest))
+                if (!PictureGallery.Pick(rest))
                 {
                     Console.WriteLine("No picture gallery is open.");
                 }
