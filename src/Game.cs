@@ -131,6 +131,12 @@ public class Game : MonoBehaviour
     Team    shootoutWinner;
     // The pass in flight is a cross: its receiver (getBall) heads it at the goal.
     bool    cross;
+    // The second user of a two-player match on one device: his team, the player he controls, and
+    // the joypad that reads the second player's input.
+    Team    userTeam2;
+    int     controlled2 = -1;
+    float   switchTimer2;
+    Joypad  joypad2;
 
     Vector3 ballSaved;
     Vector3 ballVelocitySaved;
@@ -147,6 +153,11 @@ public class Game : MonoBehaviour
         isTutor = profile.selectedGameModeDefinition.gameMode == GameMode.Tutorial;
         calculatedDifficultyLevel = isTutor ? 0 : profile.gameSettingDifficultyLevel;
         userTeam = (profile.demo || profile.players == 0) ? Team.NotSet : profile.playersTeam[0];
+        if (profile.selectedNumberOfPlayers == 2) {
+            userTeam2 = profile.playersTeam[1];
+            joypad2 = joypad.gameObject.AddComponent<Joypad>();
+            joypad2.playerId = 1;
+        }
         // A knockout match of a season needs a winner: a draw goes into overtime.
         overtime = profile.selectedDivisionDefinition != null && GameEngineSingleton<SeasonManager>.Instance.isKOPhase(profile.selectedDivisionDefinition, profile.selectedTeam1);
 
@@ -160,6 +171,10 @@ public class Game : MonoBehaviour
 
         foreach (Goal goal in goals) {
             goal.Reset();
+        }
+        // A league match is played with the league's ball.
+        if (profile.selectedDivisionDefinition != null && profile.selectedDivisionDefinition.ballTexture != null) {
+            ball.SetTexture(profile.selectedDivisionDefinition.ballTexture);
         }
 
         tutorial.gameObject.SetActive(isTutor);
@@ -242,6 +257,9 @@ public class Game : MonoBehaviour
         if (playbackModeActive || deltaTime <= 0) return;
 
         joypad.ReadInput();
+        if (joypad2 != null) {
+            joypad2.ReadInput();
+        }
         timer += deltaTime;
         goalieDelay -= deltaTime;
         kickTimer -= deltaTime;
@@ -282,7 +300,8 @@ public class Game : MonoBehaviour
         HoldBall();
 
         Stick left = controlled >= 0 ? stick[controlled] : null;
-        hud.ShowPlayerInfo(left, null);
+        Stick right = controlled2 >= 0 ? stick[controlled2] : null;
+        hud.ShowPlayerInfo(left, right);
     }
 
     void LateUpdate()
@@ -625,6 +644,9 @@ public class Game : MonoBehaviour
         if (stick[index].team == userTeam && stick[index].role == Role.Field) {
             controlled = index;
         }
+        if (stick[index].team == userTeam2 && stick[index].role == Role.Field) {
+            controlled2 = index;
+        }
     }
 
     void ReleaseBall()
@@ -689,7 +711,7 @@ public class Game : MonoBehaviour
 
         shooter.doKick(false, true);
         ReleaseBall();
-        ball.ShotTo(goalX, z, Mathf.Clamp(0.5f + distance / 80, 0.5f, 0.8f));
+        ball.ShotTo(goalX, z, Mathf.Clamp(0.5f + distance / 80, 0.5f, 0.8f) * shooter.Boost(c => c.attributeShoot));
         lastShot = from;
         hadBall = from;
         if (Mathf.Abs(distance) < 35) {
@@ -772,6 +794,11 @@ public class Game : MonoBehaviour
             controlled = Nearest(userTeam, p, false);
             switchTimer = 0.5f;
         }
+        switchTimer2 -= deltaTime;
+        if (userTeam2 != Team.NotSet && (hasBall == -1 || stick[hasBall].team != userTeam2) && (controlled2 == -1 || switchTimer2 <= 0)) {
+            controlled2 = Nearest(userTeam2, p, false);
+            switchTimer2 = 0.5f;
+        }
 
         int chaser1 = Nearest(Team.Team1, getBall == -1 ? p : ball.preview[20], false);
         int chaser2 = Nearest(Team.Team2, getBall == -1 ? p : ball.preview[20], false);
@@ -780,8 +807,8 @@ public class Game : MonoBehaviour
             Stick s = stick[i];
             if (!s.active) continue;
 
-            if (i == controlled) {
-                UserControl(i);
+            if (i == controlled || i == controlled2) {
+                UserControl(i, i == controlled ? joypad : joypad2);
             } else if (s.role == Role.Goal) {
                 KeeperKI(i);
             } else if (i == hasBall) {
@@ -810,11 +837,12 @@ public class Game : MonoBehaviour
     // the tutorial they leave the user's player the ball.
     float TackleChance(Team team)
     {
-        if (team == userTeam) return 0.5f;
+        if (team == userTeam || team == userTeam2) return 0.5f;
         return isTutor ? 0 : 0.3f + 0.25f * calculatedDifficultyLevel;
     }
 
-    void UserControl(int index)
+    // The player follows the given joypad, his user's.
+    void UserControl(int index, Joypad joypad)
     {
         Stick s = stick[index];
         Vector3 direction = new Vector3(joypad.direction.x, 0, joypad.direction.y);
