@@ -96,6 +96,18 @@ public static partial class Scenes
         Bind(panel.GetComponent<Button>() ?? panel.AddComponent<Button>(), target, method, argument);
     }
 
+    /// <summary>The phone's back key on a menu's back or close button, as its prefab holds it: a key handler that lists
+    /// UICancel (so the Escape key on a build without a keyboard) and runs what the button runs.</summary>
+    static GameEngineKeyHandler BackKey(Component button)
+    {
+        GameEngineKeyHandler handler = button.gameObject.AddComponent<GameEngineKeyHandler>();
+        handler.actionIDs = new[] { Defs.GameEngineInputActionID.UICancel };
+        handler.onlyIfSelected = false;
+        handler.onKeyDown = new UnityEngine.Events.UnityEvent();
+        handler.onKeyDown.m_PersistentCalls.AddRange(button.GetComponent<Button>()?.onClick.m_PersistentCalls ?? new List<UnityEngine.Events.PersistentCall>());
+        return handler;
+    }
+
     static void BindMenu()
     {
         MenuManager manager = UnityEngine.Object.FindObjectOfType<MenuManager>();
@@ -107,11 +119,13 @@ public static partial class Scenes
         Bind(main.buttonMoreGames, main, "OnMoreGamesClicked");
         Bind(main.buttonSettings, main, "OnSettingsClicked");
         Bind(main.buttonTutorial, main, "OnTutorialClicked");
+        BackKey(main).onKeyDown.AddPersistentListener(main, "OnAskQuit");
         foreach (Dialog dialog in new[] { main.prefabDialog, main.prefabDialogScroll }.Distinct())
         {
             Bind(dialog.panelButtonLeft, dialog, "OnLeftButtonClicked");
             Bind(dialog.panelButtonMiddle, dialog, "OnMiddleButtonClicked");
             Bind(dialog.panelButtonRight, dialog, "OnRightButtonClicked");
+            BackKey(dialog).onKeyDown.AddPersistentListener(dialog, "OnCloseClicked");
         }
         BindAccount(manager);
         BindShop(manager);

@@ -124,6 +124,7 @@ public static partial class Scenes
         MoveInto(login.panelRegister, login.inputRegisterUserName, login.inputRegisterEMail, login.inputRegisterPassword, login.labelStatusRegister);
         MoveInto(login.panelForgotPassword, login.inputForgotPasswordEMail, login.labelStatusForgotPassword);
         Bind(MakeChild<Button>(login, "buttonBack"), login, "OnBackClicked");
+        BackKey(Child<Button>(login, "buttonBack"));
         Bind(MakeChild<Button>(login.panelLogin, "buttonLogin"), login, "OnLogin");
         Bind(MakeChild<Button>(login.panelLogin, "buttonRegister"), login, "OnShowRegisterPanel");
         Bind(MakeChild<Button>(login.panelLogin, "buttonForgotPassword"), login, "OnShowForgotPasswordPaneFl");
@@ -140,6 +141,7 @@ public static partial class Scenes
         var profile = (MenuPlayerProfile)manager.menuPlayerProfile;
         profile.menuLoginZendator = login;
         Bind(MakeChild<Button>(profile, "buttonBack"), profile, "OnBackClicked");
+        BackKey(Child<Button>(profile, "buttonBack"));
         Bind(MakeChild<Button>(profile, "buttonHome"), profile, "OnHomeClicked");
         Bind(profile.buttonLinkZendatorID, profile, "OnLinkZendatorID");
         Bind(profile.buttonUnlinkZendatorID, profile, "OnUnlinkZendatorID");
@@ -149,12 +151,14 @@ public static partial class Scenes
         var friends = (MenuFriends)manager.menuFriends;
         var popup = friends.menuProfilePopup;
         Bind(MakeChild<Button>(popup, "buttonBack"), popup, "OnBackClicked");
+        BackKey(Child<Button>(popup, "buttonBack"));
         Bind(popup.panelProfile.panelProfile.gameObject, popup.panelProfile, "OnShareClicked");
 
         friends.menuLogin = login;
         Focusable(friends.buttonBack, friends.buttonAdd);
         MoveInto(friends.panelAddFriend, friends.inputUsername, friends.labelMessage, friends.buttonBackAddFriendPanel);
         Bind(friends.buttonBack, friends, "OnBackClicked");
+        BackKey(friends.buttonBack);
         Bind(friends.buttonAdd, friends, "OnAddNewFriend");
         Bind(MakeChild<Button>(friends.panelAddFriend, "buttonSearch"), friends, "OnAddNewFriendSearch");
         Bind(friends.buttonBackAddFriendPanel, friends, "OnAddNewFriendClose");
@@ -164,16 +168,19 @@ public static partial class Scenes
         var leaderboard = (MenuLeaderboard)manager.menuLeaderboard;
         Focusable(leaderboard.buttonBack);
         Bind(leaderboard.buttonBack, leaderboard, "OnBackClicked");
+        BackKey(leaderboard.buttonBack);
         Bind(MakeChild<Button>(leaderboard, "buttonHome"), leaderboard, "OnHomeClicked");
 
         var messageCenter = manager.menuMessageCenter;
         Focusable(messageCenter.buttonBack);
         Bind(messageCenter.buttonBack, messageCenter, "OnBackClicked");
+        BackKey(messageCenter.buttonBack);
         Bind(MakeChild<Button>(messageCenter, "buttonHome"), messageCenter, "OnHomeClicked");
         Bind(messageCenter.prefabNewsEntry.gameObject, messageCenter.prefabNewsEntry, "OnClicked");
 
         var notification = manager.menuNotificationPopup;
         Bind(notification.panelBack.gameObject, notification, "OnBackClicked");
+        BackKey(notification.panelBack);
         Bind(notification.panelAction.gameObject, notification, "OnActionClicked");
 
         var challenges = Object.FindObjectOfType<MenuOnlineChallenges>();
@@ -182,6 +189,7 @@ public static partial class Scenes
         challenges.menuPrepareMatch = prepare;
         prepare.menuOnlineChallenges = Object.FindObjectOfType<MenuMatchResult>().menuOnlineChallenges = challenges;
         Bind(MakeChild<Button>(challenges, "buttonBack"), challenges, "OnBackClicked");
+        BackKey(Child<Button>(challenges, "buttonBack"));
         Bind(MakeChild<Button>(challenges.panelEventCollectionInfo, "buttonClose"), challenges, "OnEventCollectionInfoClose");
         EventCollectionButton collectionButton = challenges.panelEventCollections.prefabEventCollectionButton;
         Bind(collectionButton.gameObject, collectionButton, "OnClicked");

@@ -111,22 +111,26 @@ public static partial class Scenes
     {
         var gameMode = (MenuGameMode)manager.menuGameMode;
         Bind(gameMode.transform.Find("buttonBack").gameObject, gameMode, "OnBackClicked");
+        BackKey(Child<Button>(gameMode, "buttonBack"));
 
         var quickGame = Object.FindObjectOfType<MenuQuickGame>();
         Bind(quickGame.buttonNext, quickGame, "OnNextClicked");
         Bind(quickGame.buttonPrev, quickGame, "OnPrevClicked");
+        BackKey(quickGame.buttonPrev);
         Bind(quickGame.buttonTeamManager, quickGame, "OnTeamManagerClicked");
         Bind(quickGame.button2Players, quickGame, "On2PlayerButtonClicked");
         Bind(quickGame.transform.Find("buttonHome").gameObject, quickGame, "OnHomeClicked");
 
         var prepare = Object.FindObjectOfType<MenuPrepareMatch>();
         Bind(prepare.buttonPrev, prepare, "OnBackClicked");
+        BackKey(prepare.buttonPrev);
         Bind(prepare.transform.Find("buttonHome").gameObject, prepare, "OnHomeClicked");
 
         var result = Object.FindObjectOfType<MenuMatchResult>();
         Bind(result.buttonNext, result, "OnNextClicked");
         Bind(result.buttonTeamManager, result, "OnTeamManagerClicked");
         Bind(result.transform.Find("buttonBack").gameObject, result, "OnBackClicked");
+        BackKey(Child<Button>(result, "buttonBack"));
         Bind(result.transform.Find("buttonHome").gameObject, result, "OnHomeClicked");
         result.transform.Find("keySubmit").GetComponent<GameEngineKeyHandler>().onKeyDown.AddPersistentListener(result, "OnSubmitClicked");
     }

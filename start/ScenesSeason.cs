@@ -108,6 +108,7 @@ public static partial class Scenes
 
         Bind(select.buttonNext, select, "OnNextClicked");
         Bind(select.buttonPrev, select, "OnBackClicked");
+        BackKey(select.buttonPrev);
         Bind(Child<Button>(select, "buttonHome"), select, "OnHomeClicked");
         Bind(select.panelSeasonStart.buttonVideo, select, "OnVideoClicked");
         // The node prefabs are loaded once a run, so their buttons are bound once.
@@ -119,6 +120,7 @@ public static partial class Scenes
 
         Bind(teamSelect.buttonNext, teamSelect, "OnNextClicked");
         Bind(Child<Button>(teamSelect, "buttonBack"), teamSelect, "OnBackClicked");
+        BackKey(Child<Button>(teamSelect, "buttonBack"));
         Bind(Child<Button>(teamSelect, "buttonHome"), teamSelect, "OnHomeClicked");
         Bind(Child<Button>(teamSelect, "buttonTeamManager"), teamSelect, "OnTeamManagerClicked");
         Bind(MakeChild<Button>(teamSelect.panelOptions, "buttonDifficulty"), teamSelect.panelOptions, "OnDifficultyClicked");
@@ -130,6 +132,7 @@ public static partial class Scenes
 
         Bind(season.buttonNext, season, "OnNextClicked");
         Bind(season.buttonPrev, season, "OnBackClicked");
+        BackKey(season.buttonPrev);
         Bind(Child<Button>(season, "buttonHome"), season, "OnHomeClicked");
         Bind(Child<Button>(season, "buttonTeamManager"), season, "OnTeamManagerClicked");
         Bind(Child<Button>(season.panelSeasonInfoReset, "buttonReset"), season, "OnRestartSeasonClicked");

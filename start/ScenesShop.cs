@@ -117,21 +117,25 @@ public static partial class Scenes
 
         MenuShop shop = manager.menuItems;
         Bind(shop.buttonBack, shop, "OnBackClicked");
+        BackKey(shop.buttonBack);
         Bind(MakeChild<RectTransform>(shop, "buttonHome").gameObject, shop, "OnHomeClicked");
 
         MenuOutOfCoinsPopup outOfCoins = shop.menuOutOfCoinsPopup;
         Bind(MakeChild<RectTransform>(outOfCoins, "buttonFreeCoins").gameObject, outOfCoins, "OnFreeCoinsClicked");
         Bind(MakeChild<RectTransform>(outOfCoins, "buttonBack").gameObject, outOfCoins, "OnBackClicked");
+        BackKey(Child<Button>(outOfCoins, "buttonBack"));
 
         MenuRewardPopup reward = manager.menuRewardPopup;
         reward.labelTitle.text = "YOU GOT IT";
         Bind(reward.buttonDefault, reward, "OnDefaultClicked");
+        BackKey(reward.buttonDefault);
 
         MenuOfferPopup offer = manager.menuOfferPopup;
         Bind(offer.panelButton.gameObject, offer, "OnActionClicked");
         Bind(offer.buttonPrev, offer, "OnPrevOfferClicked");
         Bind(offer.buttonNext, offer, "OnNextOfferClicked");
         Bind(MakeChild<RectTransform>(offer, "buttonClose").gameObject, offer, "OnBackClicked");
+        BackKey(Child<Button>(offer, "buttonClose"));
 
         var options = (MenuOptions)manager.menuOptions;
         Bind(options.imageQualityLow.gameObject, options, "OnQualityChanged", "0");
@@ -142,6 +146,7 @@ public static partial class Scenes
         Bind(options.panelRestorePurchases.gameObject, options, "OnRestorePurchases");
         Bind(MakeChild<RectTransform>(options, "buttonResetProgress").gameObject, options, "ResetGameProgress");
         Bind(MakeChild<RectTransform>(options, "buttonBack").gameObject, options, "OnBackClicked");
+        BackKey(Child<Button>(options, "buttonBack"));
         Bind(MakeChild<RectTransform>(options, "buttonHome").gameObject, options, "OnHomeClicked");
 
         MenuTeamEditor teamEditor = manager.menuTeamEditor;
@@ -153,17 +158,26 @@ public static partial class Scenes
         Bind(MakeChild<RectTransform>(teamEditor, "buttonPrevDress").gameObject, teamEditor, "OnPrevDressClicked");
         Bind(MakeChild<RectTransform>(teamEditor, "buttonNextDress").gameObject, teamEditor, "OnNextDressClicked");
         Bind(MakeChild<RectTransform>(teamEditor, "buttonBack").gameObject, teamEditor, "OnBackClicked");
+        BackKey(Child<Button>(teamEditor, "buttonBack"));
 
         MenuHallOfFame hallOfFame = manager.menuHallOfFame;
         hallOfFame.prefabTrophyEntry.gameObject.SetActive(false);
         hallOfFame.labelNoTrophies.text = "NO TROPHY WON YET";
         Bind(MakeChild<RectTransform>(hallOfFame, "buttonBack").gameObject, hallOfFame, "OnBackClicked");
+        BackKey(Child<Button>(hallOfFame, "buttonBack"));
 
         GameEngineMoreGamesMenu moreGames = main.menuMoreGames;
         GameEngineMoreGamesEntry entry = moreGames.entriesList.GetChild(0).GetComponent<GameEngineMoreGamesEntry>();
         Bind(entry.gameObject, entry, "OnClick");
         Bind(entry.imagePlayVideo.gameObject, entry, "OnPlayVideoClicked");
         Bind(MakeChild<RectTransform>(moreGames, "buttonClose").gameObject, moreGames, "OnCloseClicked");
+        BackKey(Child<Button>(moreGames, "buttonClose"));
+        // The newsfeed's prefab is loaded once a run, so its close button gets its key once.
+        Button feedClose = Resources.Load<GameEngineNewsfeedMenu>("GameEngineNewsfeedMenu").buttonCloseButtonLeftLandscape;
+        if (feedClose.GetComponent<GameEngineKeyHandler>() == null)
+        {
+            BackKey(feedClose);
+        }
         Bind(MakeChild<RectTransform>(moreGames, "buttonTrailers").gameObject, moreGames, "OnTrailersClicked");
         Bind(MakeChild<RectTransform>(moreGames, "buttonFacebook").gameObject, moreGames, "OnFacebookClicked");
     }

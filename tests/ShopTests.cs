@@ -23,7 +23,7 @@ public class ShopTests
     }
 
     /// <summary>After the tutorial, at the title menu with the offer closed.</summary>
-    static string AtTitle()
+    internal static string AtTitle()
     {
         string data = AfterTutorial();
         Commands.Run("MenuOfferPopup.OnBackClicked");
