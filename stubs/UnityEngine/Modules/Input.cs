@@ -15,6 +15,12 @@ namespace UnityEngine
         static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>();
         static readonly Dictionary<KeyCode, int> upFrame = new Dictionary<KeyCode, int>();
 
+        // A new start of the engine counts its frames from 0 again: no key stays held or pressed from the last run.
+        static Input()
+        {
+            EngineHost.Booted += () => { held.Clear(); downFrame.Clear(); upFrame.Clear(); };
+        }
+
         public static Vector3 mousePosition { get; private set; }
 
         public static Touch[] touches
