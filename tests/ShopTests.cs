@@ -31,7 +31,7 @@ public class ShopTests
         return data;
     }
 
-    static void Restart(string data)
+    internal static void Restart(string data)
     {
         EngineHost.Quit();
         TestHost.Boot("Menu", data);

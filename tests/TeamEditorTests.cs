@@ -7,23 +7,9 @@ using Xunit;
 /// played the tutorial; the rules of the deployable count and the team's stat deltas.</summary>
 public class TeamEditorTests
 {
-    static string AtTitle()
-    {
-        string data = TestHost.Boot("Menu");
-        EngineHost.Wait(3);
-        Commands.Run("Dialog.OnRightButtonClicked");
-        EngineHost.Wait(1);
-        GameEngineSingleton<Items>.Instance.AccountForReward(RewardConditionType.TutorialPlayed, null);
-        EngineHost.Wait(1);
-        Restart(data);
-        return data;
-    }
-
     static void Restart(string data)
     {
-        EngineHost.Quit();
-        TestHost.Boot("Menu", data);
-        EngineHost.Wait(3);
+        ShopTests.Restart(data);
         Run("MenuOfferPopup.OnBackClicked");
     }
 
@@ -44,7 +30,7 @@ public class TeamEditorTests
     [Fact]
     public void ABoughtStrikerIsDeployedOnPlayer9KeptPlaysTheNextMatchAndTakenOffIsUsedUp()
     {
-        string data = AtTitle();
+        string data = ShopTests.AtTitle();
         Run("MenuMain.OnPlayClicked", "buttonShop.OnClicked", "Character_Striker.OnPurchaseClicked", "MenuRewardPopup.OnDefaultClicked",
             "MenuShop.OnBackClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnTeamManagerClicked");
         string editor = ScreenText.Describe();
@@ -73,7 +59,7 @@ public class TeamEditorTests
     [Fact]
     public void TheDeployedStrikerRunsAndShootsHarderThanTheTeamsOwnPlayer()
     {
-        AtTitle();
+        ShopTests.AtTitle();
         Run("MenuMain.OnPlayClicked", "buttonShop.OnClicked", "Character_Striker.OnPurchaseClicked", "MenuRewardPopup.OnDefaultClicked");
         GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId("T02").players[8].Assign(Striker().instances[0].instanceId);
         Run("MenuShop.OnBackClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnNextClicked");
@@ -103,7 +89,7 @@ public class TeamEditorTests
     [Fact]
     public void TheRenamedTeamShowsItsShortNameInTheMatchKeepsItsPickedLogoAndResetGivesTheDataBack()
     {
-        string data = AtTitle();
+        string data = ShopTests.AtTitle();
         string png = Path.Combine(data, "dock.png");
         File.WriteAllBytes(png, new Texture2D(4, 4).EncodeToPNG());
         Run("MenuMain.OnPlayClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnTeamManagerClicked", "MenuTeamEditor.inputTeamName = Dockers",
