@@ -510,6 +510,10 @@ public class Game : MonoBehaviour
         if (hadBall != -1 && stick[hadBall].team == team) {
             results.playerResult[hadBall].score++;
         }
+        // Carried over the line, the goal is its scorer's shot on goal too.
+        if (hasBall != -1 && stick[hasBall].team == team) {
+            results.shotsOnGoal[(int)team]++;
+        }
         ReleaseBall();
         out_ = (int)OutState.kOutState_Goal;
         timer = 0;
@@ -714,9 +718,7 @@ public class Game : MonoBehaviour
         ball.ShotTo(goalX, z, Mathf.Clamp(0.5f + distance / 80, 0.5f, 0.8f) * shooter.Boost(c => c.attributeShoot));
         lastShot = from;
         hadBall = from;
-        if (Mathf.Abs(distance) < 35) {
-            GameEngineSingleton<GameProfile>.Instance.matchResults.shotsOnGoal[(int)shooter.team]++;
-        }
+        GameEngineSingleton<GameProfile>.Instance.matchResults.shotsOnGoal[(int)shooter.team]++;
         // The goalkeeper dives to where the shot crosses his line, as far as he gets: further on a
         // harder level, and by some luck.
         float flight = Mathf.Abs(goalX - ball.x) / Mathf.Max(1, Mathf.Abs(ball.accX));

@@ -60,19 +60,28 @@ public class MatchTests
         Assert.Equal(1, Results.passes[1]);
         Assert.Contains("labelText: \"SHOOT AT THE GOAL\"", ScreenText.Describe());
 
-        // Near the goal with the ball, the shot goes in past the diving goalkeeper.
+        // From far out with the ball, the shot goes in past the diving goalkeeper: a shot on goal.
         EngineHost.Wait(3);
         player = game.stick[9];
         game.hasBall = -1;
-        game.ball.Reset(44.7f, 0.335f, 0);
-        player.Place(new Vector3(44, 0, 0));
+        game.ball.Reset(17.7f, 0.335f, 0);
+        player.Place(new Vector3(17, 0, 0));
         EngineHost.RunFrames(2);
         Assert.Same(player, game.HasBall());
         Commands.Run("press Button2");
-        EngineHost.Wait(2);
+        EngineHost.Wait(3);
         Assert.Contains("labelScore: \"1 - 0\"", ScreenText.Describe());
         Assert.Equal(1, Results.shotsOnGoal[1]);
         Assert.Equal(1, Results.playerResult[9].score);
+    }
+
+    [Fact]
+    public void AGoalCarriedOverTheLineCountsAsAShotOnGoal()
+    {
+        StartTutorial(out _);
+        Commands.Run("press Horizontal 11");
+        Assert.Equal(1, Results.score[1]);
+        Assert.Equal(1, Results.shotsOnGoal[1]);
     }
 
     [Fact]
