@@ -33,6 +33,10 @@ public class GameEngineAnimatedCharacterMeshUVColorizer : MonoBehaviour
 
         // Each call clones the first mesh it captured, which discards any earlier recolouring.
         // Only the clone is assigned to the renderer, so the shared source asset is never edited.
+        if (newMesh != null)
+        {
+            Destroy(newMesh);
+        }
         newMesh = Instantiate(originalMesh);
         meshRenderer.sharedMesh = newMesh;
     }

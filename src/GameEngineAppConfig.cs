@@ -169,7 +169,8 @@ public class GameEngineAppConfig : GameEngineSingleton<GameEngineAppConfig>
 		
 		GameEngineSingleton<GameEngineStorage>.Instance.OnAppConfigDownloaded();
 
-    _appConfigDownloadedEvent();
+    if (_appConfigDownloadedEvent != null)
+      _appConfigDownloadedEvent();
 
     GameEngineSingleton<GameEngineAnalytics>.Instance.DesignEvent("App:AppConfig:Download:Success");
   }

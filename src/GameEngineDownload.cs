@@ -51,7 +51,7 @@ public class GameEngineDownload : GameEngineSingleton<GameEngineDownload>
 		if(!string.IsNullOrEmpty(url)) {
 			string cachePath = null;
 			if(!noCache) {
-				string fileName = Path.GetFileName(url);
+				string fileName = BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(url))).Replace("-", string.Empty);
 				string applicationCache = Path.Combine(Application.persistentDataPath, "GameEngineDownloadCache");
 				cachePath = Path.Combine(applicationCache, fileName);
 				try {

@@ -31,7 +31,7 @@ public class GameEngineFixedRandom
 			Random();
 			return from;
 		} else {
-			return from + Random() % ( to - from + 1 );
+			return from + ( to - from + 1 > 0x8000 ? Random() << 15 | Random() : Random() ) % ( to - from + 1 );
 		}
 	}
 	

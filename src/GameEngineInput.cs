@@ -648,8 +648,7 @@ public class GameEngineInput : GameEngineSingleton<GameEngineInput>
         if (!RewiredIsReady())
             return;
 
-        // Category 0 is passed in place of categoryId.
-        players[playerId].controllers.maps.SetMapsEnabled(enable, ControllerType.Joystick, 0, layoutId);
+        players[playerId].controllers.maps.SetMapsEnabled(enable, ControllerType.Joystick, categoryId, layoutId);
     }
 
     //-----------------------------------------------------------------------------------------------

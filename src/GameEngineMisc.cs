@@ -89,12 +89,11 @@ public class GameEngineMisc : MonoBehaviour {
         {
             engineMenu = transform.GetComponentInParent<GameEngineMenu>();
         }
-        // The count includes every child, including those without the component.
         foreach (Transform tchild in transform) {
-            count++;
             if( tchild.GetComponent(type) == null ) {
                 continue;
             }
+            count++;
             if (engineMenu != null && removeFromInitialMenuSelection)
             {
                 engineMenu.RemoveInitialSelectable(tchild.GetComponent<Selectable>());

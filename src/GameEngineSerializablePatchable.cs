@@ -17,12 +17,12 @@ public class GameEngineSerializablePatchableInt {
 
 	public void OnPatchDownloaded() {
 
+		_value = defaultValue;
+
 		if (GameEngineSingleton<GameEnginePatch>.Instance.plist == null)
 		{
 			return;
 		}
-
-		_value = defaultValue;
 
 		var ret = GameEngineSingleton<GameEnginePatch>.Instance.plist.GetValueForPath(patchString);
 		if (ret != null) {
@@ -59,12 +59,12 @@ public class GameEngineSerializablePatchableBool {
 	
 	public void OnPatchDownloaded() {
 
+		_value = defaultValue;
+
 		if (GameEngineSingleton<GameEnginePatch>.Instance.plist == null)
 		{
 			return;
 		}
-
-		_value = defaultValue;
 
 		var ret = GameEngineSingleton<GameEnginePatch>.Instance.plist.GetValueForPath(patchString);
 		if (ret != null) {

@@ -292,11 +292,8 @@ public class GameEngineStorage : GameEngineSingleton<GameEngineStorage>
 				fs.Close();
 				fs = null;
 
-				// we need to delete a file with the same name as the file we are going to move here
-				File.Delete(path);
-
-				// atomically move
-				File.Move(tmpPath, path);
+				// atomically move, replacing a file with the same name
+				File.Move(tmpPath, path, true);
 				success = true;
 			}
 		}

@@ -85,6 +85,7 @@ public class MathTests
         random.Seed(7);
         var values = Enumerable.Range(0, 2000).Select(_ => random.Random(0, 3)).ToList();
         Assert.Equal(new[] { 0, 1, 2, 3 }, values.Distinct().OrderBy(v => v));
+        Assert.Contains(Enumerable.Range(0, 2000).Select(_ => random.Random(0f, 10f)), v => v > 9f);
     }
 
     [Fact]
@@ -102,7 +103,7 @@ public class MathTests
     [Fact]
     public void TryGetValueReadsExactAndConvertibleValuesAndFailsOtherwise()
     {
-        var data = new Dictionary<string, object> { { "coins", 25 }, { "xp", 300L }, { "name", "Leo" } };
+        var data = new Dictionary<string, object> { { "coins", 25 }, { "xp", 300L }, { "name", "Leo" }, { "team", null } };
 
         Assert.True(data.TryGetValue("coins", out int coins));
         Assert.Equal(25, coins);
@@ -110,6 +111,7 @@ public class MathTests
         Assert.Equal(300, xp);
         Assert.False(data.TryGetValue("name", out int notANumber));
         Assert.Equal(0, notANumber);
+        Assert.False(data.TryGetValue("team", out string team));
         Assert.False(data.TryGetValue("missing", out string missing));
         Assert.Null(missing);
         Assert.False(((Dictionary<string, object>)null).TryGetValue("coins", out int none));

@@ -282,6 +282,28 @@ public class ShopTests
         }
     }
 
+    /// <summary>An app config that arrives before anything listens for it is taken, and the download is over.</summary>
+    [Fact]
+    public void TheAppConfigIsTakenWhenNothingListensForIt()
+    {
+        string web = Path.Combine(Path.GetTempPath(), "football-web-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(web, "example-football.s3.amazonaws.com"));
+        File.WriteAllText(Path.Combine(web, "example-football.s3.amazonaws.com", "appconfig_v1.android.plist"), Plist(""));
+        Environment.SetEnvironmentVariable("WWW_ROOT", web);
+        try
+        {
+            TestHost.Boot();
+            GameEngineAppConfig config = GameEngineSingleton<GameEngineAppConfig>.Instance;
+            EngineHost.Wait(1);
+            Assert.True(config.hasDownloaded);
+            Assert.False(config.isDownloading);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("WWW_ROOT", null);
+        }
+    }
+
     static string Plist(string dict)
     {
         return "<?xml version=\"1.0\" encoding=\"UTF-8\"?><plist version=\"1.0\"><dict>" + dict + "</dict></plist>";
