@@ -279,6 +279,7 @@ public class DivisionDefinition : ItemDefinition
                 byte[] bytes = File.ReadAllBytes(path);
                 textureCustom = new Texture2D(2, 2, TextureFormat.RGBA32, false);
                 textureCustom.LoadImage(bytes);
+                if (logoCustom != null) { Destroy(logoCustom.texture); Destroy(logoCustom); }
                 logoCustom = Sprite.Create(textureCustom, new Rect(0, 0, textureCustom.width, textureCustom.height), new Vector2(0.5f, 0.5f), 100);
                 // The path is stored only when the file exists. Read errors are swallowed and
                 // leave the previous sprite in place.
@@ -300,6 +301,7 @@ public class DivisionDefinition : ItemDefinition
                 byte[] bytes = File.ReadAllBytes(path);
                 textureCustom = new Texture2D(2, 2, TextureFormat.RGBA32, false);
                 textureCustom.LoadImage(bytes);
+                if (ballCustomTexture != null) Destroy(ballCustomTexture);
                 ballCustomTexture = textureCustom;
                 GameEngineSingleton<GameEngineStorage>.Instance.plist.setString("DivisionBallPath_" + seasonID, path);   //Remembers path for next game
             }

@@ -50,8 +50,9 @@ public class GameModeBadge : MonoBehaviour {
 
     // promotion end
     if (!String.IsNullOrEmpty(mode.promotionTime)) {
-      // Parsed as given, while the countdown subtracts UtcNow, so the stored time is read as UTC.
-      promotionEnd = DateTime.Parse(mode.promotionTime);
+      // The countdown subtracts UtcNow, so a time with a zone is taken to UTC and one without is
+      // read as UTC.
+      promotionEnd = DateTime.Parse(mode.promotionTime, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
     }
 
     // show badge

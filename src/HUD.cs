@@ -546,17 +546,16 @@ public class HUD : MonoBehaviour
 
     public void ShowDialog (string title, string info)
     {
-        // Texts are held in fields until the next frame. Two calls in the same frame both show the
-        // later texts.
+        // Each call hands its own texts to the dialog shown in the next frame.
         _title = title;
         _info  = info;
 
-        StartCoroutine(DialogDelayed());
+        StartCoroutine(DialogDelayed(title, info));
     }
 
     //-------------------------------------------------------------------------
 
-    IEnumerator DialogDelayed ()
+    IEnumerator DialogDelayed (string title, string info)
     {
         // Waits one frame before creating the dialog.
         yield return null;
@@ -565,8 +564,8 @@ public class HUD : MonoBehaviour
 
         dialog.labelButtonLeft.text = "OK";
 
-        dialog.labelHeader.text = _title;
-        dialog.labelTitle.text  = _info;
+        dialog.labelHeader.text = title;
+        dialog.labelTitle.text  = info;
 
         dialog.onLeftButton = OnDialogOK;
 

@@ -99,6 +99,7 @@ public class MenuLeaderboard : Menu
                     // list.
                     if (tournament == null || tournament.StatisticName != ranking.StatisticName)
                     {
+                        UnityEngine.Object.Destroy(rankingNode.gameObject);
                         continue;
                     }
                     info += " (YOUR LEAGUE)";

@@ -77,8 +77,9 @@ public class MenuPlayerProfilePopup : Menu
                             buttonAddAsFriend.onClick.AddListener(() =>
                             {
                                 labelAddFriends.text = "ADDING...";
-                                // While the request runs the button stays interactable, so
-                                // repeated clicks send repeated requests.
+                                // The button is off while the request runs, so repeated clicks
+                                // send no repeated requests; a failure turns it on again.
+                                buttonAddAsFriend.interactable = false;
                                 GameEngineSingleton<PlayerAccount>.Instance.AddFriend(playerID, () =>
                                     {
                                         buttonAddAsFriend.interactable = false;
@@ -90,6 +91,7 @@ public class MenuPlayerProfilePopup : Menu
                                     error =>
                                     {
                                         labelAddFriends.text = "FAILED";
+                                        buttonAddAsFriend.interactable = true;
                                     });
                             });
                         }

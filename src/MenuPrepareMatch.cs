@@ -94,11 +94,12 @@ public class MenuPrepareMatch : Menu
 	}
 	#endregion
 	/// <summary>
-	/// Passed to both Pay calls, so it may run more than once. StartGame clears matchReady before
-	/// loading, so a repeat call does not load twice.
+	/// Passed to both Pay calls, so it may run more than once; only the first call acts, as the
+	/// later ones would find matchReady cleared by a load already started.
 	/// </summary>
 	public void OnPayFeeFinished()
 	{
+		if (!paymentInProgress) return;
 		paymentInProgress = false;
 
 		if (IsOpen)

@@ -283,8 +283,6 @@ public class MenuQuickGame : Menu, IGameEngineSnapScrollViewSelection
 		{			
 			buttonNext.interactable = true;
 		}
-
-		buttonNext.interactable = true;
 	}
 	
 	/// <summary>

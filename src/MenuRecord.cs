@@ -142,9 +142,9 @@ public class MenuRecord : Menu
 
         recorder.PlaybackStopAllAudioClips();
 
-        // The target frame comes from the slider's current value. playbackTime restarts so the
-        // next frame delay is measured from zero.
-        recorder.PlaybackSeek((int)sliderPosition.value);
+        // The target frame is the given value (the slider's when it is dragged). playbackTime
+        // restarts so the next frame delay is measured from zero.
+        recorder.PlaybackSeek((int)value);
 
         UpdatePlaybackTime();
     }

@@ -110,6 +110,7 @@ public class MenuSeason : Menu
     public override void OnMenuClosed()
     {
         base.OnMenuClosed();
+        scrollViewPanelSeasonInfos.onPageChange -= OnScrollViewPanelSeasonInfosChanged;
         GameEngineSingleton<SeasonManager>.Instance.SaveDivision(selectedDivision);
     }
 
@@ -443,6 +444,7 @@ public class MenuSeason : Menu
 
             panelSeasonInfoComplete.gameObject.SetActive(true);
             BuildSeasonCompleteInfo();
+            BuildNextGame();
 
             if (GameEngineSingleton<SeasonManager>.Instance.hasSeasonGotRoundRobin(selectedDivision))
             {

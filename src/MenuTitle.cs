@@ -95,7 +95,7 @@ public class MenuNotificationPopup : Menu {
         else
         {
             labelDescription.gameObject.SetActive(true);
-            layoutContent.padding.bottom = layoutContentRectOffset.top;
+            layoutContent.padding.bottom = layoutContentRectOffset.bottom;
         }
 
         labelAction.text = notification.ActionLabel;

@@ -65,7 +65,7 @@ public class MultiplayerResult
 		{
 			case Reason.ShootOut:
                 draw = ( score.Value == opponentScore.Value );
-                win = !draw && score.Value < opponentScore.Value;
+                win = !draw && score.Value > opponentScore.Value;
 				break;
 
 			case Reason.PreWinLocal:
@@ -94,7 +94,7 @@ public class MultiplayerResult
 				break;
 			default:
                 draw = ( score.Value == opponentScore.Value );
-                win = !draw && score.Value < opponentScore.Value;
+                win = !draw && score.Value > opponentScore.Value;
 				break;
 		}
 

@@ -23,14 +23,14 @@ public class PanelAttributeCharacter : GameEngineShopItemPanelAttribute
 			return;
 		}
 		
-		// Nonzero values get a plus sign, so 3 reads "+3"; a negative value reads as "+-2".
+		// Positive values get a plus sign, so 3 reads "+3"; a negative value reads as "-2".
 		if (attribute_.value == 0)
 		{
 			labelValue.text = "0";
 		}
 		else
 		{
-			labelValue.text = "+" + attribute_.value;
+			labelValue.text = (attribute_.value > 0 ? "+" : string.Empty) + attribute_.value;
 		}
 	}
 }

@@ -131,13 +131,13 @@ public class PanelProfile : MonoBehaviour
 		labelWonEvents.text = string.Empty + profile.wonEvents;
 		labelGoals.text = string.Empty + profile.goals;
 		
-		// The avatar is loaded afterwards and replaces the sprite only when one comes back; until
-		// then the profile's own picture stays.
+		// The avatar is loaded afterwards and replaces the sprite only when one comes back while
+		// this profile is still shown; until then the profile's own picture stays.
 		if (profile != null && profile.userAccountInfo != null && profile.userAccountInfo.TitleInfo != null)
 		{
 			PlayerAccount.GetAvatarFromURL(profile.userAccountInfo.TitleInfo.AvatarUrl, (result) =>
 			{
-				if (result != null)
+				if (result != null && currentProfile == profile)
 				{
 					imageProfilePicture.sprite = result;
 				}

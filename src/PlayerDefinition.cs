@@ -175,8 +175,9 @@ public class PlayerDefinition
             purchasedCharacterDefinition.deployedInstances--;
 
             // Consume item.
+            string itemName = purchasedCharacterDefinition.itemName;
             GameEngineSingleton<PlayerAccount>.Instance.ConsumeItem(purchasedCharacterDefinition.instances[0],
-                null, (GameEnginePlayerAccountError error) => Debug.LogError("Failed to revoke character " + purchasedCharacterDefinition.itemName));
+                null, (GameEnginePlayerAccountError error) => Debug.LogError("Failed to revoke character " + itemName));
 
             // Clear player character assignment.
             instanceID = null;

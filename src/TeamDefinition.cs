@@ -217,6 +217,9 @@ public class TeamDefinition : ScriptableObject
             path = Application.persistentDataPath + "/TeamLogoDress_" + materialDresses[1].name + ".png";
             if (path != null && File.Exists(path))
                 File.Delete(path);
+            // The dresses take the data's textures back in place of the deleted ones.
+            LoadDressTexture(materialDresses[0]);
+            LoadDressTexture(materialDresses[1]);
         }
         catch { }
         SetDefaults();

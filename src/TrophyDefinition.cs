@@ -145,12 +145,12 @@ public class TrophyDefinition : ItemDefinition
             {
                 //No division award, maybe only team award
                 //check if header ends with name of team
-                string nameShortCand = " " + team.nameShort_;
-                // The match is case-sensitive against the upper-cased header, and it only applies
-                // when the header ends with the name.
+                string nameShortCand = " " + team.nameShort_.ToUpper();
+                // The name is upper-cased as the header is, and it only applies when the header
+                // ends with the name.
                 if (header.EndsWith(nameShortCand))
                 {
-                    string nameShorEdited = " " + team.nameShortEdited_;
+                    string nameShorEdited = " " + team.nameShortEdited_.ToUpper();
                     header = header.Replace(nameShortCand, nameShorEdited);
                 }
             }

@@ -125,6 +125,9 @@ public class MatchTests
         EngineHost.Wait(1);
         Assert.InRange(game.recorder.PlaybackPosition(), 50, 70);
         Assert.Equal(time, game.time);
+        // A seek to the start, as the menu's opening makes, goes there whatever the slider shows.
+        Object.FindObjectOfType<MenuRecord>().PlaybackSeek(0);
+        Assert.Equal(0, game.recorder.PlaybackPosition());
 
         Commands.Run("MenuRecord.OnCloseClicked");
         EngineHost.Wait(0.1f);

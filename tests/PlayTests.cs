@@ -3,6 +3,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>PLAY after the tutorial: the game modes, the quick game, preparing the match, and the match result
@@ -203,5 +204,40 @@ public class PlayTests
         Assert.Contains("labelPrice: \"300\"", last);
         Assert.Contains("labelPrice: \"900\"", last);
         Assert.Equal(coins - 300, BackendCoins());
+    }
+
+    [Fact]
+    public void AGameModesPromotionCountsDownToItsUtcEndOnADeviceOutsideUtc()
+    {
+        string zone = System.Environment.GetEnvironmentVariable("TZ");
+        System.Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+        System.TimeZoneInfo.ClearCachedData();
+        try
+        {
+            TestHost.Boot();
+            GameEngineSingleton<PlayerAccount>.Instance.titleData.GameMode = new Dictionary<string, PlayerAccountTitleDataGameMode>
+            {
+                { "QuickGame", new PlayerAccountTitleDataGameMode { promotionText = "ENDS IN #TIME#", promotionTime = System.DateTime.UtcNow.AddHours(2).ToString("yyyy-MM-ddTHH:mm:ssZ") } }
+            };
+            GameModeBadge badge = new GameObject("badge").AddComponent<GameModeBadge>();
+            badge.id = "QuickGame";
+            badge.labelText = badge.gameObject.AddComponent<Text>();
+            badge.Configure();
+            Assert.StartsWith("ENDS IN 01:59:", badge.labelText.text);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("TZ", zone);
+            System.TimeZoneInfo.ClearCachedData();
+        }
+    }
+
+    [Fact]
+    public void TheOnlineMatchsHigherScoreWins()
+    {
+        TestHost.Boot();
+        Assert.True(new MultiplayerResult(MultiplayerResult.Reason.Simulate, null, null, 2, 1).win);
+        Assert.False(new MultiplayerResult(MultiplayerResult.Reason.Simulate, null, null, 1, 2).win);
+        Assert.True(new MultiplayerResult(MultiplayerResult.Reason.ShootOut, null, null, 5, 4).win);
     }
 }

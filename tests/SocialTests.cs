@@ -189,6 +189,16 @@ public class SocialTests : IDisposable
     }
 
     [Fact]
+    public void ALeagueRankingOfAnotherLeagueLeavesNoNodeInTheScene()
+    {
+        Device();
+        Account.titleData.Rankings.Statistics.Add(new PlayerAccountTitleDataRanking { StatisticName = "GoldLeague", Name = "GOLD", Type = "League" });
+        Run("MenuMain.OnPlayClicked", "click buttonLeaderboard");
+        RankingNode prefab = UnityEngine.Object.FindObjectOfType<MenuLeaderboard>().prefabRankingNode;
+        Assert.All(UnityEngine.Object.FindObjectsOfType<RankingNode>(), n => Assert.True(n == prefab || n.transform.parent != null));
+    }
+
+    [Fact]
     public void NotificationOfTheBackendShowsInTheMessageCenterAndItsActionRuns()
     {
         string data = Device();

@@ -114,6 +114,21 @@ public class TeamEditorTests
         Assert.True(File.Exists(png));
     }
 
+    [Fact]
+    public void ResetTakesTheCustomDressOffTheTeam()
+    {
+        string data = ShopTests.AtTitle();
+        string name = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId("T02").materialDresses[0].name;
+        File.WriteAllBytes(Path.Combine(data, "TeamLogoDress_" + name + ".png"), new Texture2D(4, 4).EncodeToPNG());
+        Restart(data);
+        Run("MenuMain.OnPlayClicked", "MenuButton.OnClicked buttonQuickGame", "MenuQuickGame.OnTeamManagerClicked");
+        Material dress = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId("T02").materialDresses[0];
+        Texture custom = dress.mainTexture;
+        Run("MenuTeamEditor.OnResetClicked");
+        Assert.False(File.Exists(Path.Combine(data, "TeamLogoDress_" + name + ".png")));
+        Assert.NotSame(custom, dress.mainTexture);
+    }
+
     /// <summary>Uses left minus those deployed, never below 0; the team's deltas from its players' Skill: the
     /// goalkeeper's, twice the defenders' average and one and a half times the forwards', truncated, a positive
     /// sum raised to at least 1.</summary>
