@@ -109,7 +109,7 @@ public class MenuOptions : Menu
     public void OnAudioChanged(bool muted)
     {
         GameEngineSingleton<GameEngineAudio>.Instance.Click(false);
-        GameEngineSingleton<GameEngineAudio>.Instance.muteAllAudio = !muted;
+        GameEngineSingleton<GameEngineAudio>.Instance.muteAllAudio = muted;
         UpdateOptions();
         if (GameEngineSingleton<GameEngineAudio>.Instance.muteAllAudio)
         {

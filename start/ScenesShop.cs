@@ -148,8 +148,8 @@ public static partial class Scenes
         Bind(options.imageQualityLow.gameObject, options, "OnQualityChanged", "0");
         Bind(options.imageQualityMedium.gameObject, options, "OnQualityChanged", "1");
         Bind(options.imageQualityHigh.gameObject, options, "OnQualityChanged", "2");
-        Bind(options.imageSoundOn.gameObject, options, "OnAudioChanged", "true");
-        Bind(options.imageSoundOff.gameObject, options, "OnAudioChanged", "false");
+        Bind(options.imageSoundOn.gameObject, options, "OnAudioChanged", "false");
+        Bind(options.imageSoundOff.gameObject, options, "OnAudioChanged", "true");
         Bind(options.panelRestorePurchases.gameObject, options, "OnRestorePurchases");
         Bind(MakeChild<RectTransform>(options, "buttonResetProgress").gameObject, options, "ResetGameProgress");
         Bind(MakeChild<RectTransform>(options, "buttonBack").gameObject, options, "OnBackClicked");

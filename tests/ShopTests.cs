@@ -172,7 +172,7 @@ public class ShopTests
         Assert.Equal(options.colorActiveSettingsButton, options.imageQualityLow.color);
         Assert.Equal(options.colorInactiveSettingsButton, options.imageQualityHigh.color);
 
-        Run("MenuOptions.OnQualityChanged 2", "MenuOptions.OnAudioChanged false");
+        Run("MenuOptions.OnQualityChanged 2", "MenuOptions.OnAudioChanged true");
         Assert.Equal(2, QualitySettings.GetQualityLevel());
         Assert.Equal(options.colorActiveSettingsButton, options.imageQualityHigh.color);
         Assert.Equal(options.colorActiveSettingsButton, options.imageSoundOff.color);
