@@ -190,6 +190,7 @@ public class TeamDefinition : ScriptableObject
                 byte[] bytes = File.ReadAllBytes(path);
                 texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
                 texture.LoadImage(bytes);
+                if (logoCustom != null) { Destroy(logoCustom.texture); Destroy(logoCustom); }
                 logoCustom = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100);
                 GameEngineSingleton<GameEngineStorage>.Instance.plist.setString("TeamLogoPath_" + no, path);   //Remembers path for next game
             }
