@@ -347,9 +347,9 @@ public class GameEngineFocusable : MonoBehaviour, ISelectHandler, IDeselectHandl
                 return;
             }
 
-            // Precedence: (menu && manager && not current) || newsfeed showing || (no menu && some
-            // menu is current); the last term dereferences menuManager without a null check.
-            if(menu != null && menuManager != null && menuManager.CurrentMenu != menu || (GameEngineNewsfeed.Instance.isShowing || (menu == null && menuManager.CurrentMenu != null))) {
+            // Precedence: (menu && manager && not current) || newsfeed showing || (no menu && manager
+            // && some menu is current).
+            if(menu != null && menuManager != null && menuManager.CurrentMenu != menu || (GameEngineNewsfeed.Instance.isShowing || (menu == null && menuManager != null && menuManager.CurrentMenu != null))) {
                 return;
             }
 

@@ -156,7 +156,7 @@ public class GameEngineKeyHandler : MonoBehaviour
             {
                 // With no enclosing menu, this only fires while no menu is current; a showing
                 // newsfeed blocks it in every case.
-                if ((menu != null && menuManager != null && menuManager.CurrentMenu != menu) || GameEngineSingleton<GameEngineNewsfeed>.Instance.isShowing || (menu == null && menuManager.CurrentMenu != null))
+                if ((menu != null && menuManager != null && menuManager.CurrentMenu != menu) || GameEngineSingleton<GameEngineNewsfeed>.Instance.isShowing || (menu == null && menuManager != null && menuManager.CurrentMenu != null))
                 {
                     return;
                 }

@@ -93,6 +93,7 @@ public class GameEngineMenu : MonoBehaviour
             // invoked on this path.
             if(openImmediateAndSkipAnimation) {
                 _animator.enabled = false;
+                _animator.SetBool("IsOpen", value);
                 if(value) {
                     OnMenuOpen();
                     _canvasGroup.alpha = 1;
@@ -622,7 +623,7 @@ public class GameEngineMenu : MonoBehaviour
             return false;
         GameEngineChallengeRequest _challengeRequest = GameEngineSingleton<NetworkManager>.Instance.GetChallengeRequest();
         // A popup that is already open may refuse the request, and then nothing is pushed.
-        if(_challengeRequest != null) {
+        if(_challengeRequest != null && menuManager.menuChallengeRequest != null) {
             // handle situation where popup was already open by only responding if we accept the challenge request type
             if(menuManager.menuChallengeRequest.SetChallengeRequest(_challengeRequest)) {
                 menuManager.PushMenu(menuManager.menuChallengeRequest);

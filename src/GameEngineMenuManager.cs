@@ -244,14 +244,21 @@ public class GameEngineMenuManager : MonoBehaviour
 	
 	void DelayedOpenMenu() 
 	{
-		CurrentMenu.IsOpen = true;
+		if (CurrentMenu != null)
+		{
+			CurrentMenu.IsOpen = true;
+		}
 	}
 	
 	//back navigation
 	public void BackMenu()
 	{
-		// With no previousMenu this closes the current menu and leaves CurrentMenu null.
-		ShowMenu(CurrentMenu.previousMenu, false);
+		// With no previousMenu this closes the current menu and leaves CurrentMenu null; with no
+		// current menu it does nothing.
+		if (CurrentMenu != null)
+		{
+			ShowMenu(CurrentMenu.previousMenu, false);
+		}
 	}
 	
 	/// <summary>

@@ -90,6 +90,8 @@ public class GameEngineMenuOfferPopup : Menu
 		
 		
 		labelTime.gameObject.SetActive(true);
+		// A timer left by the offer shown before is stopped first.
+		CancelInvoke("UpdateTime");
 		if (offerItem.Expires())
 		{
 			panelTime.gameObject.SetActive(true);

@@ -32,11 +32,11 @@ public class GameEngineNewsfeedMenu : MonoBehaviour
 		this.time = 0;
 
 		float closeButtonPosition = UnityEngine.Random.value;
-		timeCloseButtonDelay = GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig.getFloat( "Newsfeed/CloseButtonDelay", timeCloseButtonDelay * 1000 ) / 1000;
-		timeCloseButtonFadeIn = GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig.getFloat( "Newsfeed/CloseButtonFade", timeCloseButtonFadeIn * 1000 ) / 1000;
 
 		if ( GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig != null )
 		{
+			timeCloseButtonDelay = GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig.getFloat( "Newsfeed/CloseButtonDelay", timeCloseButtonDelay * 1000 ) / 1000;
+			timeCloseButtonFadeIn = GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig.getFloat( "Newsfeed/CloseButtonFade", timeCloseButtonFadeIn * 1000 ) / 1000;
 			string closeButtonPositionText = GameEngineSingleton<GameEngineAppConfig>.Instance.appConfig.getString( "Newsfeed/CloseButtonPosition" );
 			if ( !String.IsNullOrEmpty( closeButtonPositionText ) )
 			{
@@ -132,7 +132,7 @@ public class GameEngineNewsfeedMenu : MonoBehaviour
 		if ( this.time > this.timeCloseButtonDelay )
 		{
 			this.buttonCloseButton.interactable = true;
-			this.canvasGroupCloseButton.alpha = 1 - ( this.timeCloseButtonDelay + this.timeCloseButtonFadeIn - this.time );
+			this.canvasGroupCloseButton.alpha = 1 - ( this.timeCloseButtonDelay + this.timeCloseButtonFadeIn - this.time ) / this.timeCloseButtonFadeIn;
 			if ( this.canvasGroupCloseButton.alpha > 1 )
 				this.canvasGroupCloseButton.alpha = 1;
 		}

@@ -22,7 +22,7 @@ public class GameEngineSafeAreaAdjustSize : GameEngineSafeAreaBase {
 
 	public override void ApplySafeArea(Rect safeArea)
     {
-		Vector2 newSize = Vector2.zero;
+		Vector2 newSize = initialSize;
 		switch(side) {
 		case Direction.Left:
 			newSize = initialSize + new Vector2(safeArea.left * factor, 0f);

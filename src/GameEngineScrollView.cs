@@ -20,7 +20,7 @@ public class GameEngineScrollView : GameEngineNavigatableContent, IBeginDragHand
 
     public float verticalNormalizedPosition {
         get {
-            return 0;
+            return scrollRect.verticalNormalizedPosition;
         }
         set {
             Canvas.ForceUpdateCanvases();

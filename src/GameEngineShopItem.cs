@@ -210,7 +210,7 @@ public class GameEngineShopItem : GameEngineFocusableSelect
     {
         if (ifActiveOnly)
         {
-            if (GameEngineSingleton<GameEngineInput>.Instance.selectedGameObject != buttonAction)
+            if (buttonAction == null || GameEngineSingleton<GameEngineInput>.Instance.selectedGameObject != buttonAction.gameObject)
             {
                 return null;
             }

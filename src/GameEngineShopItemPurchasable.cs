@@ -147,7 +147,7 @@ public class GameEngineShopItemPurchasable : GameEngineShopItem
 		
 		// The count hint is only shown next to a visible price; "#COUNT#" is replaced by the
 		// purchasable count, so a template of "x#COUNT#" with a count of 5 reads "x5".
-		if(buttonPurchase.price.gameObject.activeSelf)
+		if(buttonPurchase.price != null && buttonPurchase.price.gameObject.activeSelf)
 		{
 			var label = storeItem.itemDefinition.consumablePurchaseCountTemplate;
 			if(!string.IsNullOrEmpty(label))
@@ -256,7 +256,7 @@ public class GameEngineShopItemPurchasable : GameEngineShopItem
 
 	        // While a non-stackable item is active, the countdown takes the place of the owned
 	        // button.
-	        if(storeItem.itemDefinition.isStackable == false)
+	        if(storeItem.itemDefinition.isStackable == false && buttonOwn != null)
 		    {
 				buttonOwn.gameObject.SetActive(false);
 		    }

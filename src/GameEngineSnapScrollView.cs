@@ -180,10 +180,10 @@ public class GameEngineSnapScrollView : MonoBehaviour, IBeginDragHandler, IEndDr
 
             if (itemsVisibleAtOnce == 1)
             {
-                // With one item visible each item is a page. With 3 visible, 5 items and
-                // itemsPerPage 1, this gives 5 - 3 + 1 = 3 pages. The minimum is 1 page while any
-                // item exists.
-                pages = Mathf.Max(countItems - itemsVisibleAtOnce + 1, 1);
+                // With one item visible each itemsPerPage items are a page. With 3 visible, 5
+                // items and itemsPerPage 1, this gives 5 - 3 + 1 = 3 pages. The minimum is 1 page
+                // while any item exists.
+                pages = Mathf.Max(countItems/itemsPerPage - itemsVisibleAtOnce + 1, 1);
             }
             else
             {
@@ -231,7 +231,7 @@ public class GameEngineSnapScrollView : MonoBehaviour, IBeginDragHandler, IEndDr
 		
 			if (scrollIndicators != null)
             {
-                scrollIndicators.SetPage(selectedPage, pages);
+                scrollIndicators.SetPage(horizontal ? selectedPage : pages - selectedPage - 1, pages);
             }
 		}
 	}
@@ -243,8 +243,9 @@ public class GameEngineSnapScrollView : MonoBehaviour, IBeginDragHandler, IEndDr
         int min_ = 0;
         int max_ = 0;
 
-        // Both values are truncated to int before dividing.
-        var index = (int)rt.anchoredPosition.x / (int)itemSize;
+        // Both values are truncated to int before dividing. A vertical list counts from its bottom
+        // edge, where its page 0 lies.
+        var index = (int)(horizontal ? rt.anchoredPosition.x : rt.localPosition.y - contentRectTransform.rect.yMin) / (int)itemSize;
 
         // The node stays on screen for any page from index - (visible - 1) up to index. For index
         // 7 and 3 visible, that is pages 5 to 7.
@@ -366,7 +367,9 @@ public class GameEngineSnapScrollView : MonoBehaviour, IBeginDragHandler, IEndDr
                 ScrollTo(index, immediate);
                 break;
             }
-            index++;
+            // Only active children are counted, as in ScrollToNode.
+            if(child.gameObject.activeSelf)
+                index++;
         }
     }
 

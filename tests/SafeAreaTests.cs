@@ -78,7 +78,7 @@ public class SafeAreaTests
     }
 
     [Fact]
-    public void ANotchMovesAnEdgeButtonAndWidensASidePanelAndALayoutElement()
+    public void ANotchMovesAnEdgeButtonAndWidensASidePanelAndALayoutElementAndLeavesATopBar()
     {
         TestHost.Boot();
         Transform canvas = Canvas();
@@ -91,6 +91,8 @@ public class SafeAreaTests
         GameEngineSafeAreaAdjustSize size = side.gameObject.AddComponent<GameEngineSafeAreaAdjustSize>();
         size.side = GameEngineSafeAreaAdjustSize.Direction.Left;
         size.factor = 0.5f;
+        RectTransform top = Rect("Top", canvas, new Vector2(0, 1), Vector2.one, new Vector2(0, 80));
+        top.gameObject.AddComponent<GameEngineSafeAreaAdjustSize>().side = GameEngineSafeAreaAdjustSize.Direction.Top;
         RectTransform cell = Rect("Cell", canvas, Vector2.zero, Vector2.zero, new Vector2(100, 50));
         cell.pivot = Vector2.zero;
         cell.gameObject.AddComponent<LayoutElement>().minWidth = 100;
@@ -103,6 +105,8 @@ public class SafeAreaTests
         Assert.Equal(100, button.rect.width, 2);
         Assert.Equal(new Vector2(0, -20), moved.anchoredPosition);
         Assert.Equal(200 + Notch / 2, side.sizeDelta.x, 2);
+        // A bar on the top edge, which the side notches do not reach, keeps its size.
+        Assert.Equal(new Vector2(0, 80), top.sizeDelta);
         Assert.Equal(100 + Notch, cell.GetComponent<LayoutElement>().minWidth, 2);
     }
 

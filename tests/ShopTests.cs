@@ -77,6 +77,27 @@ public class ShopTests
         Assert.Contains("labelHint: \"OWNED 1\"", ScreenText.Describe());
     }
 
+    /// <summary>Shop nodes whose optional parts are left out: a purchase button without its price still shows, and a
+    /// node without an owned button counts down the time left of an item that runs out (the starter offer).</summary>
+    [Fact]
+    public void NodesWithoutAPriceOrAnOwnedButtonShowTheirItem()
+    {
+        AtTitle();
+        Run("MenuMain.OnPlayClicked", "buttonShop.OnClicked");
+        var striker = GameObject.Find("Character_Striker").GetComponent<GameEngineShopItemPurchasable>();
+        striker.buttonPurchase.price = null;
+        striker.SetStoreItem(striker.storeItem);
+        Assert.True(striker.buttonPurchase.gameObject.activeSelf);
+
+        var playmaker = GameObject.Find("Character_Playmaker").GetComponent<GameEngineShopItemPurchasable>();
+        playmaker.buttonOwn = null;
+        GameEngineItemDefinition offer = GameEngineSingleton<Items>.Instance.GetItemDefinitionByID("OfferStarter");
+        var prices = new System.Collections.Generic.Dictionary<string, uint>();
+        playmaker.SetStoreItem(new GameEngineStoreItem(playmaker.storeItem.store, new PlayFab.ClientModels.StoreItem { ItemId = "OfferStarter", VirtualCurrencyPrices = prices }, offer));
+        EngineHost.Wait(1);
+        Assert.StartsWith("EXPIRES IN\n23:59:", playmaker.buttonConsumable.labelHint.text);
+    }
+
     [Fact]
     public void TooFewCoinsOpensTheOutOfCoinsPopupWhichLeadsToTheCoins()
     {

@@ -261,6 +261,115 @@ public class UITests
             Screen.height = height;
         }
     }
+    /// <summary>A button outside any menu, with no menu manager (as in a scene without menus): its key handler runs on
+    /// its key and its focusable passes the focus to its confirm target on submit.</summary>
+    [Fact]
+    public void OutsideAMenuWithoutAMenuManagerKeysAndSubmitStillAnswer()
+    {
+        TestHost.Boot();
+        new GameObject("EventSystem", typeof(EventSystem));
+        Button next = new GameObject("Next").AddComponent<Button>();
+        var ok = new GameObject("Ok");
+        ok.AddComponent<Button>();
+        ok.AddComponent<GameEngineFocusable>().SetNavigationConfirm(next);
+        GameEngineKeyHandler handler = ok.AddComponent<GameEngineKeyHandler>();
+        handler.actionIDs = new[] { Defs.GameEngineInputActionID.UISubmit };
+        int pressed = 0;
+        handler.onKeyDown = new UnityEngine.Events.UnityEvent();
+        handler.onKeyDown.AddListener(() => pressed++);
+        EngineHost.RunFrames(1);
+        GameEngineSingleton<GameEngineInput>.Instance.selectedGameObject = ok;
+
+        Commands.Run("press UISubmit");
+
+        Assert.Equal(1, pressed);
+        Assert.Same(next.gameObject, GameEngineSingleton<GameEngineInput>.Instance.selectedGameObject);
+    }
+
+    /// <summary>A vertical list (its rows 300 high in a view of 300; content and rows anchored at the top): the view
+    /// scrolls to its beginning from where it is, without a jump to the end.</summary>
+    [Fact]
+    public void ScrollViewGoesToTheBeginningFromWhereItStands()
+    {
+        TestHost.Boot();
+        RectTransform view = Rect("List", new Vector2(400, 300));
+        view.gameObject.SetActive(false);
+        ScrollRect scrollRect = view.gameObject.AddComponent<ScrollRect>();
+        scrollRect.horizontal = false;
+        scrollRect.viewport = view;
+        scrollRect.content = Rect("Content", new Vector2(400, 900), view);
+        Rect("Row", new Vector2(400, 300), scrollRect.content);
+        GameEngineScrollView scrollView = view.gameObject.AddComponent<GameEngineScrollView>();
+        view.gameObject.SetActive(true);
+        scrollRect.verticalNormalizedPosition = 0.5f;
+
+        scrollView.Scroll(GameEngineScrollView.ScrollTo.Beginning);
+        Assert.Equal(0.5f, scrollRect.verticalNormalizedPosition, 2);
+        EngineHost.Wait(2);
+        Assert.Equal(1f, scrollRect.verticalNormalizedPosition, 2);
+    }
+
+    static GameEngineSnapScrollView SnapList(bool horizontal, int rows, out RectTransform[] children)
+    {
+        RectTransform view = Rect("List", new Vector2(100, 100));
+        view.gameObject.SetActive(false);
+        ScrollRect scrollRect = view.gameObject.AddComponent<ScrollRect>();
+        scrollRect.horizontal = horizontal;
+        scrollRect.vertical = !horizontal;
+        scrollRect.viewport = view;
+        scrollRect.content = Rect("Content", new Vector2(100, 100), view);
+        Vector2 start = horizontal ? new Vector2(0, 0.5f) : new Vector2(0.5f, 1);
+        scrollRect.content.anchorMin = scrollRect.content.anchorMax = scrollRect.content.pivot = start;
+        children = Enumerable.Range(0, rows).Select(i => Rect("Row" + i, new Vector2(100, 100), scrollRect.content)).ToArray();
+        for (int i = 0; i < rows; i++)
+        {
+            children[i].anchorMin = children[i].anchorMax = start;
+            children[i].anchoredPosition = horizontal ? new Vector2(50 + 100 * i, 0) : new Vector2(0, -50 - 100 * i);
+        }
+        GameEngineSnapScrollView list = view.gameObject.AddComponent<GameEngineSnapScrollView>();
+        view.gameObject.SetActive(true);
+        EngineHost.RunFrames(1);
+        return list;
+    }
+
+    static bool InView(RectTransform child, GameEngineSnapScrollView list)
+    {
+        Vector3[] corners = new Vector3[4];
+        child.GetWorldCorners(corners);
+        Vector3 center = (corners[0] + corners[2]) / 2;
+        Rect view = list.GetComponent<RectTransform>().rect;
+        Vector3 local = list.transform.InverseTransformPoint(center);
+        return view.Contains(new Vector2(local.x, local.y));
+    }
+
+    /// <summary>A snap list's pages: two rows a page make half as many pages; a row chosen on a vertical list is
+    /// scrolled into view; the page of a row is counted among the shown rows only.</summary>
+    [Fact]
+    public void SnapListCountsPagesOfSeveralRowsAndScrollsToTheChosenRow()
+    {
+        TestHost.Boot();
+        GameEngineSnapScrollView pairs = SnapList(true, 4, out _);
+        pairs.itemsPerPage = 2;
+        pairs.RebuildContent();
+        Assert.Equal(2, pairs.pages);
+
+        GameEngineSnapScrollView column = SnapList(false, 4, out RectTransform[] rows);
+        Assert.False(InView(rows[0], column));
+        column.EnsureVisible(rows[0], true);
+        EngineHost.RunFrames(1);
+        Assert.True(InView(rows[0], column));
+
+        GameEngineSnapScrollView line = SnapList(true, 4, out RectTransform[] cells);
+        cells[1].gameObject.SetActive(false);
+        cells[2].anchoredPosition = new Vector2(150, 0);
+        cells[3].anchoredPosition = new Vector2(250, 0);
+        EngineHost.RunFrames(1);
+        line.EnsureFirstVisible(cells[2], true);
+        EngineHost.RunFrames(1);
+        Assert.Equal(1, line.selectedPage);
+        Assert.True(InView(cells[2], line));
+    }
+
     static Messages MessagePanel(out SpriteToParticlesAsset.SpriteToParticles stars)
     {
         var prefabs = new GameObject("Prefabs");
