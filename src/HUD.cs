@@ -541,15 +541,9 @@ public class HUD : MonoBehaviour
 
     //-------------------------------------------------------------------------
 
-    string _title = string.Empty;
-    string _info  = string.Empty;
-
     public void ShowDialog (string title, string info)
     {
         // Each call hands its own texts to the dialog shown in the next frame.
-        _title = title;
-        _info  = info;
-
         StartCoroutine(DialogDelayed(title, info));
     }
 
