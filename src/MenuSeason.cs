@@ -183,7 +183,7 @@ public class MenuSeason : Menu
         // Must equal depthArray.Length.
         int                 maxDepth = 7;
         int                 maxIndex;
-        GameObject          gameObject;
+        GameObject          nodeObject;
         PanelKnockoutNode   panelKnockoutNode;
         string              labelScore = string.Empty;
         SeasonManager       seasonManager = GameEngineSingleton<SeasonManager>.Instance;
@@ -197,13 +197,13 @@ public class MenuSeason : Menu
 
             for (int index = 0; index < maxIndex; index++)
             {
-                gameObject = GameObject.Find("PanelKnockoutNode_" + level + "." + index);
-                if (gameObject == null)
+                nodeObject = GameObject.Find("PanelKnockoutNode_" + level + "." + index);
+                if (nodeObject == null)
                 {
                     continue;
                 }
 
-                panelKnockoutNode = gameObject.GetComponent<PanelKnockoutNode>();
+                panelKnockoutNode = nodeObject.GetComponent<PanelKnockoutNode>();
 
                 teamR = null;
                 teamL = null;
@@ -238,13 +238,13 @@ public class MenuSeason : Menu
                     panelKnockoutNode.labelTeamRight.text = teamR.nameShort;
                 }
 
-                bool winner = false;
+                bool isEmpty = false;
 
                 // A node with no teams yet is the one case that gets the grey tint below.
                 if ((teamL == null) && (teamR == null))
                 {
                     panelKnockoutNode.labelScore.text = string.Empty;
-                    winner = true;
+                    isEmpty = true;
                 }
                 else
                     if ((scoreL == 0) && (scoreR == 0))
@@ -268,7 +268,7 @@ public class MenuSeason : Menu
                     panelKnockoutNode.GetComponent<Image>().color = new Color(1.0f, 1.0f, (160.0f / 255.0f), 1.0f);
                 }
                 else
-                        if (winner)
+                        if (isEmpty)
                 {
                     panelKnockoutNode.GetComponent<Image>().color = new Color((160.0f / 255.0f), (160.0f / 255.0f), (160.0f / 255.0f), (200.0f / 255.0f));
                 }
@@ -416,7 +416,7 @@ public class MenuSeason : Menu
     void BuildSeasonInfo (bool selectFirst = true)
     {
         bool        homeMatch = true;
-        bool        siegteam1 = false;
+        bool        isFinal = false;
 
         foreach (RectTransform t in panelSeasonInfos)
         {
@@ -425,7 +425,7 @@ public class MenuSeason : Menu
 
         // The opponent and home flag are written to the profile, where the next-game panel, the XP
         // figure and the game price read them.
-        GameEngineSingleton<GameProfile>.Instance.selectedTeam2 = GameEngineSingleton<SeasonManager>.Instance.getOpponent (selectedDivision, GameEngineSingleton<GameProfile>.Instance.selectedTeam1, ref homeMatch, ref siegteam1);
+        GameEngineSingleton<GameProfile>.Instance.selectedTeam2 = GameEngineSingleton<SeasonManager>.Instance.getOpponent (selectedDivision, GameEngineSingleton<GameProfile>.Instance.selectedTeam1, ref homeMatch, ref isFinal);
         GameEngineSingleton<GameProfile>.Instance.homeMatch     = homeMatch;
 
         if (GameEngineSingleton<SeasonManager>.Instance.isSeasonFinished(selectedDivision))
