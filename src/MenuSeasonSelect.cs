@@ -174,15 +174,15 @@ public class MenuSeasonSelect : Menu
             }
             else
             {
-                // Both getOpponent calls receive first and locked by ref. The second call starts
+                // Both getOpponent calls receive homeMatch and isFinal by ref. The second call starts
                 // from whatever the first one wrote into them.
-                bool first = true;
-                bool locked = false;
+                bool homeMatch = true;
+                bool isFinal = false;
 
                 panelPriceInfo.gameObject.SetActive(true);
                 panelSeasonNextRound.gameObject.SetActive(true);
-                panelSeasonNextRound.SetDivision(selectedDivision.divisionDefinition, GameEngineSingleton<GameProfile>.Instance.selectedTeam1, GameEngineSingleton<SeasonManager>.Instance.getOpponent(selectedDivision.divisionDefinition, GameEngineSingleton<GameProfile>.Instance.selectedTeam1, ref first, ref locked));
-                labelXPNextRound.text = "+" + GameEngineSingleton<GameProfile>.Instance.GetXP(GameEngineSingleton<GameProfile>.Instance.selectedGameModeDefinition, null, selectedDivision.divisionDefinition, GameEngineSingleton<GameProfile>.Instance.selectedTeam1, GameEngineSingleton<SeasonManager>.Instance.getOpponent(selectedDivision.divisionDefinition, GameEngineSingleton<GameProfile>.Instance.selectedTeam1, ref first, ref locked), -1) + "XP";
+                panelSeasonNextRound.SetDivision(selectedDivision.divisionDefinition, GameEngineSingleton<GameProfile>.Instance.selectedTeam1, GameEngineSingleton<SeasonManager>.Instance.getOpponent(selectedDivision.divisionDefinition, GameEngineSingleton<GameProfile>.Instance.selectedTeam1, ref homeMatch, ref isFinal));
+                labelXPNextRound.text = "+" + GameEngineSingleton<GameProfile>.Instance.GetXP(GameEngineSingleton<GameProfile>.Instance.selectedGameModeDefinition, null, selectedDivision.divisionDefinition, GameEngineSingleton<GameProfile>.Instance.selectedTeam1, GameEngineSingleton<SeasonManager>.Instance.getOpponent(selectedDivision.divisionDefinition, GameEngineSingleton<GameProfile>.Instance.selectedTeam1, ref homeMatch, ref isFinal), -1) + "XP";
 
             }
             // This runs for finished and unfinished seasons alike. The price uses the difficulty
