@@ -221,12 +221,12 @@ public class MenuMatchResult : Menu {
 	}
 
 	/// <summary>
-	/// Returns the highest scorer among playerResult[range .. range+length-1]. On a tie the
+	/// Returns the highest scorer among playerResult[first .. first+length-1]. On a tie the
 	/// earliest index wins because the comparison is strict. Returns null when length is 0.
 	/// </summary>
-	public PlayerResult FindTopPlayer (int range, int length) {
+	public PlayerResult FindTopPlayer (int first, int length) {
 		PlayerResult topPlayerResult = null;
-		for (int i = range; i < (range + length); i++) {
+		for (int i = first; i < (first + length); i++) {
 			if (topPlayerResult == null) {
 				topPlayerResult = GameEngineSingleton<GameProfile>.Instance.matchResults.playerResult[i];
 			}
@@ -250,7 +250,7 @@ public class MenuMatchResult : Menu {
 		PanelResultsTopPlayer panelResultsTopPlayerRight = null;
 		// No card for a side whose best player scored no goal.
 		if (topPlayerLeftResult.score > 0) {
-			panelResultsTopPlayerLeft = (GameObject.Instantiate(prefabTopPlayer.gameObject) as GameObject).GetComponent<PanelResultsTopPlayer>();
+			panelResultsTopPlayerLeft = GameObject.Instantiate(prefabTopPlayer.gameObject).GetComponent<PanelResultsTopPlayer>();
 			panelResultsTopPlayerLeft.SetPlayer(GameEngineSingleton<GameProfile>.Instance.selectedTeam1, topPlayerLeftResult.playerDefinition, topPlayerLeftResult.characterDefinition);
 			panelResultsTopPlayerLeft.gameObject.SetActive(true);
 			panelResultsTopPlayerLeft.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -262,7 +262,7 @@ public class MenuMatchResult : Menu {
 		}
 
 		if (topPlayerRightResult.score > 0) {
-			panelResultsTopPlayerRight = (GameObject.Instantiate(prefabTopPlayer.gameObject) as GameObject).GetComponent<PanelResultsTopPlayer>();
+			panelResultsTopPlayerRight = GameObject.Instantiate(prefabTopPlayer.gameObject).GetComponent<PanelResultsTopPlayer>();
 			panelResultsTopPlayerRight.SetPlayer(GameEngineSingleton<GameProfile>.Instance.selectedTeam2, topPlayerRightResult.playerDefinition, topPlayerRightResult.characterDefinition);
 			panelResultsTopPlayerRight.gameObject.SetActive(true);
 			panelResultsTopPlayerRight.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -392,22 +392,22 @@ public class MenuMatchResult : Menu {
 	/// side shows 67 %. The zero checks avoid dividing by a zero total.
 	/// </summary>
 	void SetPosessionStatsInPercent() {
-		int temp1 = GameEngineSingleton<GameProfile>.Instance.matchResults.ballPossession[1];
-		int temp2 = GameEngineSingleton<GameProfile>.Instance.matchResults.ballPossession[2];
-        int temp1Percent = temp1 == 0 ? 0 : (int)((100.0f / (temp1 + temp2)) * temp1);
-        int temp2Percent = temp2 == 0 ? 0 : (int)((100.0f / (temp1 + temp2)) * temp2);
-        int percentVar = 100 - (temp1Percent + temp2Percent);
-		if (percentVar > 0) {
-            if (temp1Percent > temp2Percent) {
-                temp1Percent += percentVar;
+		int possessionLeft = GameEngineSingleton<GameProfile>.Instance.matchResults.ballPossession[1];
+		int possessionRight = GameEngineSingleton<GameProfile>.Instance.matchResults.ballPossession[2];
+        int percentLeft = possessionLeft == 0 ? 0 : (int)((100.0f / (possessionLeft + possessionRight)) * possessionLeft);
+        int percentRight = possessionRight == 0 ? 0 : (int)((100.0f / (possessionLeft + possessionRight)) * possessionRight);
+        int remainder = 100 - (percentLeft + percentRight);
+		if (remainder > 0) {
+            if (percentLeft > percentRight) {
+                percentLeft += remainder;
             }
             else {
-                temp2Percent += percentVar;
+                percentRight += remainder;
             }
 		}
 		
-		resultStatPossession.labelLeft.text = string.Empty + temp1Percent + " %";
-		resultStatPossession.labelRight.text = string.Empty + temp2Percent + " %";
+		resultStatPossession.labelLeft.text = string.Empty + percentLeft + " %";
+		resultStatPossession.labelRight.text = string.Empty + percentRight + " %";
 	}
 
 	public void OnTeamManagerClicked () {
