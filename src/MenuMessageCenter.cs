@@ -49,17 +49,15 @@ public class MenuMessageCenter : Menu
 
 		foreach (GameEnginePlayerAccountNotification notification in notifications)
 		{
-			NewsEntry i = null;
+			NewsEntry newsEntry = Instantiate(prefabNewsEntry.gameObject, Vector3.zero, Quaternion.identity).GetComponent<NewsEntry>();
 
-			i = (Instantiate(prefabNewsEntry.gameObject, Vector3.zero, Quaternion.identity)).GetComponent<NewsEntry>();
+			newsEntry.SetNotification(notification, menuManager.menuNotificationPopup);
 
-			i.SetNotification(notification, menuManager.menuNotificationPopup);
-
-			i.transform.SetParent(scrollRect.content, false);
+			newsEntry.transform.SetParent(scrollRect.content, false);
 
 			// The lambda captures this iteration's notification, so each entry opens the popup
 			// with its own message.
-			i.onClicked += delegate()
+			newsEntry.onClicked += delegate()
 			{
 				menuManager.PushMenu(menuManager.menuNotificationPopup);
 
@@ -100,9 +98,9 @@ public class MenuMessageCenter : Menu
 
 		// Each child is assumed to carry a NewsEntry; a child without one makes newsEntry null and
 		// this line throws.
-		foreach(Transform i in scrollRect.content)
+		foreach(Transform child in scrollRect.content)
 		{
-			NewsEntry newsEntry = i.GetComponent<NewsEntry>();
+			NewsEntry newsEntry = child.GetComponent<NewsEntry>();
 
 			// Re-applies each entry's own notification after a menu pops, so entries reflect
 			// changes made while the popup was open.
