@@ -28,14 +28,13 @@ public class PanelEventInfo : MonoBehaviour
 		{
 			foreach(int prize in eventConfiguration.Prizes)
 			{
-				EventPrizeMoney ep = null;
-				ep = Instantiate(prefabPrizeMoney.gameObject, scrollRectTable.content.transform).GetComponent<EventPrizeMoney>();
+				EventPrizeMoney prizeRow = Instantiate(prefabPrizeMoney.gameObject, scrollRectTable.content.transform).GetComponent<EventPrizeMoney>();
 				
-				ep.labelRank.text = string.Empty + rank;
+				prizeRow.labelRank.text = string.Empty + rank;
 				
-				ep.labelPrize.SetVirtualCurrency("CN", prize);
+				prizeRow.labelPrize.SetVirtualCurrency("CN", prize);
 				
-				ep.labelName.text = "WAITING...";
+				prizeRow.labelName.text = "WAITING...";
 				
 				rank++;
 			}
@@ -57,10 +56,10 @@ public class PanelEventInfo : MonoBehaviour
 		if (results != null)
 		{
 			// Every row is reset first so names left from earlier results do not linger.
-			foreach(Transform transform in scrollRectTable.content.transform)
+			foreach(Transform child in scrollRectTable.content.transform)
 			{
-				EventPrizeMoney ep = transform.GetComponent<EventPrizeMoney>();
-				ep.labelName.text = "WAITING...";
+				EventPrizeMoney prizeRow = child.GetComponent<EventPrizeMoney>();
+				prizeRow.labelName.text = "WAITING...";
 			}
 			
 			foreach(GameEnginePlayerAccountLeaderboardEntry entry in results.entries)
@@ -68,9 +67,9 @@ public class PanelEventInfo : MonoBehaviour
 				// Positions are 1-based; the row is at index position - 1.
 				if (entry.position < maxRank)
 				{
-					EventPrizeMoney ep = scrollRectTable.content.transform.GetChild(entry.position - 1).GetComponent<EventPrizeMoney>();
+					EventPrizeMoney prizeRow = scrollRectTable.content.transform.GetChild(entry.position - 1).GetComponent<EventPrizeMoney>();
 					
-					ep.labelName.text = entry.userDisplayName;
+					prizeRow.labelName.text = entry.userDisplayName;
 				}
 			}
 		}
