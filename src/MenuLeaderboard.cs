@@ -81,8 +81,7 @@ public class MenuLeaderboard : Menu
             RankingNode rankingNode = UnityEngine.Object.Instantiate<GameObject>(this.prefabRankingNode.gameObject).GetComponent<RankingNode>();
             PlayerAccountTitleDataTournamentConfiguration tournament = null;
             Sprite sprite = null;
-            string info = null;
-            info = ranking.Info;
+            string info = ranking.Info;
             // Types other than these three leave tournament null, so no prizes or countdown show
             // for them.
             switch (ranking.Type)
@@ -201,16 +200,16 @@ public class MenuLeaderboard : Menu
         }
         // nextReset is subtracted from UTC now, so it must be a UTC time. After it passes, the
         // span is negative and each field prints with a minus sign.
-        TimeSpan value = this.nextReset.Value - DateTime.UtcNow;
+        TimeSpan timeToReset = this.nextReset.Value - DateTime.UtcNow;
         // For example, 1 day 3 h 4 min 5 s shows "1 days and 03:04:05"; under a day it shows
         // "03:04:05".
-        if (value.Days != 0)
+        if (timeToReset.Days != 0)
         {
-            this.labelResetTime.text = string.Concat(new string[] { "Top players will receive prizes in ", value.Days.ToString("D1"), " days and ", value.Hours.ToString("D2"), ":", value.Minutes.ToString("D2"), ":", value.Seconds.ToString("D2"), string.Empty });
+            this.labelResetTime.text = string.Concat(new string[] { "Top players will receive prizes in ", timeToReset.Days.ToString("D1"), " days and ", timeToReset.Hours.ToString("D2"), ":", timeToReset.Minutes.ToString("D2"), ":", timeToReset.Seconds.ToString("D2"), string.Empty });
         }
         else
         {
-            this.labelResetTime.text = string.Concat(new string[] { "Top players will receive prizes in ", value.Hours.ToString("D2"), ":", value.Minutes.ToString("D2"), ":", value.Seconds.ToString("D2"), string.Empty });
+            this.labelResetTime.text = string.Concat(new string[] { "Top players will receive prizes in ", timeToReset.Hours.ToString("D2"), ":", timeToReset.Minutes.ToString("D2"), ":", timeToReset.Seconds.ToString("D2"), string.Empty });
         }
         this.labelResetTime.gameObject.SetActive(true);
     }
