@@ -89,9 +89,8 @@ public class MenuFriends : Menu
                     // Declared inside the loop so each view-profile listener captures its own
                     // friend rather than the last one.
                     GameEnginePlayerAccountFriendsListEntry friendEntry = enumerator.Current;
-                    FriendEntry entry = null;
                     friendCount++;
-                    entry = UnityEngine.Object.Instantiate<GameObject>(this.prefabFriendEntry.gameObject, Vector3.zero, Quaternion.identity).GetComponent<FriendEntry>();
+                    FriendEntry entry = UnityEngine.Object.Instantiate<GameObject>(this.prefabFriendEntry.gameObject, Vector3.zero, Quaternion.identity).GetComponent<FriendEntry>();
                     entry.facebookID = friendEntry.facebookID;
                     entry.playerID = friendEntry.playerID;
                     entry.labelName.text = string.Empty + friendEntry.userDisplayName;

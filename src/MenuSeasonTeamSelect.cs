@@ -46,9 +46,7 @@ public class MenuSeasonTeamSelect : Menu
 
     void BuildTeams()
     {
-        List<TeamDefinition> teamDefinitions = null;
-
-        teamDefinitions = GameEngineSingleton<GameProfile>.Instance.selectedDivisionDefinition.TeamsSortedName;
+        List<TeamDefinition> teamDefinitions = GameEngineSingleton<GameProfile>.Instance.selectedDivisionDefinition.TeamsSortedName;
 
         panelSeasonSelectTeam.SetTeams(teamDefinitions);
         panelSeasonSelectTeam.onTeamSelected = OnTeamSelected;
