@@ -176,24 +176,24 @@ public class MenuQuickGame : Menu, IGameEngineSnapScrollViewSelection
 
 	public void SelectLeague (PanelTeamLeagueSelect league, PanelTeamLeagueSelectLeagueNode leagueNode)
 	{		
-		string defStringKey = null;
+		string teamKey = null;
 
 		if (league==panelTeamLeagueSelectLeagueHome)
 		{
 			selectedLeagueHome = leagueNode;
 			// The team choice is stored per league. For example, seasonID "S1" gives
 			// "QuickGame_HomeDivisionS1_Team".
-			defStringKey = "QuickGame_HomeDivision" + selectedLeagueHome.divisionDefinition.seasonID + "_Team";
+			teamKey = "QuickGame_HomeDivision" + selectedLeagueHome.divisionDefinition.seasonID + "_Team";
 		}
 		else 
 		{
 			selectedLeagueAway = leagueNode;
-			defStringKey = "QuickGame_AwayDivision" + selectedLeagueAway.divisionDefinition.seasonID + "_Team";
+			teamKey = "QuickGame_AwayDivision" + selectedLeagueAway.divisionDefinition.seasonID + "_Team";
 		}
 
 		league.panelLeagueSelect.SelectLeague(leagueNode);
 
-		TeamDefinition teamDefinition = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId(GameEngineSingleton<GameEngineStorage>.Instance.plist.getString(defStringKey));
+		TeamDefinition teamDefinition = GameEngineSingleton<TeamManager>.Instance.GetTeamByUniqueId(GameEngineSingleton<GameEngineStorage>.Instance.plist.getString(teamKey));
 		league.panelTeamSelect.SetTeams(leagueNode.divisionDefinition.TeamsSortedName);
 
 		PanelTeamLeagueSelectTeamNode teamNode = league.panelTeamSelect.GetTeamNode(teamDefinition);
@@ -324,9 +324,9 @@ public class MenuQuickGame : Menu, IGameEngineSnapScrollViewSelection
             {
                 int i = 0;
 
-                foreach (Transform tt in panelTeamLeagueSelectLeagueHome.panelLeagueSelect.scrollView.content)
+                foreach (Transform child in panelTeamLeagueSelectLeagueHome.panelLeagueSelect.scrollView.content)
                 {
-                    if (tt.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == selectedLeagueHome.divisionDefinition)
+                    if (child.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == selectedLeagueHome.divisionDefinition)
                         return i;
                     
                     i+=1;
@@ -336,9 +336,9 @@ public class MenuQuickGame : Menu, IGameEngineSnapScrollViewSelection
             {
                 int i = 0;
 
-                foreach (Transform tt in panelTeamLeagueSelectLeagueAway.panelLeagueSelect.scrollView.content)
+                foreach (Transform child in panelTeamLeagueSelectLeagueAway.panelLeagueSelect.scrollView.content)
                 {
-                    if (tt.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == selectedLeagueAway.divisionDefinition)
+                    if (child.GetComponent<PanelTeamLeagueSelectLeagueNode>().divisionDefinition == selectedLeagueAway.divisionDefinition)
                         return i;
                     
                     i+=1;
