@@ -65,16 +65,16 @@ public class MenuRecord : Menu
         // Start and end time
         float  time  = recorder.PlaybackGameTime(0);
         // Seconds become hours:minutes and leftover seconds are dropped. For example, 3725 s gives
-        // intT 125, hour 1, minute 2, shown as "1:02".
-        int    intT  = (int)time % 3600;
+        // secondsOfHour 125, hour 1, minute 2, shown as "1:02".
+        int    secondsOfHour = (int)time % 3600;
         int    iHour = (int)time / 3600;
-        int    iMin  = intT / 60;
+        int    iMin  = secondsOfHour / 60;
         labelTimeStart.text = $"{iHour}:{iMin:00}";
 
         time        = recorder.PlaybackGameTime(recorder.PlaybackSize());
-        intT        = (int)time % 3600;
+        secondsOfHour = (int)time % 3600;
         iHour       = (int)time / 3600;
-        iMin        = intT / 60;
+        iMin        = secondsOfHour / 60;
         labelTimeEnd.text = $"{iHour}:{iMin:00}";
 
         // The position is reset only when the controls are visible.
@@ -231,9 +231,9 @@ public class MenuRecord : Menu
     {
         float time = recorder.PlaybackGameTime();
 
-        int     intT  = (int)time % 3600;
+        int     secondsOfHour = (int)time % 3600;
         int     iHour = (int)time / 3600;
-        int     iMin  = intT / 60;
+        int     iMin  = secondsOfHour / 60;
     }
 
     // Every frame
@@ -266,16 +266,18 @@ public class MenuRecord : Menu
 
             float   idealTime = 1f / 60f;
 
-            // c counts the whole 60 Hz ticks still left before the current frame is due, truncated
-            // toward zero. With delay 0.05 and clock 0.02, c = 1, so it waits. With clock 0.06, c
-            // = 0, so it advances one frame. The loop advances 1 - c frames.
-            int     c = (int)((delay - playbackTime) / idealTime);
+            // ticksLeft counts the whole 60 Hz ticks still left before the current frame is due,
+            // truncated toward zero. With delay 0.05 and clock 0.02, ticksLeft = 1, so it waits. With
+            // clock 0.06, ticksLeft = 0, so it advances one frame. The loop advances 1 - ticksLeft
+            // frames.
+            int     ticksLeft = (int)((delay - playbackTime) / idealTime);
 
-            // When c >= 1 the method returns early, so the slider is not refreshed that frame.
-            if (c < 1)
+            // When ticksLeft >= 1 the method returns early, so the slider is not refreshed that
+            // frame.
+            if (ticksLeft < 1)
             {
                 // Re-sync playback speed with game time
-                for (; c <= 0; c++)
+                for (; ticksLeft <= 0; ticksLeft++)
                 {
                     // Go to next frame
                     if (recorder.PlaybackNext(true))
