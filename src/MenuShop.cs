@@ -62,10 +62,10 @@ public class MenuShop : Menu, GameEngineShopItemInterface
 
                 // The check takes a list of store IDs, so this node's single store is wrapped in
                 // one.
-                List<string> categories = new List<string>();
+                List<string> storeIDs = new List<string>();
 
-                categories.Add(node.storeID);
-                if (GameEngineSingleton<PlayerAccount>.Instance.CanPurchaseAnyItemWithCashVirtualCurrency(categories))
+                storeIDs.Add(node.storeID);
+                if (GameEngineSingleton<PlayerAccount>.Instance.CanPurchaseAnyItemWithCashVirtualCurrency(storeIDs))
                 {
                     node.panelItemsAvailable.gameObject.SetActive(true);
                 }
