@@ -106,7 +106,7 @@ public class MenuMain : Menu
 					}
 					gameProfile.returnToMenuAfterGame = null;
 					background.ShowMainMenu (false);
-					menuManager.ShowMenu ((GameEngineMenu)menu, true);
+					menuManager.ShowMenu (menu, true);
 					gameObject.SetActive (false);
 					return;
 				}
