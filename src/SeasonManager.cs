@@ -6,7 +6,7 @@ using UnityEngine;
 [Prefab]
 public class SeasonManager : GameEngineSingleton<SeasonManager>
 {
-    private enum GroupWMEM
+    private enum Group
     {
         A,
         B,
@@ -1045,14 +1045,14 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         }
         int num = -1;
         List<TeamDefinition> list = this.sortSeason_WMEM(season, team1, ref num);
-        this.saveSeasonKO(season, 0, 0, this.GetGroupRank(list, SeasonManager.GroupWMEM.A, 2), this.GetGroupRank(list, SeasonManager.GroupWMEM.C, 2), 0, 0);
-        this.saveSeasonKO(season, 0, 1, this.GetGroupRank(list, SeasonManager.GroupWMEM.D, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.B, SeasonManager.GroupWMEM.E, SeasonManager.GroupWMEM.F, team1, 3), 0, 0);
-        this.saveSeasonKO(season, 0, 2, this.GetGroupRank(list, SeasonManager.GroupWMEM.B, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.A, SeasonManager.GroupWMEM.C, SeasonManager.GroupWMEM.D, team1, 3), 0, 0);
-        this.saveSeasonKO(season, 0, 3, this.GetGroupRank(list, SeasonManager.GroupWMEM.F, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.E, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 0, this.GetGroupRank(list, SeasonManager.GroupWMEM.C, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.A, SeasonManager.GroupWMEM.B, SeasonManager.GroupWMEM.F, team1, 3), 0, 0);
-        this.saveSeasonKO(season, 6, 1, this.GetGroupRank(list, SeasonManager.GroupWMEM.E, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.D, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 2, this.GetGroupRank(list, SeasonManager.GroupWMEM.A, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.C, SeasonManager.GroupWMEM.D, SeasonManager.GroupWMEM.E, team1, 3), 0, 0);
-        this.saveSeasonKO(season, 6, 3, this.GetGroupRank(list, SeasonManager.GroupWMEM.B, 2), this.GetGroupRank(list, SeasonManager.GroupWMEM.F, 2), 0, 0);
+        this.saveSeasonKO(season, 0, 0, this.GetGroupRank(list, SeasonManager.Group.A, 2), this.GetGroupRank(list, SeasonManager.Group.C, 2), 0, 0);
+        this.saveSeasonKO(season, 0, 1, this.GetGroupRank(list, SeasonManager.Group.D, 1), this.GetGroupRank(list, SeasonManager.Group.B, SeasonManager.Group.E, SeasonManager.Group.F, team1, 3), 0, 0);
+        this.saveSeasonKO(season, 0, 2, this.GetGroupRank(list, SeasonManager.Group.B, 1), this.GetGroupRank(list, SeasonManager.Group.A, SeasonManager.Group.C, SeasonManager.Group.D, team1, 3), 0, 0);
+        this.saveSeasonKO(season, 0, 3, this.GetGroupRank(list, SeasonManager.Group.F, 1), this.GetGroupRank(list, SeasonManager.Group.E, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 0, this.GetGroupRank(list, SeasonManager.Group.C, 1), this.GetGroupRank(list, SeasonManager.Group.A, SeasonManager.Group.B, SeasonManager.Group.F, team1, 3), 0, 0);
+        this.saveSeasonKO(season, 6, 1, this.GetGroupRank(list, SeasonManager.Group.E, 1), this.GetGroupRank(list, SeasonManager.Group.D, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 2, this.GetGroupRank(list, SeasonManager.Group.A, 1), this.GetGroupRank(list, SeasonManager.Group.C, SeasonManager.Group.D, SeasonManager.Group.E, team1, 3), 0, 0);
+        this.saveSeasonKO(season, 6, 3, this.GetGroupRank(list, SeasonManager.Group.B, 2), this.GetGroupRank(list, SeasonManager.Group.F, 2), 0, 0);
         GameEngineSingleton<GameEngineStorage>.Instance.Save();
     }
 
@@ -1068,18 +1068,18 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         }
         int num = -1;
         List<TeamDefinition> list = this.sortSeason_WMEM(season, team1, ref num);
-        this.saveSeasonKO(season, 0, 0, this.GetGroupRank(list, SeasonManager.GroupWMEM.A, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.B, 2), 0, 0);
-        this.saveSeasonKO(season, 0, 1, this.GetGroupRank(list, SeasonManager.GroupWMEM.C, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.D, 2), 0, 0);
-        this.saveSeasonKO(season, 0, 2, this.GetGroupRank(list, SeasonManager.GroupWMEM.E, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.F, 2), 0, 0);
-        this.saveSeasonKO(season, 0, 3, this.GetGroupRank(list, SeasonManager.GroupWMEM.G, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.H, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 0, this.GetGroupRank(list, SeasonManager.GroupWMEM.B, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.A, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 1, this.GetGroupRank(list, SeasonManager.GroupWMEM.D, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.C, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 2, this.GetGroupRank(list, SeasonManager.GroupWMEM.F, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.E, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 3, this.GetGroupRank(list, SeasonManager.GroupWMEM.H, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.G, 2), 0, 0);
+        this.saveSeasonKO(season, 0, 0, this.GetGroupRank(list, SeasonManager.Group.A, 1), this.GetGroupRank(list, SeasonManager.Group.B, 2), 0, 0);
+        this.saveSeasonKO(season, 0, 1, this.GetGroupRank(list, SeasonManager.Group.C, 1), this.GetGroupRank(list, SeasonManager.Group.D, 2), 0, 0);
+        this.saveSeasonKO(season, 0, 2, this.GetGroupRank(list, SeasonManager.Group.E, 1), this.GetGroupRank(list, SeasonManager.Group.F, 2), 0, 0);
+        this.saveSeasonKO(season, 0, 3, this.GetGroupRank(list, SeasonManager.Group.G, 1), this.GetGroupRank(list, SeasonManager.Group.H, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 0, this.GetGroupRank(list, SeasonManager.Group.B, 1), this.GetGroupRank(list, SeasonManager.Group.A, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 1, this.GetGroupRank(list, SeasonManager.Group.D, 1), this.GetGroupRank(list, SeasonManager.Group.C, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 2, this.GetGroupRank(list, SeasonManager.Group.F, 1), this.GetGroupRank(list, SeasonManager.Group.E, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 3, this.GetGroupRank(list, SeasonManager.Group.H, 1), this.GetGroupRank(list, SeasonManager.Group.G, 2), 0, 0);
         GameEngineSingleton<GameEngineStorage>.Instance.Save();
     }
 
-    private TeamDefinition GetGroupRank(List<TeamDefinition> sorted, SeasonManager.GroupWMEM group, int rank)
+    private TeamDefinition GetGroupRank(List<TeamDefinition> sorted, SeasonManager.Group group, int rank)
     {
         // The sorted list must hold four teams per group in group order, as sortSeason_WMEM builds
         // it. For example, group C rank 2 is index 9.
@@ -1090,7 +1090,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
     /// Picks the best third-placed team from three groups. Ties go to the earlier group, unless the
     /// selected team is among them with equal points.
     /// </summary>
-    private TeamDefinition GetGroupRank(List<TeamDefinition> sorted, SeasonManager.GroupWMEM group1, SeasonManager.GroupWMEM group2, SeasonManager.GroupWMEM group3, TeamDefinition selectedTeam, int rank)
+    private TeamDefinition GetGroupRank(List<TeamDefinition> sorted, SeasonManager.Group group1, SeasonManager.Group group2, SeasonManager.Group group3, TeamDefinition selectedTeam, int rank)
     {
         TeamDefinition teamDefinition = sorted[(int)group1 * 4 + (rank - 1)];
         TeamDefinition teamDefinition2 = sorted[(int)group2 * 4 + (rank - 1)];
