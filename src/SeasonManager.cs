@@ -105,10 +105,10 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     public bool isRoundRobinFinished(DivisionDefinition season)
     {
-        int num = this.storage.Division(season).Round;
+        int round = this.storage.Division(season).Round;
         // Round passes rounds once the last round is played. For example, 10 rounds are finished
         // at Round 11.
-        return num > season.rounds;
+        return round > season.rounds;
     }
 
     public bool isKOFinished(DivisionDefinition season)
@@ -124,13 +124,13 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         }
         TeamDefinition team = null;
         TeamDefinition team2 = null;
-        int num = 0;
-        int num2 = 0;
-        this.loadSeasonKO(season, 3, 0, ref team, ref team2, ref num, ref num2);
+        int wins1 = 0;
+        int wins2 = 0;
+        this.loadSeasonKO(season, 3, 0, ref team, ref team2, ref wins1, ref wins2);
         // The final sits in slot (3,0). The KO phase is over once either side reaches the wins
         // needed.
-        int num3 = season.KoBestof / 2 + 1;
-        return num == num3 || num2 == num3;
+        int winsNeeded = season.KoBestof / 2 + 1;
+        return wins1 == winsNeeded || wins2 == winsNeeded;
     }
 
     public bool isSeasonLocked(DivisionDefinition seasonDefinition)
@@ -196,15 +196,15 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     public void simuRound(DivisionDefinition season, TeamDefinition team1, TeamDefinition team2, Game.Team won, int score1, int score2)
     {
-        int num = this.storage.Division(season).Round;
+        int round = this.storage.Division(season).Round;
         // Round 0 means the season has not started; the first round is 1.
-        if (num == 0)
+        if (round == 0)
         {
-            num = 1;
-            this.storage.Division(season).Round = num;
+            round = 1;
+            this.storage.Division(season).Round = round;
         }
         // A league with no KO phase whose rounds are all played only saves.
-        if (num > season.rounds && season.KoTeams == 0)
+        if (round > season.rounds && season.KoTeams == 0)
         {
             GameEngineSingleton<GameEngineStorage>.Instance.Save();
             return;
@@ -213,7 +213,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         {
             // Every KO game keeps pushing Round upward, so it stays above rounds for the rest of
             // the season.
-            this.storage.Division(season).Round = num + 1;
+            this.storage.Division(season).Round = round + 1;
             this.simuKO(season, team1, team2, won, false, score1, score2);
             if (this.isKOFinished(season))
             {
@@ -234,21 +234,21 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         {
             this.simuRR_WMEM(season, team1, won);
         }
-        num = this.storage.Division(season).Round;
-        if (num <= season.rounds)
+        round = this.storage.Division(season).Round;
+        if (round <= season.rounds)
         {
-            bool flag = true;
-            bool flag2 = false;
+            bool home = true;
+            bool finals = false;
             // The selected team has a bye next round, so that round is simulated at once as well,
             // with no user result.
-            TeamDefinition opponent = this.getOpponent(season, team1, ref flag, ref flag2);
+            TeamDefinition opponent = this.getOpponent(season, team1, ref home, ref finals);
             if (opponent == null)
             {
                 this.simuRound(season, team1, team2, Game.Team.NotSet, 0, 0);
             }
         }
-        num = this.storage.Division(season).Round;
-        if (num == season.rounds + 1)
+        round = this.storage.Division(season).Round;
+        if (round == season.rounds + 1)
         {
             List<TeamDefinition> source;
             if (!season.isWorldcup && !season.isEuro)
@@ -257,20 +257,20 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             }
             else
             {
-                int num2 = -1;
-                source = this.sortSeason_WMEM(season, team1, ref num2);
-                source = this.sortGroup_WMEM(season, team1, num2);
+                int myGroup = -1;
+                source = this.sortSeason_WMEM(season, team1, ref myGroup);
+                source = this.sortGroup_WMEM(season, team1, myGroup);
             }
-            int num3 = 1;
+            int finishingRank = 1;
             foreach (TeamDefinition current in source)
             {
                 if (current == team1)
                 {
                     break;
                 }
-                num3++;
+                finishingRank++;
             }
-            this.storage.Division(season).LastFinishingRank = num3;
+            this.storage.Division(season).LastFinishingRank = finishingRank;
             if (season.KoTeams > 0)
             {
                 if (season.isWorldcup)
@@ -285,27 +285,27 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
                 {
                     this.initKO(season, team1);
                 }
-                bool flag3 = false;
-                TeamDefinition team3 = null;
-                TeamDefinition team4 = null;
-                int num4 = 0;
-                int num5 = 0;
+                bool qualified = false;
+                TeamDefinition slotTeam1 = null;
+                TeamDefinition slotTeam2 = null;
+                int slotWins1 = 0;
+                int slotWins2 = 0;
                 // Qualification is decided by whether the selected team appears in any of the 7x4
                 // bracket slots after seeding.
                 for (int i = 0; i < 4; i++)
                 {
                     for (int j = 0; j < 7; j++)
                     {
-                        this.loadSeasonKO(season, j, i, ref team3, ref team4, ref num4, ref num5);
-                        if (team1 == team3 || team1 == team4)
+                        this.loadSeasonKO(season, j, i, ref slotTeam1, ref slotTeam2, ref slotWins1, ref slotWins2);
+                        if (team1 == slotTeam1 || team1 == slotTeam2)
                         {
-                            flag3 = true;
+                            qualified = true;
                         }
                     }
                 }
-                this.storage.Division(season).QualifiedKO = ((!flag3) ? 0 : 1);
-                this.storage.Division(season).Round = num + 1;
-                if (!flag3)
+                this.storage.Division(season).QualifiedKO = ((!qualified) ? 0 : 1);
+                this.storage.Division(season).Round = round + 1;
+                if (!qualified)
                 {
                     // A team that did not qualify still has the rest of the bracket simulated to
                     // the end, so the season can finish.
@@ -468,19 +468,19 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         // For example, equal points with x selected gives -5 plus or minus 1, which is always
         // below zero, so x comes first.
         list.Sort((TeamDefinition x, TeamDefinition y) => -x.points * 10 + ((x.no != selectedTeam1.no) ? 0 : -5) - (-y.points * 10 + ((y.no != selectedTeam1.no) ? 0 : -5)) + ((string.Compare(x.nameTeam, y.nameTeam) >= 0) ? 1 : -1));
-        int num = 1;
-        foreach (TeamDefinition current2 in list)
+        int rank = 1;
+        foreach (TeamDefinition team in list)
         {
-            int num2 = this.storage.Division(season).Team(current2).RP;
-            if (num2 == 0)
+            int previousRank = this.storage.Division(season).Team(team).RP;
+            if (previousRank == 0)
             {
-                num2 = num;
+                previousRank = rank;
             }
             // RP holds the rank from before the latest match (copied from R in updateMatchStats),
             // so a positive value means the team climbed. For example, RP 5 and new rank 3 gives
             // +2. A team never ranked before has RP 0 and gets 0.
-            current2.rankRelative = num2 - num;
-            this.storage.Division(season).Team(current2).R = num++;
+            team.rankRelative = previousRank - rank;
+            this.storage.Division(season).Team(team).R = rank++;
         }
         return list;
     }
@@ -519,32 +519,32 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             list.Add(groupPhaseTeam);
         }
         list.Sort((TeamDefinition x, TeamDefinition y) => -x.points * 10 + ((x.no != selectedTeam1.no) ? 0 : -5) - (-y.points * 10 + ((y.no != selectedTeam1.no) ? 0 : -5)) + ((string.Compare(x.nameTeam, y.nameTeam) >= 0) ? 1 : -1));
-        int num = 1;
+        int rank = 1;
         foreach (TeamDefinition current in list)
         {
-            int num2 = this.storage.Division(season).Team(current).RP;
-            if (num2 == 0)
+            int previousRank = this.storage.Division(season).Team(current).RP;
+            if (previousRank == 0)
             {
-                num2 = num;
+                previousRank = rank;
             }
-            current.rankRelative = num2 - num;
-            this.storage.Division(season).Team(current).R = num++;
+            current.rankRelative = previousRank - rank;
+            this.storage.Division(season).Team(current).R = rank++;
         }
         return list;
     }
 
     public bool isKOPhase(DivisionDefinition season, TeamDefinition selectedTeam1)
     {
-        int num = this.storage.Division(season).Round;
+        int round = this.storage.Division(season).Round;
         // A season with no round robin starts straight in the KO phase. The first check sets Round
         // to 2 and seeds the bracket from the unplayed table order.
-        if (num <= 1 && season.rounds == 0 && season.KoTeams > 0)
+        if (round <= 1 && season.rounds == 0 && season.KoTeams > 0)
         {
-            num = 2;
-            this.storage.Division(season).Round = num;
+            round = 2;
+            this.storage.Division(season).Round = round;
             this.initKO(season, selectedTeam1);
         }
-        return num > season.rounds && season.KoTeams > 0;
+        return round > season.rounds && season.KoTeams > 0;
     }
 
     public void ResetSeason(DivisionDefinition season)
@@ -579,9 +579,9 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             TeamDefinition teamDefinition = season.teams[i];
             if (!played[teamDefinition.no])
             {
-                bool flag = true;
-                bool flag2 = false;
-                TeamDefinition opponent = this.getOpponent(season, teamDefinition, ref flag, ref flag2);
+                bool home = true;
+                bool finals = false;
+                TeamDefinition opponent = this.getOpponent(season, teamDefinition, ref home, ref finals);
                 if (!(opponent == null))
                 {
                     played[teamDefinition.no] = true;
@@ -605,9 +605,9 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
                 TeamDefinition groupPhaseTeam = season.GetGroupPhaseTeam(i, j);
                 if (!played[groupPhaseTeam.no])
                 {
-                    bool flag = true;
-                    bool flag2 = false;
-                    TeamDefinition opponent = this.getOpponent(season, groupPhaseTeam, ref flag, ref flag2);
+                    bool home = true;
+                    bool finals = false;
+                    TeamDefinition opponent = this.getOpponent(season, groupPhaseTeam, ref home, ref finals);
                     if (!(opponent == null))
                     {
                         played[groupPhaseTeam.no] = true;
@@ -622,99 +622,99 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     private void updateMatchStats(DivisionDefinition season, TeamDefinition selectedTeam1, Game.Team won, TeamDefinition team1, TeamDefinition team2)
     {
-        bool flag = won == Game.Team.Team1;
-        int num = this.storage.Division(season).Team(team1).P;
-        int num2 = this.storage.Division(season).Team(team2).P;
-        int num3 = this.storage.Division(season).Team(team1).G;
-        int num4 = this.storage.Division(season).Team(team2).G;
-        int num5 = this.storage.Division(season).Team(team1).W;
-        int num6 = this.storage.Division(season).Team(team2).W;
-        int num7 = this.storage.Division(season).Team(team1).L;
-        int num8 = this.storage.Division(season).Team(team2).L;
-        int num9 = this.storage.Division(season).Team(team1).D;
-        int num10 = this.storage.Division(season).Team(team2).D;
-        num3++;
-        num4++;
+        bool team1Won = won == Game.Team.Team1;
+        int points1 = this.storage.Division(season).Team(team1).P;
+        int points2 = this.storage.Division(season).Team(team2).P;
+        int games1 = this.storage.Division(season).Team(team1).G;
+        int games2 = this.storage.Division(season).Team(team2).G;
+        int won1 = this.storage.Division(season).Team(team1).W;
+        int won2 = this.storage.Division(season).Team(team2).W;
+        int lost1 = this.storage.Division(season).Team(team1).L;
+        int lost2 = this.storage.Division(season).Team(team2).L;
+        int draws1 = this.storage.Division(season).Team(team1).D;
+        int draws2 = this.storage.Division(season).Team(team2).D;
+        games1++;
+        games2++;
         // A NotSet result in a match involving the selected team counts as a draw: one point each.
         if ((team1 == selectedTeam1 || team2 == selectedTeam1) && won == Game.Team.NotSet)
         {
-            num++;
-            num2++;
-            num9++;
-            num10++;
+            points1++;
+            points2++;
+            draws1++;
+            draws2++;
         }
         else if (team1 == selectedTeam1)
         {
-            if (flag)
+            if (team1Won)
             {
-                num += 3;
-                num5++;
-                num8++;
+                points1 += 3;
+                won1++;
+                lost2++;
             }
             else
             {
-                num2 += 3;
-                num6++;
-                num7++;
+                points2 += 3;
+                won2++;
+                lost1++;
             }
         }
         else if (team2 == selectedTeam1)
         {
-            if (flag)
+            if (team1Won)
             {
-                num2 += 3;
-                num6++;
-                num7++;
+                points2 += 3;
+                won2++;
+                lost1++;
             }
             else
             {
-                num += 3;
-                num5++;
-                num8++;
+                points1 += 3;
+                won1++;
+                lost2++;
             }
         }
         else
         {
             // Computer-only matches are decided on a random score. A lead of more than 15 wins;
             // anything closer is a draw.
-            float num11 = UnityEngine.Random.value * (float)team1.winFactor + (float)team1.winFactor;
-            float num12 = UnityEngine.Random.value * (float)team2.winFactor + (float)team2.winFactor;
-            if (num11 - num12 > 15f)
+            float roll1 = UnityEngine.Random.value * (float)team1.winFactor + (float)team1.winFactor;
+            float roll2 = UnityEngine.Random.value * (float)team2.winFactor + (float)team2.winFactor;
+            if (roll1 - roll2 > 15f)
             {
-                num += 3;
-                num5++;
-                num8++;
+                points1 += 3;
+                won1++;
+                lost2++;
             }
-            else if (num12 - num11 > 15f)
+            else if (roll2 - roll1 > 15f)
             {
-                num2 += 3;
-                num6++;
-                num7++;
+                points2 += 3;
+                won2++;
+                lost1++;
             }
             else
             {
-                num++;
-                num2++;
-                num9++;
-                num10++;
+                points1++;
+                points2++;
+                draws1++;
+                draws2++;
             }
         }
-        this.storage.Division(season).Team(team1).G = num3;
-        this.storage.Division(season).Team(team2).G = num4;
-        this.storage.Division(season).Team(team1).P = num;
-        this.storage.Division(season).Team(team2).P = num2;
-        this.storage.Division(season).Team(team1).W = num5;
-        this.storage.Division(season).Team(team2).W = num6;
-        this.storage.Division(season).Team(team1).L = num7;
-        this.storage.Division(season).Team(team2).L = num8;
-        this.storage.Division(season).Team(team1).D = num9;
-        this.storage.Division(season).Team(team2).D = num10;
+        this.storage.Division(season).Team(team1).G = games1;
+        this.storage.Division(season).Team(team2).G = games2;
+        this.storage.Division(season).Team(team1).P = points1;
+        this.storage.Division(season).Team(team2).P = points2;
+        this.storage.Division(season).Team(team1).W = won1;
+        this.storage.Division(season).Team(team2).W = won2;
+        this.storage.Division(season).Team(team1).L = lost1;
+        this.storage.Division(season).Team(team2).L = lost2;
+        this.storage.Division(season).Team(team1).D = draws1;
+        this.storage.Division(season).Team(team2).D = draws2;
         // The current rank is stored as RP before the next sort overwrites R, which is what
         // rankRelative compares against.
-        int num13 = this.storage.Division(season).Team(team1).R;
-        int num14 = this.storage.Division(season).Team(team2).R;
-        this.storage.Division(season).Team(team1).RP = num13;
-        this.storage.Division(season).Team(team2).RP = num14;
+        int rank1 = this.storage.Division(season).Team(team1).R;
+        int rank2 = this.storage.Division(season).Team(team2).R;
+        this.storage.Division(season).Team(team1).RP = rank1;
+        this.storage.Division(season).Team(team2).RP = rank2;
     }
 
     private void initKO(DivisionDefinition season, TeamDefinition team1)
