@@ -397,14 +397,14 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
     private TeamDefinition getOpponentKO(DivisionDefinition season, TeamDefinition forTeam, ref bool home, ref bool finals)
     {
         TeamDefinition result = null;
-        TeamDefinition teamDefinition = null;
-        TeamDefinition teamDefinition2 = null;
-        int num = 0;
-        int num2 = 0;
+        TeamDefinition team1 = null;
+        TeamDefinition team2 = null;
+        int wins1 = 0;
+        int wins2 = 0;
         // Bracket columns in play order: 0 and 6 are the round of 16 (4 ties each), 1 and 5 the
-        // quarterfinals, 2 and 4 the semifinals, and 3 the final. array2 gives the ties per
+        // quarterfinals, 2 and 4 the semifinals, and 3 the final. tiesPerColumn gives the ties per
         // column.
-        int[] array = new int[]
+        int[] columns = new int[]
         {
             0,
             6,
@@ -414,7 +414,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             4,
             3
         };
-        int[] array2 = new int[]
+        int[] tiesPerColumn = new int[]
         {
             4,
             4,
@@ -427,23 +427,23 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         // An 8-team bracket starts at the quarterfinals and skips columns 0 and 6.
         for (int i = (season.KoTeams != 16) ? 2 : 0; i < 7; i++)
         {
-            int num3 = array[i];
-            for (int j = 0; j < array2[i]; j++)
+            int column = columns[i];
+            for (int j = 0; j < tiesPerColumn[i]; j++)
             {
-                this.loadSeasonKO(season, num3, j, ref teamDefinition, ref teamDefinition2, ref num, ref num2);
+                this.loadSeasonKO(season, column, j, ref team1, ref team2, ref wins1, ref wins2);
                 // Later rounds come later in the scan, so the furthest tie that holds the team
                 // wins out.
-                if (teamDefinition == forTeam)
+                if (team1 == forTeam)
                 {
-                    result = teamDefinition2;
+                    result = team2;
                     home = true;
-                    finals = (num3 == 3);
+                    finals = (column == 3);
                 }
-                else if (teamDefinition2 == forTeam)
+                else if (team2 == forTeam)
                 {
-                    result = teamDefinition;
+                    result = team1;
                     home = false;
-                    finals = (num3 == 3);
+                    finals = (column == 3);
                 }
             }
         }
@@ -731,7 +731,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         List<TeamDefinition> list = this.sortSeason(season, team1);
         if (season.KoTeams == 8)
         {
-            int[,] array = new int[,]
+            int[,] seeds = new int[,]
             {
                 {
                     1,
@@ -750,13 +750,13 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             {
                 // The table holds 1-based ranks from the sorted league table, such as seed 1
                 // against 8. The league needs at least KoTeams teams.
-                this.saveSeasonKO(season, 1, k, list[array[k, 0] - 1], list[array[k, 1] - 1], 0, 0);
-                this.saveSeasonKO(season, 5, k, list[array[k, 2] - 1], list[array[k, 3] - 1], 0, 0);
+                this.saveSeasonKO(season, 1, k, list[seeds[k, 0] - 1], list[seeds[k, 1] - 1], 0, 0);
+                this.saveSeasonKO(season, 5, k, list[seeds[k, 2] - 1], list[seeds[k, 3] - 1], 0, 0);
             }
         }
         else if (season.KoTeams == 16)
         {
-            int[,] array2 = new int[,]
+            int[,] seeds = new int[,]
             {
                 {
                     1,
@@ -785,8 +785,8 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             };
             for (int l = 0; l < 4; l++)
             {
-                this.saveSeasonKO(season, 0, l, list[array2[l, 0] - 1], list[array2[l, 1] - 1], 0, 0);
-                this.saveSeasonKO(season, 6, l, list[array2[l, 2] - 1], list[array2[l, 3] - 1], 0, 0);
+                this.saveSeasonKO(season, 0, l, list[seeds[l, 0] - 1], list[seeds[l, 1] - 1], 0, 0);
+                this.saveSeasonKO(season, 6, l, list[seeds[l, 2] - 1], list[seeds[l, 3] - 1], 0, 0);
             }
         }
         GameEngineSingleton<GameEngineStorage>.Instance.Save();
@@ -796,36 +796,36 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
     {
         int result = 0;
         rank = 999;
-        TeamDefinition teamDefinition = null;
-        TeamDefinition teamDefinition2 = null;
-        int num = 0;
-        int num2 = 0;
-        int num3 = season.KoBestof / 2 + 1;
+        TeamDefinition team1 = null;
+        TeamDefinition team2 = null;
+        int wins1 = 0;
+        int wins2 = 0;
+        int winsNeeded = season.KoBestof / 2 + 1;
         for (int i = 0; i < 7; i++)
         {
             for (int j = 0; j < 4; j++)
             {
-                this.loadSeasonKO(season, i, j, ref teamDefinition, ref teamDefinition2, ref num, ref num2);
+                this.loadSeasonKO(season, i, j, ref team1, ref team2, ref wins1, ref wins2);
                 // Each slot that holds the team counts as one KO round reached. For example,
                 // reaching the final of a 16-team bracket gives 4.
-                if (!(teamDefinition != team) || !(teamDefinition2 != team))
+                if (!(team1 != team) || !(team2 != team))
                 {
                     result++;
                     // A decided final gives rank 1 or 2. Any decided semifinal gives 3 first, and
                     // the final, scanned right after column 2, overrides it. A team that never
                     // reached a decided semifinal keeps 999.
-                    if (i != 3 || (num != num3 && num2 != num3))
+                    if (i != 3 || (wins1 != winsNeeded && wins2 != winsNeeded))
                     {
-                        if ((i == 2 || i == 4) && (num == num3 || num2 == num3) && (teamDefinition == team || teamDefinition2 == team) && rank == 999)
+                        if ((i == 2 || i == 4) && (wins1 == winsNeeded || wins2 == winsNeeded) && (team1 == team || team2 == team) && rank == 999)
                         {
                             rank = 3;
                         }
                     }
-                    else if ((team == teamDefinition && num > num2) || (team == teamDefinition2 && num2 > num))
+                    else if ((team == team1 && wins1 > wins2) || (team == team2 && wins2 > wins1))
                     {
                         rank = 1;
                     }
-                    else if ((team == teamDefinition && num < num2) || (team == teamDefinition2 && num2 < num))
+                    else if ((team == team1 && wins1 < wins2) || (team == team2 && wins2 < wins1))
                     {
                         rank = 2;
                     }
@@ -837,15 +837,15 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     private int simuKO(DivisionDefinition season, TeamDefinition selectedTeam1, TeamDefinition selectedTeam2, Game.Team won, bool userKO, int score1, int score2)
     {
-        int num = 0;
-        bool flag = false;
+        int gamesPlayed = 0;
+        bool userWonTie = false;
         // Wins needed to take a tie. For example, best of 5 needs 3 wins and best of 1 needs 1.
-        int num2 = season.KoBestof / 2 + 1;
-        TeamDefinition teamDefinition = null;
-        TeamDefinition teamDefinition2 = null;
-        int num3 = 0;
-        int num4 = 0;
-        int[] array = new int[]
+        int winsNeeded = season.KoBestof / 2 + 1;
+        TeamDefinition team1 = null;
+        TeamDefinition team2 = null;
+        int wins1 = 0;
+        int wins2 = 0;
+        int[] columns = new int[]
         {
             0,
             6,
@@ -855,7 +855,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             4,
             3
         };
-        int[] array2 = new int[]
+        int[] tiesPerColumn = new int[]
         {
             4,
             4,
@@ -869,82 +869,82 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         // wins yet. It returns the number of games played.
         for (int i = (season.KoTeams != 16) ? 2 : 0; i < 7; i++)
         {
-            int num5 = array[i];
-            for (int j = 0; j < array2[i]; j++)
+            int column = columns[i];
+            for (int j = 0; j < tiesPerColumn[i]; j++)
             {
-                this.loadSeasonKO(season, num5, j, ref teamDefinition, ref teamDefinition2, ref num3, ref num4);
-                if (!(teamDefinition == null))
+                this.loadSeasonKO(season, column, j, ref team1, ref team2, ref wins1, ref wins2);
+                if (!(team1 == null))
                 {
-                    if (!(teamDefinition2 == null))
+                    if (!(team2 == null))
                     {
-                        if (num3 != num2 && num4 != num2)
+                        if (wins1 != winsNeeded && wins2 != winsNeeded)
                         {
-                            int num6;
-                            int num7;
+                            int goals1;
+                            int goals2;
                             // The user's game uses the passed result and score; every other tie is
                             // decided at random.
-                            if (teamDefinition == selectedTeam1)
+                            if (team1 == selectedTeam1)
                             {
                                 if (won == Game.Team.Team1)
                                 {
-                                    num3++;
+                                    wins1++;
                                 }
                                 else
                                 {
-                                    num4++;
+                                    wins2++;
                                 }
-                                num6 = score1;
-                                num7 = score2;
+                                goals1 = score1;
+                                goals2 = score2;
                             }
-                            else if (teamDefinition2 == selectedTeam1)
+                            else if (team2 == selectedTeam1)
                             {
                                 if (won == Game.Team.Team1)
                                 {
-                                    num4++;
+                                    wins2++;
                                 }
                                 else
                                 {
-                                    num3++;
+                                    wins1++;
                                 }
-                                num6 = score2;
-                                num7 = score1;
+                                goals1 = score2;
+                                goals2 = score1;
                             }
                             else
                             {
-                                float num8 = UnityEngine.Random.value * teamDefinition.winFactor;
-                                float num9 = UnityEngine.Random.value * teamDefinition2.winFactor;
-                                if (num8 > num9)
+                                float roll1 = UnityEngine.Random.value * team1.winFactor;
+                                float roll2 = UnityEngine.Random.value * team2.winFactor;
+                                if (roll1 > roll2)
                                 {
-                                    num3++;
+                                    wins1++;
                                     // A random winner scores 1 or 2 more than the loser, and the
                                     // loser scores 0 or 1.
-                                    num7 = UnityEngine.Random.Range(0, 2);
-                                    num6 = num7 + UnityEngine.Random.Range(1, 3);
+                                    goals2 = UnityEngine.Random.Range(0, 2);
+                                    goals1 = goals2 + UnityEngine.Random.Range(1, 3);
                                 }
                                 else
                                 {
-                                    num4++;
-                                    num6 = UnityEngine.Random.Range(0, 2);
-                                    num7 = num6 + UnityEngine.Random.Range(1, 3);
+                                    wins2++;
+                                    goals1 = UnityEngine.Random.Range(0, 2);
+                                    goals2 = goals1 + UnityEngine.Random.Range(1, 3);
                                 }
                             }
-                            this.saveSeasonKO(season, num5, j, teamDefinition, teamDefinition2, num3, num4);
+                            this.saveSeasonKO(season, column, j, team1, team2, wins1, wins2);
                             // Scores build up as space-separated "a:b" pairs, always from this
                             // slot's first team's side.
-                            string text = this.loadSeasonKOscores(season, num5, j);
-                            if (text.Length > 0)
+                            string scores = this.loadSeasonKOscores(season, column, j);
+                            if (scores.Length > 0)
                             {
-                                text += " ";
+                                scores += " ";
                             }
-                            this.saveSeasonKOscores(season, num5, j, text + num6.ToString() + ":" + num7.ToString());
-                            num++;
-                            // flag marks that the user has just won their tie; userKO marks that
-                            // the user is out.
-                            if ((num3 == num2 && teamDefinition == selectedTeam1) || (num4 == num2 && teamDefinition2 == selectedTeam1))
+                            this.saveSeasonKOscores(season, column, j, scores + goals1.ToString() + ":" + goals2.ToString());
+                            gamesPlayed++;
+                            // userWonTie marks that the user has just won their tie; userKO marks
+                            // that the user is out.
+                            if ((wins1 == winsNeeded && team1 == selectedTeam1) || (wins2 == winsNeeded && team2 == selectedTeam1))
                             {
-                                flag = true;
+                                userWonTie = true;
                             }
-                            if ((num3 == num2 && teamDefinition2 == selectedTeam1) || (num4 == num2 && teamDefinition == selectedTeam1))
+                            if ((wins1 == winsNeeded && team2 == selectedTeam1) || (wins2 == winsNeeded && team1 == selectedTeam1))
                             {
                                 userKO = true;
                             }
@@ -955,13 +955,13 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         }
         // With the user out, every remaining game is simulated until none are left. With the user
         // through, the rest of the current round is played out.
-        if (userKO && num != 0)
+        if (userKO && gamesPlayed != 0)
         {
             while (this.simuKO(season, selectedTeam1, selectedTeam2, Game.Team.NotSet, userKO, 0, 0) != 0)
             {
             }
         }
-        else if (flag && num != 0)
+        else if (userWonTie && gamesPlayed != 0)
         {
             while (this.simuKO(season, selectedTeam1, selectedTeam2, Game.Team.NotSet, userKO, 0, 0) != 0)
             {
@@ -970,11 +970,11 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         // nextKORound runs whenever no game was left, so a finished round seeds the next one.
         // While the user is out, seeding counts as progress and keeps the outer loop going until
         // the final is filled and played.
-        if (num == 0 && this.nextKORound(season) && userKO)
+        if (gamesPlayed == 0 && this.nextKORound(season) && userKO)
         {
-            num = 1;
+            gamesPlayed = 1;
         }
-        return num;
+        return gamesPlayed;
     }
 
     private bool nextKORound(DivisionDefinition season)
@@ -992,42 +992,42 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     private bool nextPair(DivisionDefinition season, int x1, int y1, int x2, int y2, int newx, int newy)
     {
-        TeamDefinition teamDefinition = null;
-        TeamDefinition teamDefinition2 = null;
-        int num = 0;
-        int num2 = 0;
-        this.loadSeasonKO(season, newx, newy, ref teamDefinition, ref teamDefinition2, ref num, ref num2);
+        TeamDefinition team1 = null;
+        TeamDefinition team2 = null;
+        int wins1 = 0;
+        int wins2 = 0;
+        this.loadSeasonKO(season, newx, newy, ref team1, ref team2, ref wins1, ref wins2);
         // A target that is already filled is left alone and reports false. That stops the
         // simulation loop once the final is set.
-        if (!(teamDefinition == null) || !(teamDefinition2 == null))
+        if (!(team1 == null) || !(team2 == null))
         {
             return false;
         }
-        int num3 = season.KoBestof / 2 + 1;
-        this.loadSeasonKO(season, x1, y1, ref teamDefinition, ref teamDefinition2, ref num, ref num2);
-        TeamDefinition team = null;
-        if (num == num3)
+        int winsNeeded = season.KoBestof / 2 + 1;
+        this.loadSeasonKO(season, x1, y1, ref team1, ref team2, ref wins1, ref wins2);
+        TeamDefinition winner1 = null;
+        if (wins1 == winsNeeded)
         {
-            team = teamDefinition;
+            winner1 = team1;
         }
-        else if (num2 == num3)
+        else if (wins2 == winsNeeded)
         {
-            team = teamDefinition2;
+            winner1 = team2;
         }
-        this.loadSeasonKO(season, x2, y2, ref teamDefinition, ref teamDefinition2, ref num, ref num2);
-        TeamDefinition team2 = null;
-        if (num == num3)
+        this.loadSeasonKO(season, x2, y2, ref team1, ref team2, ref wins1, ref wins2);
+        TeamDefinition winner2 = null;
+        if (wins1 == winsNeeded)
         {
-            team2 = teamDefinition;
+            winner2 = team1;
         }
-        else if (num2 == num3)
+        else if (wins2 == winsNeeded)
         {
-            team2 = teamDefinition2;
+            winner2 = team2;
         }
         // If either feeder tie is undecided, the target stays empty until a later call.
-        if (team != null && team2 != null)
+        if (winner1 != null && winner2 != null)
         {
-            this.saveSeasonKO(season, newx, newy, team, team2, 0, 0);
+            this.saveSeasonKO(season, newx, newy, winner1, winner2, 0, 0);
             this.saveSeasonKOscores(season, newx, newy, string.Empty);
         }
         return true;
@@ -1043,8 +1043,8 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
                 this.saveSeasonKOscores(season, j, i, string.Empty);
             }
         }
-        int num = -1;
-        List<TeamDefinition> list = this.sortSeason_WMEM(season, team1, ref num);
+        int myGroup = -1;
+        List<TeamDefinition> list = this.sortSeason_WMEM(season, team1, ref myGroup);
         this.saveSeasonKO(season, 0, 0, this.GetGroupRank(list, SeasonManager.Group.A, 2), this.GetGroupRank(list, SeasonManager.Group.C, 2), 0, 0);
         this.saveSeasonKO(season, 0, 1, this.GetGroupRank(list, SeasonManager.Group.D, 1), this.GetGroupRank(list, SeasonManager.Group.B, SeasonManager.Group.E, SeasonManager.Group.F, team1, 3), 0, 0);
         this.saveSeasonKO(season, 0, 2, this.GetGroupRank(list, SeasonManager.Group.B, 1), this.GetGroupRank(list, SeasonManager.Group.A, SeasonManager.Group.C, SeasonManager.Group.D, team1, 3), 0, 0);
@@ -1066,8 +1066,8 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
                 this.saveSeasonKOscores(season, j, i, string.Empty);
             }
         }
-        int num = -1;
-        List<TeamDefinition> list = this.sortSeason_WMEM(season, team1, ref num);
+        int myGroup = -1;
+        List<TeamDefinition> list = this.sortSeason_WMEM(season, team1, ref myGroup);
         this.saveSeasonKO(season, 0, 0, this.GetGroupRank(list, SeasonManager.Group.A, 1), this.GetGroupRank(list, SeasonManager.Group.B, 2), 0, 0);
         this.saveSeasonKO(season, 0, 1, this.GetGroupRank(list, SeasonManager.Group.C, 1), this.GetGroupRank(list, SeasonManager.Group.D, 2), 0, 0);
         this.saveSeasonKO(season, 0, 2, this.GetGroupRank(list, SeasonManager.Group.E, 1), this.GetGroupRank(list, SeasonManager.Group.F, 2), 0, 0);
@@ -1092,33 +1092,33 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
     /// </summary>
     private TeamDefinition GetGroupRank(List<TeamDefinition> sorted, SeasonManager.Group group1, SeasonManager.Group group2, SeasonManager.Group group3, TeamDefinition selectedTeam, int rank)
     {
-        TeamDefinition teamDefinition = sorted[(int)group1 * 4 + (rank - 1)];
-        TeamDefinition teamDefinition2 = sorted[(int)group2 * 4 + (rank - 1)];
-        TeamDefinition teamDefinition3 = sorted[(int)group3 * 4 + (rank - 1)];
-        int points = teamDefinition.points;
-        int points2 = teamDefinition2.points;
-        int points3 = teamDefinition3.points;
-        TeamDefinition teamDefinition4 = null;
-        if (points >= points2 && points >= points3)
+        TeamDefinition team1 = sorted[(int)group1 * 4 + (rank - 1)];
+        TeamDefinition team2 = sorted[(int)group2 * 4 + (rank - 1)];
+        TeamDefinition team3 = sorted[(int)group3 * 4 + (rank - 1)];
+        int points1 = team1.points;
+        int points2 = team2.points;
+        int points3 = team3.points;
+        TeamDefinition best = null;
+        if (points1 >= points2 && points1 >= points3)
         {
-            teamDefinition4 = teamDefinition;
+            best = team1;
         }
-        else if (points2 >= points && points2 >= points3)
+        else if (points2 >= points1 && points2 >= points3)
         {
-            teamDefinition4 = teamDefinition2;
+            best = team2;
         }
-        else if (points3 >= points && points3 >= points2)
+        else if (points3 >= points1 && points3 >= points2)
         {
-            teamDefinition4 = teamDefinition3;
+            best = team3;
         }
-        if ((teamDefinition == selectedTeam || teamDefinition2 == selectedTeam || teamDefinition3 == selectedTeam) && teamDefinition4 != selectedTeam && teamDefinition4.points == selectedTeam.points)
+        if ((team1 == selectedTeam || team2 == selectedTeam || team3 == selectedTeam) && best != selectedTeam && best.points == selectedTeam.points)
         {
-            teamDefinition4 = selectedTeam;
+            best = selectedTeam;
         }
         // The chosen team's points are zeroed so that later calls over overlapping groups cannot
         // pick it again. The order of the calls in initKO_EM therefore decides the pairings.
-        teamDefinition4.points = 0;
-        return teamDefinition4;
+        best.points = 0;
+        return best;
     }
 
     public bool DidWinSeason(DivisionDefinition season)
