@@ -63,10 +63,8 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
     {
         string id = string.Empty + x + "." + y;
         DivisionKOStats divisionKOStats = this.storage.Division(season).KO(id);
-        int t = (team1 != null) ? team1.no : 0;
-        int t2 = (team2 != null) ? team2.no : 0;
-        divisionKOStats.T1 = t;
-        divisionKOStats.T2 = t2;
+        divisionKOStats.T1 = (team1 != null) ? team1.no : 0;
+        divisionKOStats.T2 = (team2 != null) ? team2.no : 0;
         divisionKOStats.W1 = wins1;
         divisionKOStats.W2 = wins2;
     }
