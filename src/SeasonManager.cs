@@ -675,8 +675,8 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         {
             // Computer-only matches are decided on a random score. A lead of more than 15 wins;
             // anything closer is a draw.
-            float roll1 = UnityEngine.Random.value * (float)team1.winFactor + (float)team1.winFactor;
-            float roll2 = UnityEngine.Random.value * (float)team2.winFactor + (float)team2.winFactor;
+            float roll1 = UnityEngine.Random.value * team1.winFactor + team1.winFactor;
+            float roll2 = UnityEngine.Random.value * team2.winFactor + team2.winFactor;
             if (roll1 - roll2 > 15f)
             {
                 points1 += 3;
