@@ -120,11 +120,11 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         {
             return true;
         }
-        TeamDefinition team = null;
+        TeamDefinition team1 = null;
         TeamDefinition team2 = null;
         int wins1 = 0;
         int wins2 = 0;
-        this.loadSeasonKO(season, 3, 0, ref team, ref team2, ref wins1, ref wins2);
+        this.loadSeasonKO(season, 3, 0, ref team1, ref team2, ref wins1, ref wins2);
         // The final sits in slot (3,0). The KO phase is over once either side reaches the wins
         // needed.
         int winsNeeded = season.KoBestof / 2 + 1;
@@ -574,17 +574,17 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         bool[] played = new bool[999];
         for (int i = 0; i < season.teams.Count; i++)
         {
-            TeamDefinition teamDefinition = season.teams[i];
-            if (!played[teamDefinition.no])
+            TeamDefinition team = season.teams[i];
+            if (!played[team.no])
             {
                 bool home = true;
                 bool finals = false;
-                TeamDefinition opponent = this.getOpponent(season, teamDefinition, ref home, ref finals);
+                TeamDefinition opponent = this.getOpponent(season, team, ref home, ref finals);
                 if (!(opponent == null))
                 {
-                    played[teamDefinition.no] = true;
+                    played[team.no] = true;
                     played[opponent.no] = true;
-                    this.updateMatchStats(season, selectedTeam1, won, teamDefinition, opponent);
+                    this.updateMatchStats(season, selectedTeam1, won, team, opponent);
                 }
             }
         }
@@ -1133,14 +1133,14 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         // qualified for.
         if (seasonLastFinishingRank >= 1 && seasonLastFinishingRank <= 3 && (!season.isWorldcup && !season.isEuro || this.qualifiedForKOphase(season)))
         {
-            string[] array = new string[]
+            string[] placeTexts = new string[]
             {
                 string.Empty,
                 "YOU ARE THE WINNER",
                 "YOU WON SECOND PLACE",
                 "YOU WON THIRD PLACE"
             };
-            text = "CONGRATULATIONS ... " + array[seasonLastFinishingRank];
+            text = "CONGRATULATIONS ... " + placeTexts[seasonLastFinishingRank];
         }
         else if (this.hasSeasonGotKOphase(season))
         {
@@ -1154,15 +1154,15 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             }
             else
             {
-                int num = this.getSeasonLastFinishingKORound(season);
+                int koRound = this.getSeasonLastFinishingKORound(season);
                 // Rounds reached in an 8-team bracket start at the quarterfinals, so one is added
                 // to line up with the labels. For example, 8 teams and 3 rounds reached means
                 // "FINALS".
                 if (season.KoTeams == 8)
                 {
-                    num++;
+                    koRound++;
                 }
-                string[] array2 = new string[]
+                string[] koRoundTexts = new string[]
                 {
                     string.Empty,
                     "ROUND OF LAST 16",
@@ -1170,7 +1170,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
                     "SEMIFINALS",
                     "FINALS"
                 };
-                text = "CONGRATULATIONS ... KO ROUND REACHED: " + array2[num];
+                text = "CONGRATULATIONS ... KO ROUND REACHED: " + koRoundTexts[koRound];
             }
         }
         else
@@ -1198,8 +1198,8 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     public void SaveDivisionConfiguration(DivisionDefinition divisionDefinition)
     {
-        DivisionConfiguration obj = new DivisionConfiguration(divisionDefinition);
-        GameEngineSingleton<PlayerAccount>.Instance.UpdatePlayerData("DivisionConfiguration_" + divisionDefinition.seasonID, JsonWrapper.SerializeObject(obj));
+        DivisionConfiguration configuration = new DivisionConfiguration(divisionDefinition);
+        GameEngineSingleton<PlayerAccount>.Instance.UpdatePlayerData("DivisionConfiguration_" + divisionDefinition.seasonID, JsonWrapper.SerializeObject(configuration));
     }
 
     public void OnUserDataReceived(Dictionary<string, PlayFab.ClientModels.UserDataRecord> userData, Dictionary<string, PlayFab.ClientModels.UserDataRecord> userReadOnlyData)
@@ -1212,31 +1212,31 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         }
         // Season names come from player data keys "DivisionConfiguration_<id>"; unknown IDs are
         // skipped.
-        foreach (string current2 in userData.Keys)
+        foreach (string key in userData.Keys)
         {
-            if (current2.StartsWith("DivisionConfiguration_"))
+            if (key.StartsWith("DivisionConfiguration_"))
             {
-                string id = current2.Replace("DivisionConfiguration_", string.Empty);
+                string id = key.Replace("DivisionConfiguration_", string.Empty);
                 DivisionDefinition divisionByID = GameEngineSingleton<GameProfile>.Instance.GetDivisionByID(id);
                 if (divisionByID != null)
                 {
-                    DivisionConfiguration divisionConfiguration = JsonWrapper.DeserializeObject<DivisionConfiguration>(userData[current2].Value);
+                    DivisionConfiguration divisionConfiguration = JsonWrapper.DeserializeObject<DivisionConfiguration>(userData[key].Value);
                     divisionByID.seasonName = divisionConfiguration.Name;
                 }
             }
         }
         // Stored stats are replaced entirely by the read-only "Division_<id>" records.
         this.storage = new DivisionStorage();
-        foreach (string current3 in userReadOnlyData.Keys)
+        foreach (string key in userReadOnlyData.Keys)
         {
-            if (current3.StartsWith("Division_"))
+            if (key.StartsWith("Division_"))
             {
-                string id2 = current3.Replace("Division_", string.Empty);
-                DivisionDefinition divisionByID2 = GameEngineSingleton<GameProfile>.Instance.GetDivisionByID(id2);
-                if (divisionByID2 != null)
+                string id = key.Replace("Division_", string.Empty);
+                DivisionDefinition divisionByID = GameEngineSingleton<GameProfile>.Instance.GetDivisionByID(id);
+                if (divisionByID != null)
                 {
-                    DivisionStats value = JsonWrapper.DeserializeObject<DivisionStats>(userReadOnlyData[current3].Value);
-                    this.storage.Divisions.Add(id2, value);
+                    DivisionStats value = JsonWrapper.DeserializeObject<DivisionStats>(userReadOnlyData[key].Value);
+                    this.storage.Divisions.Add(id, value);
                 }
             }
         }
