@@ -6,7 +6,7 @@ using UnityEngine;
 [Prefab]
 public class SeasonManager : GameEngineSingleton<SeasonManager>
 {
-    private enum GroupWMEM
+    private enum Group
     {
         A,
         B,
@@ -63,10 +63,8 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
     {
         string id = string.Empty + x + "." + y;
         DivisionKOStats divisionKOStats = this.storage.Division(season).KO(id);
-        int t = (team1 != null) ? team1.no : 0;
-        int t2 = (team2 != null) ? team2.no : 0;
-        divisionKOStats.T1 = t;
-        divisionKOStats.T2 = t2;
+        divisionKOStats.T1 = (team1 != null) ? team1.no : 0;
+        divisionKOStats.T2 = (team2 != null) ? team2.no : 0;
         divisionKOStats.W1 = wins1;
         divisionKOStats.W2 = wins2;
     }
@@ -105,10 +103,10 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     public bool isRoundRobinFinished(DivisionDefinition season)
     {
-        int num = this.storage.Division(season).Round;
+        int round = this.storage.Division(season).Round;
         // Round passes rounds once the last round is played. For example, 10 rounds are finished
         // at Round 11.
-        return num > season.rounds;
+        return round > season.rounds;
     }
 
     public bool isKOFinished(DivisionDefinition season)
@@ -122,15 +120,15 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         {
             return true;
         }
-        TeamDefinition team = null;
+        TeamDefinition team1 = null;
         TeamDefinition team2 = null;
-        int num = 0;
-        int num2 = 0;
-        this.loadSeasonKO(season, 3, 0, ref team, ref team2, ref num, ref num2);
+        int wins1 = 0;
+        int wins2 = 0;
+        this.loadSeasonKO(season, 3, 0, ref team1, ref team2, ref wins1, ref wins2);
         // The final sits in slot (3,0). The KO phase is over once either side reaches the wins
         // needed.
-        int num3 = season.KoBestof / 2 + 1;
-        return num == num3 || num2 == num3;
+        int winsNeeded = season.KoBestof / 2 + 1;
+        return wins1 == winsNeeded || wins2 == winsNeeded;
     }
 
     public bool isSeasonLocked(DivisionDefinition seasonDefinition)
@@ -196,15 +194,15 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     public void simuRound(DivisionDefinition season, TeamDefinition team1, TeamDefinition team2, Game.Team won, int score1, int score2)
     {
-        int num = this.storage.Division(season).Round;
+        int round = this.storage.Division(season).Round;
         // Round 0 means the season has not started; the first round is 1.
-        if (num == 0)
+        if (round == 0)
         {
-            num = 1;
-            this.storage.Division(season).Round = num;
+            round = 1;
+            this.storage.Division(season).Round = round;
         }
         // A league with no KO phase whose rounds are all played only saves.
-        if (num > season.rounds && season.KoTeams == 0)
+        if (round > season.rounds && season.KoTeams == 0)
         {
             GameEngineSingleton<GameEngineStorage>.Instance.Save();
             return;
@@ -213,7 +211,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         {
             // Every KO game keeps pushing Round upward, so it stays above rounds for the rest of
             // the season.
-            this.storage.Division(season).Round = num + 1;
+            this.storage.Division(season).Round = round + 1;
             this.simuKO(season, team1, team2, won, false, score1, score2);
             if (this.isKOFinished(season))
             {
@@ -234,21 +232,21 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         {
             this.simuRR_WMEM(season, team1, won);
         }
-        num = this.storage.Division(season).Round;
-        if (num <= season.rounds)
+        round = this.storage.Division(season).Round;
+        if (round <= season.rounds)
         {
-            bool flag = true;
-            bool flag2 = false;
+            bool home = true;
+            bool finals = false;
             // The selected team has a bye next round, so that round is simulated at once as well,
             // with no user result.
-            TeamDefinition opponent = this.getOpponent(season, team1, ref flag, ref flag2);
+            TeamDefinition opponent = this.getOpponent(season, team1, ref home, ref finals);
             if (opponent == null)
             {
                 this.simuRound(season, team1, team2, Game.Team.NotSet, 0, 0);
             }
         }
-        num = this.storage.Division(season).Round;
-        if (num == season.rounds + 1)
+        round = this.storage.Division(season).Round;
+        if (round == season.rounds + 1)
         {
             List<TeamDefinition> source;
             if (!season.isWorldcup && !season.isEuro)
@@ -257,20 +255,20 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             }
             else
             {
-                int num2 = -1;
-                source = this.sortSeason_WMEM(season, team1, ref num2);
-                source = this.sortGroup_WMEM(season, team1, num2);
+                int myGroup = -1;
+                source = this.sortSeason_WMEM(season, team1, ref myGroup);
+                source = this.sortGroup_WMEM(season, team1, myGroup);
             }
-            int num3 = 1;
+            int finishingRank = 1;
             foreach (TeamDefinition current in source)
             {
                 if (current == team1)
                 {
                     break;
                 }
-                num3++;
+                finishingRank++;
             }
-            this.storage.Division(season).LastFinishingRank = num3;
+            this.storage.Division(season).LastFinishingRank = finishingRank;
             if (season.KoTeams > 0)
             {
                 if (season.isWorldcup)
@@ -285,27 +283,27 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
                 {
                     this.initKO(season, team1);
                 }
-                bool flag3 = false;
-                TeamDefinition team3 = null;
-                TeamDefinition team4 = null;
-                int num4 = 0;
-                int num5 = 0;
+                bool qualified = false;
+                TeamDefinition slotTeam1 = null;
+                TeamDefinition slotTeam2 = null;
+                int slotWins1 = 0;
+                int slotWins2 = 0;
                 // Qualification is decided by whether the selected team appears in any of the 7x4
                 // bracket slots after seeding.
                 for (int i = 0; i < 4; i++)
                 {
                     for (int j = 0; j < 7; j++)
                     {
-                        this.loadSeasonKO(season, j, i, ref team3, ref team4, ref num4, ref num5);
-                        if (team1 == team3 || team1 == team4)
+                        this.loadSeasonKO(season, j, i, ref slotTeam1, ref slotTeam2, ref slotWins1, ref slotWins2);
+                        if (team1 == slotTeam1 || team1 == slotTeam2)
                         {
-                            flag3 = true;
+                            qualified = true;
                         }
                     }
                 }
-                this.storage.Division(season).QualifiedKO = ((!flag3) ? 0 : 1);
-                this.storage.Division(season).Round = num + 1;
-                if (!flag3)
+                this.storage.Division(season).QualifiedKO = ((!qualified) ? 0 : 1);
+                this.storage.Division(season).Round = round + 1;
+                if (!qualified)
                 {
                     // A team that did not qualify still has the rest of the bracket simulated to
                     // the end, so the season can finish.
@@ -397,14 +395,14 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
     private TeamDefinition getOpponentKO(DivisionDefinition season, TeamDefinition forTeam, ref bool home, ref bool finals)
     {
         TeamDefinition result = null;
-        TeamDefinition teamDefinition = null;
-        TeamDefinition teamDefinition2 = null;
-        int num = 0;
-        int num2 = 0;
+        TeamDefinition team1 = null;
+        TeamDefinition team2 = null;
+        int wins1 = 0;
+        int wins2 = 0;
         // Bracket columns in play order: 0 and 6 are the round of 16 (4 ties each), 1 and 5 the
-        // quarterfinals, 2 and 4 the semifinals, and 3 the final. array2 gives the ties per
+        // quarterfinals, 2 and 4 the semifinals, and 3 the final. tiesPerColumn gives the ties per
         // column.
-        int[] array = new int[]
+        int[] columns = new int[]
         {
             0,
             6,
@@ -414,7 +412,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             4,
             3
         };
-        int[] array2 = new int[]
+        int[] tiesPerColumn = new int[]
         {
             4,
             4,
@@ -427,23 +425,23 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         // An 8-team bracket starts at the quarterfinals and skips columns 0 and 6.
         for (int i = (season.KoTeams != 16) ? 2 : 0; i < 7; i++)
         {
-            int num3 = array[i];
-            for (int j = 0; j < array2[i]; j++)
+            int column = columns[i];
+            for (int j = 0; j < tiesPerColumn[i]; j++)
             {
-                this.loadSeasonKO(season, num3, j, ref teamDefinition, ref teamDefinition2, ref num, ref num2);
+                this.loadSeasonKO(season, column, j, ref team1, ref team2, ref wins1, ref wins2);
                 // Later rounds come later in the scan, so the furthest tie that holds the team
                 // wins out.
-                if (teamDefinition == forTeam)
+                if (team1 == forTeam)
                 {
-                    result = teamDefinition2;
+                    result = team2;
                     home = true;
-                    finals = (num3 == 3);
+                    finals = (column == 3);
                 }
-                else if (teamDefinition2 == forTeam)
+                else if (team2 == forTeam)
                 {
-                    result = teamDefinition;
+                    result = team1;
                     home = false;
-                    finals = (num3 == 3);
+                    finals = (column == 3);
                 }
             }
         }
@@ -468,19 +466,19 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         // For example, equal points with x selected gives -5 plus or minus 1, which is always
         // below zero, so x comes first.
         list.Sort((TeamDefinition x, TeamDefinition y) => -x.points * 10 + ((x.no != selectedTeam1.no) ? 0 : -5) - (-y.points * 10 + ((y.no != selectedTeam1.no) ? 0 : -5)) + ((string.Compare(x.nameTeam, y.nameTeam) >= 0) ? 1 : -1));
-        int num = 1;
-        foreach (TeamDefinition current2 in list)
+        int rank = 1;
+        foreach (TeamDefinition team in list)
         {
-            int num2 = this.storage.Division(season).Team(current2).RP;
-            if (num2 == 0)
+            int previousRank = this.storage.Division(season).Team(team).RP;
+            if (previousRank == 0)
             {
-                num2 = num;
+                previousRank = rank;
             }
             // RP holds the rank from before the latest match (copied from R in updateMatchStats),
             // so a positive value means the team climbed. For example, RP 5 and new rank 3 gives
             // +2. A team never ranked before has RP 0 and gets 0.
-            current2.rankRelative = num2 - num;
-            this.storage.Division(season).Team(current2).R = num++;
+            team.rankRelative = previousRank - rank;
+            this.storage.Division(season).Team(team).R = rank++;
         }
         return list;
     }
@@ -519,32 +517,32 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             list.Add(groupPhaseTeam);
         }
         list.Sort((TeamDefinition x, TeamDefinition y) => -x.points * 10 + ((x.no != selectedTeam1.no) ? 0 : -5) - (-y.points * 10 + ((y.no != selectedTeam1.no) ? 0 : -5)) + ((string.Compare(x.nameTeam, y.nameTeam) >= 0) ? 1 : -1));
-        int num = 1;
+        int rank = 1;
         foreach (TeamDefinition current in list)
         {
-            int num2 = this.storage.Division(season).Team(current).RP;
-            if (num2 == 0)
+            int previousRank = this.storage.Division(season).Team(current).RP;
+            if (previousRank == 0)
             {
-                num2 = num;
+                previousRank = rank;
             }
-            current.rankRelative = num2 - num;
-            this.storage.Division(season).Team(current).R = num++;
+            current.rankRelative = previousRank - rank;
+            this.storage.Division(season).Team(current).R = rank++;
         }
         return list;
     }
 
     public bool isKOPhase(DivisionDefinition season, TeamDefinition selectedTeam1)
     {
-        int num = this.storage.Division(season).Round;
+        int round = this.storage.Division(season).Round;
         // A season with no round robin starts straight in the KO phase. The first check sets Round
         // to 2 and seeds the bracket from the unplayed table order.
-        if (num <= 1 && season.rounds == 0 && season.KoTeams > 0)
+        if (round <= 1 && season.rounds == 0 && season.KoTeams > 0)
         {
-            num = 2;
-            this.storage.Division(season).Round = num;
+            round = 2;
+            this.storage.Division(season).Round = round;
             this.initKO(season, selectedTeam1);
         }
-        return num > season.rounds && season.KoTeams > 0;
+        return round > season.rounds && season.KoTeams > 0;
     }
 
     public void ResetSeason(DivisionDefinition season)
@@ -576,17 +574,17 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         bool[] played = new bool[999];
         for (int i = 0; i < season.teams.Count; i++)
         {
-            TeamDefinition teamDefinition = season.teams[i];
-            if (!played[teamDefinition.no])
+            TeamDefinition team = season.teams[i];
+            if (!played[team.no])
             {
-                bool flag = true;
-                bool flag2 = false;
-                TeamDefinition opponent = this.getOpponent(season, teamDefinition, ref flag, ref flag2);
+                bool home = true;
+                bool finals = false;
+                TeamDefinition opponent = this.getOpponent(season, team, ref home, ref finals);
                 if (!(opponent == null))
                 {
-                    played[teamDefinition.no] = true;
+                    played[team.no] = true;
                     played[opponent.no] = true;
-                    this.updateMatchStats(season, selectedTeam1, won, teamDefinition, opponent);
+                    this.updateMatchStats(season, selectedTeam1, won, team, opponent);
                 }
             }
         }
@@ -605,9 +603,9 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
                 TeamDefinition groupPhaseTeam = season.GetGroupPhaseTeam(i, j);
                 if (!played[groupPhaseTeam.no])
                 {
-                    bool flag = true;
-                    bool flag2 = false;
-                    TeamDefinition opponent = this.getOpponent(season, groupPhaseTeam, ref flag, ref flag2);
+                    bool home = true;
+                    bool finals = false;
+                    TeamDefinition opponent = this.getOpponent(season, groupPhaseTeam, ref home, ref finals);
                     if (!(opponent == null))
                     {
                         played[groupPhaseTeam.no] = true;
@@ -622,99 +620,99 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     private void updateMatchStats(DivisionDefinition season, TeamDefinition selectedTeam1, Game.Team won, TeamDefinition team1, TeamDefinition team2)
     {
-        bool flag = won == Game.Team.Team1;
-        int num = this.storage.Division(season).Team(team1).P;
-        int num2 = this.storage.Division(season).Team(team2).P;
-        int num3 = this.storage.Division(season).Team(team1).G;
-        int num4 = this.storage.Division(season).Team(team2).G;
-        int num5 = this.storage.Division(season).Team(team1).W;
-        int num6 = this.storage.Division(season).Team(team2).W;
-        int num7 = this.storage.Division(season).Team(team1).L;
-        int num8 = this.storage.Division(season).Team(team2).L;
-        int num9 = this.storage.Division(season).Team(team1).D;
-        int num10 = this.storage.Division(season).Team(team2).D;
-        num3++;
-        num4++;
+        bool team1Won = won == Game.Team.Team1;
+        int points1 = this.storage.Division(season).Team(team1).P;
+        int points2 = this.storage.Division(season).Team(team2).P;
+        int games1 = this.storage.Division(season).Team(team1).G;
+        int games2 = this.storage.Division(season).Team(team2).G;
+        int won1 = this.storage.Division(season).Team(team1).W;
+        int won2 = this.storage.Division(season).Team(team2).W;
+        int lost1 = this.storage.Division(season).Team(team1).L;
+        int lost2 = this.storage.Division(season).Team(team2).L;
+        int draws1 = this.storage.Division(season).Team(team1).D;
+        int draws2 = this.storage.Division(season).Team(team2).D;
+        games1++;
+        games2++;
         // A NotSet result in a match involving the selected team counts as a draw: one point each.
         if ((team1 == selectedTeam1 || team2 == selectedTeam1) && won == Game.Team.NotSet)
         {
-            num++;
-            num2++;
-            num9++;
-            num10++;
+            points1++;
+            points2++;
+            draws1++;
+            draws2++;
         }
         else if (team1 == selectedTeam1)
         {
-            if (flag)
+            if (team1Won)
             {
-                num += 3;
-                num5++;
-                num8++;
+                points1 += 3;
+                won1++;
+                lost2++;
             }
             else
             {
-                num2 += 3;
-                num6++;
-                num7++;
+                points2 += 3;
+                won2++;
+                lost1++;
             }
         }
         else if (team2 == selectedTeam1)
         {
-            if (flag)
+            if (team1Won)
             {
-                num2 += 3;
-                num6++;
-                num7++;
+                points2 += 3;
+                won2++;
+                lost1++;
             }
             else
             {
-                num += 3;
-                num5++;
-                num8++;
+                points1 += 3;
+                won1++;
+                lost2++;
             }
         }
         else
         {
             // Computer-only matches are decided on a random score. A lead of more than 15 wins;
             // anything closer is a draw.
-            float num11 = UnityEngine.Random.value * (float)team1.winFactor + (float)team1.winFactor;
-            float num12 = UnityEngine.Random.value * (float)team2.winFactor + (float)team2.winFactor;
-            if (num11 - num12 > 15f)
+            float roll1 = UnityEngine.Random.value * team1.winFactor + team1.winFactor;
+            float roll2 = UnityEngine.Random.value * team2.winFactor + team2.winFactor;
+            if (roll1 - roll2 > 15f)
             {
-                num += 3;
-                num5++;
-                num8++;
+                points1 += 3;
+                won1++;
+                lost2++;
             }
-            else if (num12 - num11 > 15f)
+            else if (roll2 - roll1 > 15f)
             {
-                num2 += 3;
-                num6++;
-                num7++;
+                points2 += 3;
+                won2++;
+                lost1++;
             }
             else
             {
-                num++;
-                num2++;
-                num9++;
-                num10++;
+                points1++;
+                points2++;
+                draws1++;
+                draws2++;
             }
         }
-        this.storage.Division(season).Team(team1).G = num3;
-        this.storage.Division(season).Team(team2).G = num4;
-        this.storage.Division(season).Team(team1).P = num;
-        this.storage.Division(season).Team(team2).P = num2;
-        this.storage.Division(season).Team(team1).W = num5;
-        this.storage.Division(season).Team(team2).W = num6;
-        this.storage.Division(season).Team(team1).L = num7;
-        this.storage.Division(season).Team(team2).L = num8;
-        this.storage.Division(season).Team(team1).D = num9;
-        this.storage.Division(season).Team(team2).D = num10;
+        this.storage.Division(season).Team(team1).G = games1;
+        this.storage.Division(season).Team(team2).G = games2;
+        this.storage.Division(season).Team(team1).P = points1;
+        this.storage.Division(season).Team(team2).P = points2;
+        this.storage.Division(season).Team(team1).W = won1;
+        this.storage.Division(season).Team(team2).W = won2;
+        this.storage.Division(season).Team(team1).L = lost1;
+        this.storage.Division(season).Team(team2).L = lost2;
+        this.storage.Division(season).Team(team1).D = draws1;
+        this.storage.Division(season).Team(team2).D = draws2;
         // The current rank is stored as RP before the next sort overwrites R, which is what
         // rankRelative compares against.
-        int num13 = this.storage.Division(season).Team(team1).R;
-        int num14 = this.storage.Division(season).Team(team2).R;
-        this.storage.Division(season).Team(team1).RP = num13;
-        this.storage.Division(season).Team(team2).RP = num14;
+        int rank1 = this.storage.Division(season).Team(team1).R;
+        int rank2 = this.storage.Division(season).Team(team2).R;
+        this.storage.Division(season).Team(team1).RP = rank1;
+        this.storage.Division(season).Team(team2).RP = rank2;
     }
 
     private void initKO(DivisionDefinition season, TeamDefinition team1)
@@ -731,7 +729,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         List<TeamDefinition> list = this.sortSeason(season, team1);
         if (season.KoTeams == 8)
         {
-            int[,] array = new int[,]
+            int[,] seeds = new int[,]
             {
                 {
                     1,
@@ -750,13 +748,13 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             {
                 // The table holds 1-based ranks from the sorted league table, such as seed 1
                 // against 8. The league needs at least KoTeams teams.
-                this.saveSeasonKO(season, 1, k, list[array[k, 0] - 1], list[array[k, 1] - 1], 0, 0);
-                this.saveSeasonKO(season, 5, k, list[array[k, 2] - 1], list[array[k, 3] - 1], 0, 0);
+                this.saveSeasonKO(season, 1, k, list[seeds[k, 0] - 1], list[seeds[k, 1] - 1], 0, 0);
+                this.saveSeasonKO(season, 5, k, list[seeds[k, 2] - 1], list[seeds[k, 3] - 1], 0, 0);
             }
         }
         else if (season.KoTeams == 16)
         {
-            int[,] array2 = new int[,]
+            int[,] seeds = new int[,]
             {
                 {
                     1,
@@ -785,8 +783,8 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             };
             for (int l = 0; l < 4; l++)
             {
-                this.saveSeasonKO(season, 0, l, list[array2[l, 0] - 1], list[array2[l, 1] - 1], 0, 0);
-                this.saveSeasonKO(season, 6, l, list[array2[l, 2] - 1], list[array2[l, 3] - 1], 0, 0);
+                this.saveSeasonKO(season, 0, l, list[seeds[l, 0] - 1], list[seeds[l, 1] - 1], 0, 0);
+                this.saveSeasonKO(season, 6, l, list[seeds[l, 2] - 1], list[seeds[l, 3] - 1], 0, 0);
             }
         }
         GameEngineSingleton<GameEngineStorage>.Instance.Save();
@@ -796,36 +794,36 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
     {
         int result = 0;
         rank = 999;
-        TeamDefinition teamDefinition = null;
-        TeamDefinition teamDefinition2 = null;
-        int num = 0;
-        int num2 = 0;
-        int num3 = season.KoBestof / 2 + 1;
+        TeamDefinition team1 = null;
+        TeamDefinition team2 = null;
+        int wins1 = 0;
+        int wins2 = 0;
+        int winsNeeded = season.KoBestof / 2 + 1;
         for (int i = 0; i < 7; i++)
         {
             for (int j = 0; j < 4; j++)
             {
-                this.loadSeasonKO(season, i, j, ref teamDefinition, ref teamDefinition2, ref num, ref num2);
+                this.loadSeasonKO(season, i, j, ref team1, ref team2, ref wins1, ref wins2);
                 // Each slot that holds the team counts as one KO round reached. For example,
                 // reaching the final of a 16-team bracket gives 4.
-                if (!(teamDefinition != team) || !(teamDefinition2 != team))
+                if (!(team1 != team) || !(team2 != team))
                 {
                     result++;
                     // A decided final gives rank 1 or 2. Any decided semifinal gives 3 first, and
                     // the final, scanned right after column 2, overrides it. A team that never
                     // reached a decided semifinal keeps 999.
-                    if (i != 3 || (num != num3 && num2 != num3))
+                    if (i != 3 || (wins1 != winsNeeded && wins2 != winsNeeded))
                     {
-                        if ((i == 2 || i == 4) && (num == num3 || num2 == num3) && (teamDefinition == team || teamDefinition2 == team) && rank == 999)
+                        if ((i == 2 || i == 4) && (wins1 == winsNeeded || wins2 == winsNeeded) && (team1 == team || team2 == team) && rank == 999)
                         {
                             rank = 3;
                         }
                     }
-                    else if ((team == teamDefinition && num > num2) || (team == teamDefinition2 && num2 > num))
+                    else if ((team == team1 && wins1 > wins2) || (team == team2 && wins2 > wins1))
                     {
                         rank = 1;
                     }
-                    else if ((team == teamDefinition && num < num2) || (team == teamDefinition2 && num2 < num))
+                    else if ((team == team1 && wins1 < wins2) || (team == team2 && wins2 < wins1))
                     {
                         rank = 2;
                     }
@@ -837,15 +835,15 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     private int simuKO(DivisionDefinition season, TeamDefinition selectedTeam1, TeamDefinition selectedTeam2, Game.Team won, bool userKO, int score1, int score2)
     {
-        int num = 0;
-        bool flag = false;
+        int gamesPlayed = 0;
+        bool userWonTie = false;
         // Wins needed to take a tie. For example, best of 5 needs 3 wins and best of 1 needs 1.
-        int num2 = season.KoBestof / 2 + 1;
-        TeamDefinition teamDefinition = null;
-        TeamDefinition teamDefinition2 = null;
-        int num3 = 0;
-        int num4 = 0;
-        int[] array = new int[]
+        int winsNeeded = season.KoBestof / 2 + 1;
+        TeamDefinition team1 = null;
+        TeamDefinition team2 = null;
+        int wins1 = 0;
+        int wins2 = 0;
+        int[] columns = new int[]
         {
             0,
             6,
@@ -855,7 +853,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             4,
             3
         };
-        int[] array2 = new int[]
+        int[] tiesPerColumn = new int[]
         {
             4,
             4,
@@ -869,82 +867,82 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         // wins yet. It returns the number of games played.
         for (int i = (season.KoTeams != 16) ? 2 : 0; i < 7; i++)
         {
-            int num5 = array[i];
-            for (int j = 0; j < array2[i]; j++)
+            int column = columns[i];
+            for (int j = 0; j < tiesPerColumn[i]; j++)
             {
-                this.loadSeasonKO(season, num5, j, ref teamDefinition, ref teamDefinition2, ref num3, ref num4);
-                if (!(teamDefinition == null))
+                this.loadSeasonKO(season, column, j, ref team1, ref team2, ref wins1, ref wins2);
+                if (!(team1 == null))
                 {
-                    if (!(teamDefinition2 == null))
+                    if (!(team2 == null))
                     {
-                        if (num3 != num2 && num4 != num2)
+                        if (wins1 != winsNeeded && wins2 != winsNeeded)
                         {
-                            int num6;
-                            int num7;
+                            int goals1;
+                            int goals2;
                             // The user's game uses the passed result and score; every other tie is
                             // decided at random.
-                            if (teamDefinition == selectedTeam1)
+                            if (team1 == selectedTeam1)
                             {
                                 if (won == Game.Team.Team1)
                                 {
-                                    num3++;
+                                    wins1++;
                                 }
                                 else
                                 {
-                                    num4++;
+                                    wins2++;
                                 }
-                                num6 = score1;
-                                num7 = score2;
+                                goals1 = score1;
+                                goals2 = score2;
                             }
-                            else if (teamDefinition2 == selectedTeam1)
+                            else if (team2 == selectedTeam1)
                             {
                                 if (won == Game.Team.Team1)
                                 {
-                                    num4++;
+                                    wins2++;
                                 }
                                 else
                                 {
-                                    num3++;
+                                    wins1++;
                                 }
-                                num6 = score2;
-                                num7 = score1;
+                                goals1 = score2;
+                                goals2 = score1;
                             }
                             else
                             {
-                                float num8 = UnityEngine.Random.value * teamDefinition.winFactor;
-                                float num9 = UnityEngine.Random.value * teamDefinition2.winFactor;
-                                if (num8 > num9)
+                                float roll1 = UnityEngine.Random.value * team1.winFactor;
+                                float roll2 = UnityEngine.Random.value * team2.winFactor;
+                                if (roll1 > roll2)
                                 {
-                                    num3++;
+                                    wins1++;
                                     // A random winner scores 1 or 2 more than the loser, and the
                                     // loser scores 0 or 1.
-                                    num7 = UnityEngine.Random.Range(0, 2);
-                                    num6 = num7 + UnityEngine.Random.Range(1, 3);
+                                    goals2 = UnityEngine.Random.Range(0, 2);
+                                    goals1 = goals2 + UnityEngine.Random.Range(1, 3);
                                 }
                                 else
                                 {
-                                    num4++;
-                                    num6 = UnityEngine.Random.Range(0, 2);
-                                    num7 = num6 + UnityEngine.Random.Range(1, 3);
+                                    wins2++;
+                                    goals1 = UnityEngine.Random.Range(0, 2);
+                                    goals2 = goals1 + UnityEngine.Random.Range(1, 3);
                                 }
                             }
-                            this.saveSeasonKO(season, num5, j, teamDefinition, teamDefinition2, num3, num4);
+                            this.saveSeasonKO(season, column, j, team1, team2, wins1, wins2);
                             // Scores build up as space-separated "a:b" pairs, always from this
                             // slot's first team's side.
-                            string text = this.loadSeasonKOscores(season, num5, j);
-                            if (text.Length > 0)
+                            string scores = this.loadSeasonKOscores(season, column, j);
+                            if (scores.Length > 0)
                             {
-                                text += " ";
+                                scores += " ";
                             }
-                            this.saveSeasonKOscores(season, num5, j, text + num6.ToString() + ":" + num7.ToString());
-                            num++;
-                            // flag marks that the user has just won their tie; userKO marks that
-                            // the user is out.
-                            if ((num3 == num2 && teamDefinition == selectedTeam1) || (num4 == num2 && teamDefinition2 == selectedTeam1))
+                            this.saveSeasonKOscores(season, column, j, scores + goals1.ToString() + ":" + goals2.ToString());
+                            gamesPlayed++;
+                            // userWonTie marks that the user has just won their tie; userKO marks
+                            // that the user is out.
+                            if ((wins1 == winsNeeded && team1 == selectedTeam1) || (wins2 == winsNeeded && team2 == selectedTeam1))
                             {
-                                flag = true;
+                                userWonTie = true;
                             }
-                            if ((num3 == num2 && teamDefinition2 == selectedTeam1) || (num4 == num2 && teamDefinition == selectedTeam1))
+                            if ((wins1 == winsNeeded && team2 == selectedTeam1) || (wins2 == winsNeeded && team1 == selectedTeam1))
                             {
                                 userKO = true;
                             }
@@ -955,13 +953,13 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         }
         // With the user out, every remaining game is simulated until none are left. With the user
         // through, the rest of the current round is played out.
-        if (userKO && num != 0)
+        if (userKO && gamesPlayed != 0)
         {
             while (this.simuKO(season, selectedTeam1, selectedTeam2, Game.Team.NotSet, userKO, 0, 0) != 0)
             {
             }
         }
-        else if (flag && num != 0)
+        else if (userWonTie && gamesPlayed != 0)
         {
             while (this.simuKO(season, selectedTeam1, selectedTeam2, Game.Team.NotSet, userKO, 0, 0) != 0)
             {
@@ -970,11 +968,11 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         // nextKORound runs whenever no game was left, so a finished round seeds the next one.
         // While the user is out, seeding counts as progress and keeps the outer loop going until
         // the final is filled and played.
-        if (num == 0 && this.nextKORound(season) && userKO)
+        if (gamesPlayed == 0 && this.nextKORound(season) && userKO)
         {
-            num = 1;
+            gamesPlayed = 1;
         }
-        return num;
+        return gamesPlayed;
     }
 
     private bool nextKORound(DivisionDefinition season)
@@ -992,42 +990,42 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     private bool nextPair(DivisionDefinition season, int x1, int y1, int x2, int y2, int newx, int newy)
     {
-        TeamDefinition teamDefinition = null;
-        TeamDefinition teamDefinition2 = null;
-        int num = 0;
-        int num2 = 0;
-        this.loadSeasonKO(season, newx, newy, ref teamDefinition, ref teamDefinition2, ref num, ref num2);
+        TeamDefinition team1 = null;
+        TeamDefinition team2 = null;
+        int wins1 = 0;
+        int wins2 = 0;
+        this.loadSeasonKO(season, newx, newy, ref team1, ref team2, ref wins1, ref wins2);
         // A target that is already filled is left alone and reports false. That stops the
         // simulation loop once the final is set.
-        if (!(teamDefinition == null) || !(teamDefinition2 == null))
+        if (!(team1 == null) || !(team2 == null))
         {
             return false;
         }
-        int num3 = season.KoBestof / 2 + 1;
-        this.loadSeasonKO(season, x1, y1, ref teamDefinition, ref teamDefinition2, ref num, ref num2);
-        TeamDefinition team = null;
-        if (num == num3)
+        int winsNeeded = season.KoBestof / 2 + 1;
+        this.loadSeasonKO(season, x1, y1, ref team1, ref team2, ref wins1, ref wins2);
+        TeamDefinition winner1 = null;
+        if (wins1 == winsNeeded)
         {
-            team = teamDefinition;
+            winner1 = team1;
         }
-        else if (num2 == num3)
+        else if (wins2 == winsNeeded)
         {
-            team = teamDefinition2;
+            winner1 = team2;
         }
-        this.loadSeasonKO(season, x2, y2, ref teamDefinition, ref teamDefinition2, ref num, ref num2);
-        TeamDefinition team2 = null;
-        if (num == num3)
+        this.loadSeasonKO(season, x2, y2, ref team1, ref team2, ref wins1, ref wins2);
+        TeamDefinition winner2 = null;
+        if (wins1 == winsNeeded)
         {
-            team2 = teamDefinition;
+            winner2 = team1;
         }
-        else if (num2 == num3)
+        else if (wins2 == winsNeeded)
         {
-            team2 = teamDefinition2;
+            winner2 = team2;
         }
         // If either feeder tie is undecided, the target stays empty until a later call.
-        if (team != null && team2 != null)
+        if (winner1 != null && winner2 != null)
         {
-            this.saveSeasonKO(season, newx, newy, team, team2, 0, 0);
+            this.saveSeasonKO(season, newx, newy, winner1, winner2, 0, 0);
             this.saveSeasonKOscores(season, newx, newy, string.Empty);
         }
         return true;
@@ -1043,16 +1041,16 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
                 this.saveSeasonKOscores(season, j, i, string.Empty);
             }
         }
-        int num = -1;
-        List<TeamDefinition> list = this.sortSeason_WMEM(season, team1, ref num);
-        this.saveSeasonKO(season, 0, 0, this.GetGroupRank(list, SeasonManager.GroupWMEM.A, 2), this.GetGroupRank(list, SeasonManager.GroupWMEM.C, 2), 0, 0);
-        this.saveSeasonKO(season, 0, 1, this.GetGroupRank(list, SeasonManager.GroupWMEM.D, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.B, SeasonManager.GroupWMEM.E, SeasonManager.GroupWMEM.F, team1, 3), 0, 0);
-        this.saveSeasonKO(season, 0, 2, this.GetGroupRank(list, SeasonManager.GroupWMEM.B, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.A, SeasonManager.GroupWMEM.C, SeasonManager.GroupWMEM.D, team1, 3), 0, 0);
-        this.saveSeasonKO(season, 0, 3, this.GetGroupRank(list, SeasonManager.GroupWMEM.F, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.E, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 0, this.GetGroupRank(list, SeasonManager.GroupWMEM.C, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.A, SeasonManager.GroupWMEM.B, SeasonManager.GroupWMEM.F, team1, 3), 0, 0);
-        this.saveSeasonKO(season, 6, 1, this.GetGroupRank(list, SeasonManager.GroupWMEM.E, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.D, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 2, this.GetGroupRank(list, SeasonManager.GroupWMEM.A, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.C, SeasonManager.GroupWMEM.D, SeasonManager.GroupWMEM.E, team1, 3), 0, 0);
-        this.saveSeasonKO(season, 6, 3, this.GetGroupRank(list, SeasonManager.GroupWMEM.B, 2), this.GetGroupRank(list, SeasonManager.GroupWMEM.F, 2), 0, 0);
+        int myGroup = -1;
+        List<TeamDefinition> list = this.sortSeason_WMEM(season, team1, ref myGroup);
+        this.saveSeasonKO(season, 0, 0, this.GetGroupRank(list, SeasonManager.Group.A, 2), this.GetGroupRank(list, SeasonManager.Group.C, 2), 0, 0);
+        this.saveSeasonKO(season, 0, 1, this.GetGroupRank(list, SeasonManager.Group.D, 1), this.GetGroupRank(list, SeasonManager.Group.B, SeasonManager.Group.E, SeasonManager.Group.F, team1, 3), 0, 0);
+        this.saveSeasonKO(season, 0, 2, this.GetGroupRank(list, SeasonManager.Group.B, 1), this.GetGroupRank(list, SeasonManager.Group.A, SeasonManager.Group.C, SeasonManager.Group.D, team1, 3), 0, 0);
+        this.saveSeasonKO(season, 0, 3, this.GetGroupRank(list, SeasonManager.Group.F, 1), this.GetGroupRank(list, SeasonManager.Group.E, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 0, this.GetGroupRank(list, SeasonManager.Group.C, 1), this.GetGroupRank(list, SeasonManager.Group.A, SeasonManager.Group.B, SeasonManager.Group.F, team1, 3), 0, 0);
+        this.saveSeasonKO(season, 6, 1, this.GetGroupRank(list, SeasonManager.Group.E, 1), this.GetGroupRank(list, SeasonManager.Group.D, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 2, this.GetGroupRank(list, SeasonManager.Group.A, 1), this.GetGroupRank(list, SeasonManager.Group.C, SeasonManager.Group.D, SeasonManager.Group.E, team1, 3), 0, 0);
+        this.saveSeasonKO(season, 6, 3, this.GetGroupRank(list, SeasonManager.Group.B, 2), this.GetGroupRank(list, SeasonManager.Group.F, 2), 0, 0);
         GameEngineSingleton<GameEngineStorage>.Instance.Save();
     }
 
@@ -1066,20 +1064,20 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
                 this.saveSeasonKOscores(season, j, i, string.Empty);
             }
         }
-        int num = -1;
-        List<TeamDefinition> list = this.sortSeason_WMEM(season, team1, ref num);
-        this.saveSeasonKO(season, 0, 0, this.GetGroupRank(list, SeasonManager.GroupWMEM.A, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.B, 2), 0, 0);
-        this.saveSeasonKO(season, 0, 1, this.GetGroupRank(list, SeasonManager.GroupWMEM.C, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.D, 2), 0, 0);
-        this.saveSeasonKO(season, 0, 2, this.GetGroupRank(list, SeasonManager.GroupWMEM.E, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.F, 2), 0, 0);
-        this.saveSeasonKO(season, 0, 3, this.GetGroupRank(list, SeasonManager.GroupWMEM.G, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.H, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 0, this.GetGroupRank(list, SeasonManager.GroupWMEM.B, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.A, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 1, this.GetGroupRank(list, SeasonManager.GroupWMEM.D, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.C, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 2, this.GetGroupRank(list, SeasonManager.GroupWMEM.F, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.E, 2), 0, 0);
-        this.saveSeasonKO(season, 6, 3, this.GetGroupRank(list, SeasonManager.GroupWMEM.H, 1), this.GetGroupRank(list, SeasonManager.GroupWMEM.G, 2), 0, 0);
+        int myGroup = -1;
+        List<TeamDefinition> list = this.sortSeason_WMEM(season, team1, ref myGroup);
+        this.saveSeasonKO(season, 0, 0, this.GetGroupRank(list, SeasonManager.Group.A, 1), this.GetGroupRank(list, SeasonManager.Group.B, 2), 0, 0);
+        this.saveSeasonKO(season, 0, 1, this.GetGroupRank(list, SeasonManager.Group.C, 1), this.GetGroupRank(list, SeasonManager.Group.D, 2), 0, 0);
+        this.saveSeasonKO(season, 0, 2, this.GetGroupRank(list, SeasonManager.Group.E, 1), this.GetGroupRank(list, SeasonManager.Group.F, 2), 0, 0);
+        this.saveSeasonKO(season, 0, 3, this.GetGroupRank(list, SeasonManager.Group.G, 1), this.GetGroupRank(list, SeasonManager.Group.H, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 0, this.GetGroupRank(list, SeasonManager.Group.B, 1), this.GetGroupRank(list, SeasonManager.Group.A, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 1, this.GetGroupRank(list, SeasonManager.Group.D, 1), this.GetGroupRank(list, SeasonManager.Group.C, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 2, this.GetGroupRank(list, SeasonManager.Group.F, 1), this.GetGroupRank(list, SeasonManager.Group.E, 2), 0, 0);
+        this.saveSeasonKO(season, 6, 3, this.GetGroupRank(list, SeasonManager.Group.H, 1), this.GetGroupRank(list, SeasonManager.Group.G, 2), 0, 0);
         GameEngineSingleton<GameEngineStorage>.Instance.Save();
     }
 
-    private TeamDefinition GetGroupRank(List<TeamDefinition> sorted, SeasonManager.GroupWMEM group, int rank)
+    private TeamDefinition GetGroupRank(List<TeamDefinition> sorted, SeasonManager.Group group, int rank)
     {
         // The sorted list must hold four teams per group in group order, as sortSeason_WMEM builds
         // it. For example, group C rank 2 is index 9.
@@ -1090,35 +1088,35 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
     /// Picks the best third-placed team from three groups. Ties go to the earlier group, unless the
     /// selected team is among them with equal points.
     /// </summary>
-    private TeamDefinition GetGroupRank(List<TeamDefinition> sorted, SeasonManager.GroupWMEM group1, SeasonManager.GroupWMEM group2, SeasonManager.GroupWMEM group3, TeamDefinition selectedTeam, int rank)
+    private TeamDefinition GetGroupRank(List<TeamDefinition> sorted, SeasonManager.Group group1, SeasonManager.Group group2, SeasonManager.Group group3, TeamDefinition selectedTeam, int rank)
     {
-        TeamDefinition teamDefinition = sorted[(int)group1 * 4 + (rank - 1)];
-        TeamDefinition teamDefinition2 = sorted[(int)group2 * 4 + (rank - 1)];
-        TeamDefinition teamDefinition3 = sorted[(int)group3 * 4 + (rank - 1)];
-        int points = teamDefinition.points;
-        int points2 = teamDefinition2.points;
-        int points3 = teamDefinition3.points;
-        TeamDefinition teamDefinition4 = null;
-        if (points >= points2 && points >= points3)
+        TeamDefinition team1 = sorted[(int)group1 * 4 + (rank - 1)];
+        TeamDefinition team2 = sorted[(int)group2 * 4 + (rank - 1)];
+        TeamDefinition team3 = sorted[(int)group3 * 4 + (rank - 1)];
+        int points1 = team1.points;
+        int points2 = team2.points;
+        int points3 = team3.points;
+        TeamDefinition best = null;
+        if (points1 >= points2 && points1 >= points3)
         {
-            teamDefinition4 = teamDefinition;
+            best = team1;
         }
-        else if (points2 >= points && points2 >= points3)
+        else if (points2 >= points1 && points2 >= points3)
         {
-            teamDefinition4 = teamDefinition2;
+            best = team2;
         }
-        else if (points3 >= points && points3 >= points2)
+        else if (points3 >= points1 && points3 >= points2)
         {
-            teamDefinition4 = teamDefinition3;
+            best = team3;
         }
-        if ((teamDefinition == selectedTeam || teamDefinition2 == selectedTeam || teamDefinition3 == selectedTeam) && teamDefinition4 != selectedTeam && teamDefinition4.points == selectedTeam.points)
+        if ((team1 == selectedTeam || team2 == selectedTeam || team3 == selectedTeam) && best != selectedTeam && best.points == selectedTeam.points)
         {
-            teamDefinition4 = selectedTeam;
+            best = selectedTeam;
         }
         // The chosen team's points are zeroed so that later calls over overlapping groups cannot
         // pick it again. The order of the calls in initKO_EM therefore decides the pairings.
-        teamDefinition4.points = 0;
-        return teamDefinition4;
+        best.points = 0;
+        return best;
     }
 
     public bool DidWinSeason(DivisionDefinition season)
@@ -1135,14 +1133,14 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         // qualified for.
         if (seasonLastFinishingRank >= 1 && seasonLastFinishingRank <= 3 && (!season.isWorldcup && !season.isEuro || this.qualifiedForKOphase(season)))
         {
-            string[] array = new string[]
+            string[] placeTexts = new string[]
             {
                 string.Empty,
                 "YOU ARE THE WINNER",
                 "YOU WON SECOND PLACE",
                 "YOU WON THIRD PLACE"
             };
-            text = "CONGRATULATIONS ... " + array[seasonLastFinishingRank];
+            text = "CONGRATULATIONS ... " + placeTexts[seasonLastFinishingRank];
         }
         else if (this.hasSeasonGotKOphase(season))
         {
@@ -1156,15 +1154,15 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
             }
             else
             {
-                int num = this.getSeasonLastFinishingKORound(season);
+                int koRound = this.getSeasonLastFinishingKORound(season);
                 // Rounds reached in an 8-team bracket start at the quarterfinals, so one is added
                 // to line up with the labels. For example, 8 teams and 3 rounds reached means
                 // "FINALS".
                 if (season.KoTeams == 8)
                 {
-                    num++;
+                    koRound++;
                 }
-                string[] array2 = new string[]
+                string[] koRoundTexts = new string[]
                 {
                     string.Empty,
                     "ROUND OF LAST 16",
@@ -1172,7 +1170,7 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
                     "SEMIFINALS",
                     "FINALS"
                 };
-                text = "CONGRATULATIONS ... KO ROUND REACHED: " + array2[num];
+                text = "CONGRATULATIONS ... KO ROUND REACHED: " + koRoundTexts[koRound];
             }
         }
         else
@@ -1200,8 +1198,8 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
 
     public void SaveDivisionConfiguration(DivisionDefinition divisionDefinition)
     {
-        DivisionConfiguration obj = new DivisionConfiguration(divisionDefinition);
-        GameEngineSingleton<PlayerAccount>.Instance.UpdatePlayerData("DivisionConfiguration_" + divisionDefinition.seasonID, JsonWrapper.SerializeObject(obj));
+        DivisionConfiguration configuration = new DivisionConfiguration(divisionDefinition);
+        GameEngineSingleton<PlayerAccount>.Instance.UpdatePlayerData("DivisionConfiguration_" + divisionDefinition.seasonID, JsonWrapper.SerializeObject(configuration));
     }
 
     public void OnUserDataReceived(Dictionary<string, PlayFab.ClientModels.UserDataRecord> userData, Dictionary<string, PlayFab.ClientModels.UserDataRecord> userReadOnlyData)
@@ -1214,31 +1212,31 @@ public class SeasonManager : GameEngineSingleton<SeasonManager>
         }
         // Season names come from player data keys "DivisionConfiguration_<id>"; unknown IDs are
         // skipped.
-        foreach (string current2 in userData.Keys)
+        foreach (string key in userData.Keys)
         {
-            if (current2.StartsWith("DivisionConfiguration_"))
+            if (key.StartsWith("DivisionConfiguration_"))
             {
-                string id = current2.Replace("DivisionConfiguration_", string.Empty);
+                string id = key.Replace("DivisionConfiguration_", string.Empty);
                 DivisionDefinition divisionByID = GameEngineSingleton<GameProfile>.Instance.GetDivisionByID(id);
                 if (divisionByID != null)
                 {
-                    DivisionConfiguration divisionConfiguration = JsonWrapper.DeserializeObject<DivisionConfiguration>(userData[current2].Value);
+                    DivisionConfiguration divisionConfiguration = JsonWrapper.DeserializeObject<DivisionConfiguration>(userData[key].Value);
                     divisionByID.seasonName = divisionConfiguration.Name;
                 }
             }
         }
         // Stored stats are replaced entirely by the read-only "Division_<id>" records.
         this.storage = new DivisionStorage();
-        foreach (string current3 in userReadOnlyData.Keys)
+        foreach (string key in userReadOnlyData.Keys)
         {
-            if (current3.StartsWith("Division_"))
+            if (key.StartsWith("Division_"))
             {
-                string id2 = current3.Replace("Division_", string.Empty);
-                DivisionDefinition divisionByID2 = GameEngineSingleton<GameProfile>.Instance.GetDivisionByID(id2);
-                if (divisionByID2 != null)
+                string id = key.Replace("Division_", string.Empty);
+                DivisionDefinition divisionByID = GameEngineSingleton<GameProfile>.Instance.GetDivisionByID(id);
+                if (divisionByID != null)
                 {
-                    DivisionStats value = JsonWrapper.DeserializeObject<DivisionStats>(userReadOnlyData[current3].Value);
-                    this.storage.Divisions.Add(id2, value);
+                    DivisionStats value = JsonWrapper.DeserializeObject<DivisionStats>(userReadOnlyData[key].Value);
+                    this.storage.Divisions.Add(id, value);
                 }
             }
         }
