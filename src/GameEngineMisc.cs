@@ -149,12 +149,12 @@ public class GameEngineMisc : MonoBehaviour {
     public static void SpriteFromAtlasToMaterial( Sprite sprite, Material material ) {
         // Converts the sprite's pixel rect into UV offset and scale. For example, on a 512-wide
         // texture a rect at x 128 with width 64 gives offset 0.25 and scale 0.125.
-        Vector2 max = new Vector2( 1.0f / sprite.texture.width  * sprite.textureRect.x,
+        Vector2 offset = new Vector2( 1.0f / sprite.texture.width  * sprite.textureRect.x,
                                    1.0f / sprite.texture.height * sprite.textureRect.y );
         Vector2 scale = new Vector2( 1.0f / sprite.texture.width  * sprite.textureRect.width,
                                      1.0f / sprite.texture.height * sprite.textureRect.height );
         material.mainTexture = sprite.texture;
-        material.mainTextureOffset = max;
+        material.mainTextureOffset = offset;
         material.mainTextureScale = scale;
     }
 
@@ -247,16 +247,16 @@ public class GameEngineMisc : MonoBehaviour {
                     GameEngineTextureScale.Bilinear( tex2d, newwidth, newheight );
                 }
 
-                byte[] t;
+                byte[] imageBytes;
                 if (jpeg) {
-                    t = tex2d.EncodeToJPG();
+                    imageBytes = tex2d.EncodeToJPG();
                 } else {
-                    t = tex2d.EncodeToPNG();
+                    imageBytes = tex2d.EncodeToPNG();
                 }
 
-                string testure = Convert.ToBase64String(t);
-                if (maxLength > 0 && testure.Length > maxLength) {
-                    Debug.Log( "TextureToString: image to big ( " + testure.Length + "), allowed is " + maxLength + ", scale down..." );
+                string encoded = Convert.ToBase64String(imageBytes);
+                if (maxLength > 0 && encoded.Length > maxLength) {
+                    Debug.Log( "TextureToString: image to big ( " + encoded.Length + "), allowed is " + maxLength + ", scale down..." );
                     steps ++;
                     if( steps == 1 ) {
                         // The first rescale works on a copy, so the caller's texture is never the
@@ -271,9 +271,9 @@ public class GameEngineMisc : MonoBehaviour {
                 }
 
                 if( steps != 0 ) {
-                    Debug.Log( "TextureToString: image was too big, scaled down by " + (float)(maxsteps - steps) / (float)maxsteps + ", final size: " + testure.Length  );
+                    Debug.Log( "TextureToString: image was too big, scaled down by " + (float)(maxsteps - steps) / (float)maxsteps + ", final size: " + encoded.Length  );
                 }
-                return testure;
+                return encoded;
             }
         } catch (Exception e) {
             Debug.LogError( "GameEngineMisc: TextureToString failed with " + e.ToString() );
@@ -286,27 +286,27 @@ public class GameEngineMisc : MonoBehaviour {
         return TextureToString(texture, texture.format);
     }
 
-    public static Texture2D StringToTexture(string texture) {
-        if (string.IsNullOrEmpty(texture)) {
+    public static Texture2D StringToTexture(string encoded) {
+        if (string.IsNullOrEmpty(encoded)) {
             return null;
         }
         try {
             // LoadImage replaces the 128x128 size. Passing true marks the texture non-readable, so
             // its pixels cannot be read back on the CPU afterwards.
-            Texture2D tt = new Texture2D(128, 128);
-            tt.LoadImage(Convert.FromBase64String(texture), true);
-            return tt;
+            Texture2D texture = new Texture2D(128, 128);
+            texture.LoadImage(Convert.FromBase64String(encoded), true);
+            return texture;
         } catch {
         }
         // Returns null for malformed base64 or undecodable image data.
         return null;
     }
 
-    public static Sprite StringToSprite(string texture) {
-        Texture2D tt = StringToTexture(texture);
-        if (tt == null) return null;
+    public static Sprite StringToSprite(string encoded) {
+        Texture2D texture = StringToTexture(encoded);
+        if (texture == null) return null;
         // A default Vector2 puts the pivot at the bottom-left corner.
-        Sprite sprite = Sprite.Create(tt, new Rect(0, 0, tt.width, tt.height), new Vector2());
+        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2());
         return sprite;
     }
 
