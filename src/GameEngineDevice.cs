@@ -58,8 +58,8 @@ public class GameEngineDevice : GameEngineSingleton<GameEngineDevice> {
 			AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 			AndroidJavaClass context = new AndroidJavaClass("android.content.Context");
 			AndroidJavaObject UI_MODE_SERVICE = context.GetStatic<AndroidJavaObject>("UI_MODE_SERVICE");
-			AndroidJavaObject objUiManager = currentActivity.Call<AndroidJavaObject>("getSystemService", UI_MODE_SERVICE);
-			int uiModeType = objUiManager.Call<int>("getCurrentModeType");
+			AndroidJavaObject uiModeManager = currentActivity.Call<AndroidJavaObject>("getSystemService", UI_MODE_SERVICE);
+			int uiModeType = uiModeManager.Call<int>("getCurrentModeType");
 
 			AndroidJavaClass configuration = new AndroidJavaClass("android.content.res.Configuration");
 			int UI_MODE_TYPE_TELEVISION = configuration.GetStatic<int>("UI_MODE_TYPE_TELEVISION");
@@ -67,8 +67,8 @@ public class GameEngineDevice : GameEngineSingleton<GameEngineDevice> {
 			isAndroidTV = UI_MODE_TYPE_TELEVISION == uiModeType;
 
 			if (!isAndroidTV) {
-				using (var context2 = currentActivity.Call<AndroidJavaObject>("getApplicationContext")) {
-					using (var packageManager = context2.Call<AndroidJavaObject>("getPackageManager")) {
+				using (var applicationContext = currentActivity.Call<AndroidJavaObject>("getApplicationContext")) {
+					using (var packageManager = applicationContext.Call<AndroidJavaObject>("getPackageManager")) {
 						isAndroidTV = packageManager.Call<bool>("hasSystemFeature", "android.software.leanback") ||
 							packageManager.Call<bool>("hasSystemFeature", "android.hardware.type.television");
 					}
