@@ -12,28 +12,28 @@ public class GameEngineCrypt : GameEngineSingleton<GameEngineCrypt>
         {
             byte[] keyArray = System.Text.Encoding.UTF8.GetBytes(key);
             byte[] toEncryptArray = System.Text.Encoding.UTF8.GetBytes(toEncrypt);
-            System.Security.Cryptography.RijndaelManaged rDel = new System.Security.Cryptography.RijndaelManaged();
-            rDel.Key = keyArray;
-            rDel.Mode = System.Security.Cryptography.CipherMode.ECB;
-            rDel.Padding = System.Security.Cryptography.PaddingMode.ISO10126;
-            System.Security.Cryptography.ICryptoTransform cTransform = rDel.CreateEncryptor();
+            System.Security.Cryptography.RijndaelManaged rijndael = new System.Security.Cryptography.RijndaelManaged();
+            rijndael.Key = keyArray;
+            rijndael.Mode = System.Security.Cryptography.CipherMode.ECB;
+            rijndael.Padding = System.Security.Cryptography.PaddingMode.ISO10126;
+            System.Security.Cryptography.ICryptoTransform cTransform = rijndael.CreateEncryptor();
             return cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
         } catch {}
         return null;
     }
 
-    public string decrypt(byte[] toEncryptArray, string key)
+    public string decrypt(byte[] toDecryptArray, string key)
     {
         try
         {
             byte[] keyArray = System.Text.Encoding.UTF8.GetBytes(key);
 
-            System.Security.Cryptography.RijndaelManaged rDel = new System.Security.Cryptography.RijndaelManaged();
-            rDel.Key = keyArray;
-            rDel.Mode = System.Security.Cryptography.CipherMode.ECB;
-            rDel.Padding = System.Security.Cryptography.PaddingMode.ISO10126;
-            System.Security.Cryptography.ICryptoTransform cTransform = rDel.CreateDecryptor();
-            byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            System.Security.Cryptography.RijndaelManaged rijndael = new System.Security.Cryptography.RijndaelManaged();
+            rijndael.Key = keyArray;
+            rijndael.Mode = System.Security.Cryptography.CipherMode.ECB;
+            rijndael.Padding = System.Security.Cryptography.PaddingMode.ISO10126;
+            System.Security.Cryptography.ICryptoTransform cTransform = rijndael.CreateDecryptor();
+            byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
             return System.Text.Encoding.UTF8.GetString(resultArray);
         }
         catch {}
@@ -41,13 +41,13 @@ public class GameEngineCrypt : GameEngineSingleton<GameEngineCrypt>
     }
 
     public string ToBase64(string asciiText) {
-        byte[] ba = System.Text.Encoding.ASCII.GetBytes(asciiText);
-        return System.Convert.ToBase64String(ba);
+        byte[] bytes = System.Text.Encoding.ASCII.GetBytes(asciiText);
+        return System.Convert.ToBase64String(bytes);
     }
 
     public string FromBase64(string base64Text) {
-        byte[] ba = System.Convert.FromBase64String(base64Text);
-        return System.Text.Encoding.ASCII.GetString(ba);
+        byte[] bytes = System.Convert.FromBase64String(base64Text);
+        return System.Text.Encoding.ASCII.GetString(bytes);
     }
 
 }
