@@ -20,19 +20,19 @@ public class GameEngineDownload : GameEngineSingleton<GameEngineDownload>
 				Debug.LogWarning("GameEngineDownload, failed to download '" + url + "' with " + www.error);
 				onDownloaded(null);
 			} else {
-				Texture2D backgroundTexture = www.texture;
+				Texture2D texture = www.texture;
 				if(!string.IsNullOrEmpty(cachePath)) { // write cache
 					try {
-						byte[] backgroundBytes;
+						byte[] imageBytes;
 						if(url.Contains(".jpg")) {
-							backgroundBytes = backgroundTexture.EncodeToJPG();
+							imageBytes = texture.EncodeToJPG();
 						} else {
-							backgroundBytes = backgroundTexture.EncodeToPNG();
+							imageBytes = texture.EncodeToPNG();
 						}
-						File.WriteAllBytes(cachePath, backgroundBytes);
+						File.WriteAllBytes(cachePath, imageBytes);
 					} catch {}
 				}
-				onDownloaded(backgroundTexture);
+				onDownloaded(texture);
 			}
 	}
 
@@ -57,11 +57,11 @@ public class GameEngineDownload : GameEngineSingleton<GameEngineDownload>
 				try {
 					Directory.CreateDirectory(applicationCache);
 					if(!string.IsNullOrEmpty(cachePath) && File.Exists(cachePath)) {
-						byte[] backgroundBytes = File.ReadAllBytes(cachePath);
+						byte[] imageBytes = File.ReadAllBytes(cachePath);
 
-						Texture2D backgroundTexture = new Texture2D(4, 4, TextureFormat.RGBA32, false);
-						backgroundTexture.LoadImage(backgroundBytes);
-						onDownloaded(backgroundTexture);
+						Texture2D texture = new Texture2D(4, 4, TextureFormat.RGBA32, false);
+						texture.LoadImage(imageBytes);
+						onDownloaded(texture);
 						return;
 					}
 				} catch(Exception) {}
