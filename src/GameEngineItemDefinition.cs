@@ -1044,17 +1044,17 @@ public class GameEngineItemDefinition : ScriptableObject
 		
 		if (filter != null)
 		{
-			foreach (GameEnginePlatformFilterKey fil in filter)
+			foreach (GameEnginePlatformFilterKey filterKey in filter)
 			{
 				// Only entries whose platform list includes "Android" are evaluated, whatever
 				// platform is running. Such an entry with neither bound disables the item
 				// outright. Example: minVersion "1.4" with game version "1.3.9" disables it. A
 				// malformed version string makes the Version constructor throw.
-				if (GameEngineMisc.CommaSeparatedStringMatches(fil.platform, "Android"))
+				if (GameEngineMisc.CommaSeparatedStringMatches(filterKey.platform, "Android"))
 				{
-					if (!String.IsNullOrEmpty(fil.minVersion))
+					if (!String.IsNullOrEmpty(filterKey.minVersion))
 					{
-						Version minVersion = new Version(fil.minVersion);
+						Version minVersion = new Version(filterKey.minVersion);
 						Version gameVersion = new Version(GameEngine.buildConfiguration.gameVersion);
 						if (gameVersion.CompareTo(minVersion) < 0)
 						{
@@ -1063,9 +1063,9 @@ public class GameEngineItemDefinition : ScriptableObject
 						}
 					}
 					
-					if (!String.IsNullOrEmpty(fil.maxVersion))
+					if (!String.IsNullOrEmpty(filterKey.maxVersion))
 					{
-						Version maxVersion = new Version(fil.maxVersion);
+						Version maxVersion = new Version(filterKey.maxVersion);
 						Version gameVersion = new Version(GameEngine.buildConfiguration.gameVersion);
 						if (gameVersion.CompareTo(maxVersion) > 0)
 						{
@@ -1074,7 +1074,7 @@ public class GameEngineItemDefinition : ScriptableObject
 						}
 					}
 					
-					if (String.IsNullOrEmpty(fil.minVersion) && String.IsNullOrEmpty(fil.maxVersion))
+					if (String.IsNullOrEmpty(filterKey.minVersion) && String.IsNullOrEmpty(filterKey.maxVersion))
 					{
 						disabled = true;
 						break;	
