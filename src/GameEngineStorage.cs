@@ -41,29 +41,29 @@ public class GameEngineStorage : GameEngineSingleton<GameEngineStorage>
 	/// </summary>
 	public static string GetInternalStoragePath(string fileName)
 	{
-		String _storagePath = Path.Combine(Application.persistentDataPath, fileName);
+		String storagePath = Path.Combine(Application.persistentDataPath, fileName);
 
-		String safe_Path = _storagePath;
-		safe_Path = "/data/data/" + Application.identifier + "/files/" + fileName;
+		String fallbackPath = storagePath;
+		fallbackPath = "/data/data/" + Application.identifier + "/files/" + fileName;
 		try
 		{
-			IntPtr obj_Context = AndroidJNI.FindClass("android/content/ContextWrapper");
-			IntPtr method_getFilesDir = AndroidJNIHelper.GetMethodID(obj_Context, "getFilesDir", "()Ljava/io/File;");
-			using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			IntPtr contextWrapperClass = AndroidJNI.FindClass("android/content/ContextWrapper");
+			IntPtr method_getFilesDir = AndroidJNIHelper.GetMethodID(contextWrapperClass, "getFilesDir", "()Ljava/io/File;");
+			using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 			{
-				using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+				using (AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
 				{
-					IntPtr obj_File = AndroidJNI.CallObjectMethod(jo.GetRawObject(), method_getFilesDir,
+					IntPtr filesDir = AndroidJNI.CallObjectMethod(currentActivity.GetRawObject(), method_getFilesDir,
 						new jvalue[] { });
 
-					IntPtr obj_file = AndroidJNI.FindClass("java/io/File");
-					IntPtr _method_getAbsolutePath = AndroidJNIHelper
-						.GetMethodID(obj_file, "getAbsolutePath", "()Ljava/lang/String;");
-					_storagePath = AndroidJNI.CallStringMethod(obj_File, _method_getAbsolutePath,
+					IntPtr fileClass = AndroidJNI.FindClass("java/io/File");
+					IntPtr method_getAbsolutePath = AndroidJNIHelper
+						.GetMethodID(fileClass, "getAbsolutePath", "()Ljava/lang/String;");
+					storagePath = AndroidJNI.CallStringMethod(filesDir, method_getAbsolutePath,
 						new jvalue[] { });
-					if (_storagePath != null)
+					if (storagePath != null)
 					{
-						_storagePath = Path.Combine(_storagePath, fileName);
+						storagePath = Path.Combine(storagePath, fileName);
 					}
 				}
 			}
@@ -73,10 +73,10 @@ public class GameEngineStorage : GameEngineSingleton<GameEngineStorage>
 			Debug.Log(e.ToString());
 		}
 
-		if (_storagePath == null)
-			_storagePath = safe_Path;
+		if (storagePath == null)
+			storagePath = fallbackPath;
 
-		return _storagePath;
+		return storagePath;
 	}
 
 
