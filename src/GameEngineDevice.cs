@@ -84,8 +84,8 @@ public class GameEngineDevice : GameEngineSingleton<GameEngineDevice> {
 	}
 
 	public float GetDiagonalSizeInInches() {
-		var x = ((float)Screen.width) / Screen.dpi;
-		var y = ((float)Screen.height) / Screen.dpi;
+		var x = Screen.width / Screen.dpi;
+		var y = Screen.height / Screen.dpi;
 		var diagonal = Mathf.Sqrt((Mathf.Pow(x, 2) + Mathf.Pow(y, 2)));
 		return diagonal;
 	}

@@ -19,7 +19,7 @@ public class GameEngineFixedRandom
 		holdrand = 0;
 	}
 
-	public void	Seed(int Seed) { holdrand = (long) Seed; }
+	public void	Seed(int Seed) { holdrand = Seed; }
 	
 	public int Random() {
 		long data = ( (holdrand = holdrand * 214013 + 2531011) >> 16 ) & 0x7fff;	

@@ -241,8 +241,8 @@ public class GameEngineMisc : MonoBehaviour {
             int steps = 0;
             while (true) {
                 if( steps != 0 ) {
-                    int newwidth = (int)((float)width * ((float)(maxsteps - steps) / (float)maxsteps));
-                    int newheight = (int)((float)height * ((float)(maxsteps - steps) / (float)maxsteps));
+                    int newwidth = (int)(width * ((float)(maxsteps - steps) / maxsteps));
+                    int newheight = (int)(height * ((float)(maxsteps - steps) / maxsteps));
 
                     GameEngineTextureScale.Bilinear( tex2d, newwidth, newheight );
                 }
@@ -271,7 +271,7 @@ public class GameEngineMisc : MonoBehaviour {
                 }
 
                 if( steps != 0 ) {
-                    Debug.Log( "TextureToString: image was too big, scaled down by " + (float)(maxsteps - steps) / (float)maxsteps + ", final size: " + encoded.Length  );
+                    Debug.Log( "TextureToString: image was too big, scaled down by " + (float)(maxsteps - steps) / maxsteps + ", final size: " + encoded.Length  );
                 }
                 return encoded;
             }

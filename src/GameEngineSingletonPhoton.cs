@@ -129,7 +129,7 @@ public abstract class GameEngineSingletonPhoton<T> : Photon.MonoBehaviour where 
                     // The found or loaded object may lack the component, so it is added as needed.
                     _instance = findGameObject.GetComponent<T>();
                     if (_instance == null)
-                        _instance = (T)findGameObject.AddComponent<T>();
+                        _instance = findGameObject.AddComponent<T>();
                 }
                 else
                 {
