@@ -4,8 +4,7 @@ public class GameEngineDevice : GameEngineSingleton<GameEngineDevice> {
 
     public static float screenScaleFactor {
         get {
-            float scaleFactor = 1136f / Screen.width;
-            return scaleFactor;
+            return 1136f / Screen.width;
         }
     }
 
@@ -86,7 +85,6 @@ public class GameEngineDevice : GameEngineSingleton<GameEngineDevice> {
 	public float GetDiagonalSizeInInches() {
 		var x = Screen.width / Screen.dpi;
 		var y = Screen.height / Screen.dpi;
-		var diagonal = Mathf.Sqrt((Mathf.Pow(x, 2) + Mathf.Pow(y, 2)));
-		return diagonal;
+		return Mathf.Sqrt((Mathf.Pow(x, 2) + Mathf.Pow(y, 2)));
 	}
 }

@@ -39,8 +39,7 @@ public class GameEngineFixedRandom
 		from*=10000;
 		to*=10000;
 		int random = Random((int)from, (int)to);
-		float replyData = random*0.0001f;
-		return replyData; 
+		return random*0.0001f;
 	}
 	
 	public bool RandomBool()

@@ -306,8 +306,7 @@ public class GameEngineMisc : MonoBehaviour {
         Texture2D texture = StringToTexture(encoded);
         if (texture == null) return null;
         // A default Vector2 puts the pivot at the bottom-left corner.
-        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2());
-        return sprite;
+        return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2());
     }
 
     /// <summary>
@@ -332,8 +331,7 @@ public class GameEngineMisc : MonoBehaviour {
         float x = System.Convert.ToSingle(parts[0]);
         float y = System.Convert.ToSingle(parts[1]);
 
-        Vector2 res = new Vector2(x, y);
-        return res;
+        return new Vector2(x, y);
     }
 
     /// <summary>

@@ -279,8 +279,7 @@ public class GameEnginePlayerAccountTitleDataEventCollection
     /// </summary>
     public bool IsNew()
     {
-        bool isNew = GameEngineSingleton<GameEngineStorage>.Instance.plist.getBool("EventCollectionNew_" + Name, true);
-        return isNew;
+        return GameEngineSingleton<GameEngineStorage>.Instance.plist.getBool("EventCollectionNew_" + Name, true);
     }
 
     public void SetNew(bool isNew)

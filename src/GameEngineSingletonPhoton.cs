@@ -99,7 +99,7 @@ public abstract class GameEngineSingletonPhoton<T> : Photon.MonoBehaviour where 
 
                         if ( isDefined)
                         {
-                            string prefabAttributeName = GetPrefabAttributeName(type);;
+                            string prefabAttributeName = GetPrefabAttributeName(type);
                             try{
                                 // An attribute with an empty Name falls back to the type name.
                                 if( prefabAttributeName != string.Empty)
@@ -158,13 +158,11 @@ public abstract class GameEngineSingletonPhoton<T> : Photon.MonoBehaviour where 
 
     static bool IsSceneLoadShouldDestroyInstanceAttributeDefined(Type type)
     {
-        bool isDefined = Attribute.IsDefined(type, typeof(SceneLoadShouldDestroyInstance));
-        return isDefined;
+        return Attribute.IsDefined(type, typeof(SceneLoadShouldDestroyInstance));
     }
     static bool IsPrefabAttributeDefined(Type type)
     {
-        bool isDefined = Attribute.IsDefined(type, typeof(PrefabAttribute)); 
-        return isDefined;
+        return Attribute.IsDefined(type, typeof(PrefabAttribute));
     }
     static string GetPrefabAttributeName(Type type)
     {

@@ -82,9 +82,7 @@ public class GameEngineStorage : GameEngineSingleton<GameEngineStorage>
 
 	public static string GetAbsoluteStoragePath(string fileName)
 	{
-		string path = null;
-		path = GetInternalStoragePath(fileName);
-		return path;
+		return GetInternalStoragePath(fileName);
 	}
 
 	/// <summary>
