@@ -10,8 +10,6 @@ public class GameEngineDownload : GameEngineSingleton<GameEngineDownload>
   public GameEngineDownload() {}
 
   public IEnumerator FetchImage(string url, Action< Texture2D > onDownloaded, string cachePath) {
-	  Texture2D tex = new Texture2D(4,4, TextureFormat.RGBA32, false);
-
 		var www = new WWW(url);
 			// Wait for download to complete
 			yield return www;
