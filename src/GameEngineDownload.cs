@@ -10,8 +10,6 @@ public class GameEngineDownload : GameEngineSingleton<GameEngineDownload>
   public GameEngineDownload() {}
 
   public IEnumerator FetchImage(string url, Action< Texture2D > onDownloaded, string cachePath) {
-	  Texture2D tex = new Texture2D(4,4, TextureFormat.RGBA32, false);
-
 		var www = new WWW(url);
 			// Wait for download to complete
 			yield return www;
@@ -20,19 +18,19 @@ public class GameEngineDownload : GameEngineSingleton<GameEngineDownload>
 				Debug.LogWarning("GameEngineDownload, failed to download '" + url + "' with " + www.error);
 				onDownloaded(null);
 			} else {
-				Texture2D backgroundTexture = www.texture;
+				Texture2D texture = www.texture;
 				if(!string.IsNullOrEmpty(cachePath)) { // write cache
 					try {
-						byte[] backgroundBytes;
+						byte[] imageBytes;
 						if(url.Contains(".jpg")) {
-							backgroundBytes = backgroundTexture.EncodeToJPG();
+							imageBytes = texture.EncodeToJPG();
 						} else {
-							backgroundBytes = backgroundTexture.EncodeToPNG();
+							imageBytes = texture.EncodeToPNG();
 						}
-						File.WriteAllBytes(cachePath, backgroundBytes);
+						File.WriteAllBytes(cachePath, imageBytes);
 					} catch {}
 				}
-				onDownloaded(backgroundTexture);
+				onDownloaded(texture);
 			}
 	}
 
@@ -57,11 +55,11 @@ public class GameEngineDownload : GameEngineSingleton<GameEngineDownload>
 				try {
 					Directory.CreateDirectory(applicationCache);
 					if(!string.IsNullOrEmpty(cachePath) && File.Exists(cachePath)) {
-						byte[] backgroundBytes = File.ReadAllBytes(cachePath);
+						byte[] imageBytes = File.ReadAllBytes(cachePath);
 
-						Texture2D backgroundTexture = new Texture2D(4, 4, TextureFormat.RGBA32, false);
-						backgroundTexture.LoadImage(backgroundBytes);
-						onDownloaded(backgroundTexture);
+						Texture2D texture = new Texture2D(4, 4, TextureFormat.RGBA32, false);
+						texture.LoadImage(imageBytes);
+						onDownloaded(texture);
 						return;
 					}
 				} catch(Exception) {}

@@ -19,7 +19,7 @@ public class GameEngineFixedRandom
 		holdrand = 0;
 	}
 
-	public void	Seed(int Seed) { holdrand = (long) Seed; }
+	public void	Seed(int Seed) { holdrand = Seed; }
 	
 	public int Random() {
 		long data = ( (holdrand = holdrand * 214013 + 2531011) >> 16 ) & 0x7fff;	
@@ -39,8 +39,7 @@ public class GameEngineFixedRandom
 		from*=10000;
 		to*=10000;
 		int random = Random((int)from, (int)to);
-		float replyData = random*0.0001f;
-		return replyData; 
+		return random*0.0001f;
 	}
 	
 	public bool RandomBool()

@@ -99,7 +99,7 @@ public abstract class GameEngineSingletonPhoton<T> : Photon.MonoBehaviour where 
 
                         if ( isDefined)
                         {
-                            string prefabAttributeName = GetPrefabAttributeName(type);;
+                            string prefabAttributeName = GetPrefabAttributeName(type);
                             try{
                                 // An attribute with an empty Name falls back to the type name.
                                 if( prefabAttributeName != string.Empty)
@@ -129,7 +129,7 @@ public abstract class GameEngineSingletonPhoton<T> : Photon.MonoBehaviour where 
                     // The found or loaded object may lack the component, so it is added as needed.
                     _instance = findGameObject.GetComponent<T>();
                     if (_instance == null)
-                        _instance = (T)findGameObject.AddComponent<T>();
+                        _instance = findGameObject.AddComponent<T>();
                 }
                 else
                 {
@@ -158,13 +158,11 @@ public abstract class GameEngineSingletonPhoton<T> : Photon.MonoBehaviour where 
 
     static bool IsSceneLoadShouldDestroyInstanceAttributeDefined(Type type)
     {
-        bool isDefined = Attribute.IsDefined(type, typeof(SceneLoadShouldDestroyInstance));
-        return isDefined;
+        return Attribute.IsDefined(type, typeof(SceneLoadShouldDestroyInstance));
     }
     static bool IsPrefabAttributeDefined(Type type)
     {
-        bool isDefined = Attribute.IsDefined(type, typeof(PrefabAttribute)); 
-        return isDefined;
+        return Attribute.IsDefined(type, typeof(PrefabAttribute));
     }
     static string GetPrefabAttributeName(Type type)
     {
