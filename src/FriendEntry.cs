@@ -42,7 +42,7 @@ public class FriendEntry : MonoBehaviour
 	/// </summary>
 	public void UpdateOnlineStatus()
 	{
-		bool playScaryArn = false;
+		bool playCameOnlineSound = false;
 
 		if (imageOnlineStatus == null)
 		{
@@ -68,7 +68,7 @@ public class FriendEntry : MonoBehaviour
 						wasPlaying = false;
 						// Set only on the step from playing to online idle, so the sound plays
 						// once per finished match.
-						playScaryArn = true;
+						playCameOnlineSound = true;
 					}
 
 					imageOnlineStatus.color = Color.green;
@@ -82,7 +82,7 @@ public class FriendEntry : MonoBehaviour
 				// Cleared after firing, so the sound for an invite plays once.
 				if (invited)
 				{
-					playScaryArn = true;
+					playCameOnlineSound = true;
 					invited = false;
 				}
 			}
@@ -107,7 +107,7 @@ public class FriendEntry : MonoBehaviour
 		}
 
 		// Play scary sound to indicate friend has come online
-		if (playScaryArn)
+		if (playCameOnlineSound)
 		{
 			GameEngineSingleton<GameEngineAudio>.Instance.PlayOneShot(audioClipCameOnline, true, 1f);
 		}
