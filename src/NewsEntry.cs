@@ -32,12 +32,12 @@ public class NewsEntry : MonoBehaviour
 		// Each text prefers the message-center field and falls back to the plain field when it is
 		// null or empty.
 		string title = string.Empty;
-		string field1 = string.Empty;
+		string header = string.Empty;
 		
-		field1 = notification.MessageCenterHeader;
-		if (string.IsNullOrEmpty(field1))
+		header = notification.MessageCenterHeader;
+		if (string.IsNullOrEmpty(header))
 		{
-			field1 = notification.TopHeader;
+			header = notification.TopHeader;
 		}
 		
 		title = notification.MessageCenterTitle;
@@ -48,13 +48,13 @@ public class NewsEntry : MonoBehaviour
 		
 		// Header and title are joined as "header - title"; with neither present the row reads
 		// "NEWS".
-		if (!string.IsNullOrEmpty(field1) && !string.IsNullOrEmpty(title))
+		if (!string.IsNullOrEmpty(header) && !string.IsNullOrEmpty(title))
 		{
-			labelTitle.text = string.Empty + field1 + " - " + title;
+			labelTitle.text = string.Empty + header + " - " + title;
 		}
-		else if (!string.IsNullOrEmpty(field1))
+		else if (!string.IsNullOrEmpty(header))
 		{
-			labelTitle.text = string.Empty + field1;
+			labelTitle.text = string.Empty + header;
 		}
 		else if (!string.IsNullOrEmpty(title))
 		{
