@@ -33,11 +33,11 @@ public class TrophyDefinition : ItemDefinition
         // name stands between spaces.
         if (showEditedNames && team != null && !string.IsNullOrEmpty(team.nameShortEdited_) && !string.IsNullOrEmpty(team.nameShort_))
         {
-            string teamRececand = " " + team.nameShort_ + " ";
-            if (text.Contains(teamRececand))
+            string nameShortCand = " " + team.nameShort_ + " ";
+            if (text.Contains(nameShortCand))
             {
                 string nameShorEdited = " " + team.nameShortEdited_ + " ";
-                text = text.Replace(teamRececand, nameShorEdited);
+                text = text.Replace(nameShortCand, nameShorEdited);
             }
         }
         return text;
