@@ -20,8 +20,8 @@ public class FlashLights : MonoBehaviour {
         // Unscaled time keeps the flicker running while paused; starting at 0–0.02 puts the next
         // jump 0.03–0.05 s away.
         timer = Random.value * 0.02f;
-        Vector3 tmp = Vector3.Lerp(leftTop, bottomRight, Random.value);
+        Vector3 diagonalPoint = Vector3.Lerp(leftTop, bottomRight, Random.value);
         // X uses its own random value, while y and z share one point on the diagonal.
-        transform.position = startPosition + new Vector3(Mathf.Lerp(leftTop.x, bottomRight.x, Random.value), tmp.y, tmp.z);   
+        transform.position = startPosition + new Vector3(Mathf.Lerp(leftTop.x, bottomRight.x, Random.value), diagonalPoint.y, diagonalPoint.z);   
 	}
 }
