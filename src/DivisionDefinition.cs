@@ -173,48 +173,48 @@ public class DivisionDefinition : ItemDefinition
 
     void roundrobin(int[,] s, int n)
     {
-        int itemCount,halfRoundCount;
-        // An odd n gets a wildcard slot: n=5 gives halfRoundCount 6 and itemCount 5, and n=4 gives
-        // 4 and 3. Only rows below itemCount and columns below n are written, so s must be at
+        int roundCount,evenTeamCount;
+        // An odd n gets a wildcard slot: n=5 gives evenTeamCount 6 and roundCount 5, and n=4 gives
+        // 4 and 3. Only rows below roundCount and columns below n are written, so s must be at
         // least that large.
         if (n % 2 != 0) //if the number of teams is uneven
-            halfRoundCount = n + 1; //add another
+            evenTeamCount = n + 1; //add another
         else
-            halfRoundCount = n;
+            evenTeamCount = n;
 
         if (n % 2 != 0) //if the number of teams is uneven
-            itemCount = n; //put  a wildcard instead of the last team
+            roundCount = n; //put  a wildcard instead of the last team
         else
-            itemCount = n - 1;
+            roundCount = n - 1;
         //For all days
         int i, m;
-        for (i = 0; i < itemCount; i++)
+        for (i = 0; i < roundCount; i++)
         {
             //First half of matrix
             for (m = 0; m < i; m++) //k<j insures that you are in the first (upper "diagonal" of the) half of the matrix
             {
-                s[i, m] = (itemCount + i - m + 1 + halfRoundCount) % halfRoundCount; //adds up the ordered combinations, so they match with team A
+                s[i, m] = (roundCount + i - m + 1 + evenTeamCount) % evenTeamCount; //adds up the ordered combinations, so they match with team A
             }
             //Second half
             for (m = i; m < n; m++) //k>=j insures that you are in the second half (lower "diagonal") of the matrix
             {
-                s[i, m] = (itemCount + i - m + halfRoundCount) % halfRoundCount; //adds up a second set o ordered combinations, which combinations match with team B (team B being the one with more games in that round)
+                s[i, m] = (roundCount + i - m + evenTeamCount) % evenTeamCount; //adds up a second set o ordered combinations, which combinations match with team B (team B being the one with more games in that round)
             }
         }
 
         //Sorting of matrix
 
         i = 0;
-        for (m=halfRoundCount-2;m>0;m--)
+        for (m=evenTeamCount-2;m>0;m--)
         {
-            // Steps i back by 2 modulo itemCount. With itemCount 5 it visits rows 3, 1, 4, 2.
-            i = (i - 2 + itemCount) % itemCount; //makes sequence: each times it should increment with 2, it add the whole sequence with number of rounds (max value of a given team)  and does modulo on the number of rounds
+            // Steps i back by 2 modulo roundCount. With roundCount 5 it visits rows 3, 1, 4, 2.
+            i = (i - 2 + roundCount) % roundCount; //makes sequence: each times it should increment with 2, it add the whole sequence with number of rounds (max value of a given team)  and does modulo on the number of rounds
             s[i, 0] = s[i, m]; //put the value of j, where k=j, in the first column of the matrix A=a
             s[i, m] = 0; //sets the value in the row i of column j to 0
         }
-        if (halfRoundCount != n) //if the number of teams is uneven
+        if (evenTeamCount != n) //if the number of teams is uneven
         {
-            for (m=0;m<itemCount;m++)
+            for (m=0;m<roundCount;m++)
             {
                 // For an odd n, -1 on the diagonal marks the round in which that team rests.
                 s[m, m] = -1; // the diagonal is occupied by the games of the wildcard: all teams makes  a match with the wildcard: wildcard is "rest"
