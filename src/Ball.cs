@@ -152,7 +152,6 @@ public class Ball : MonoBehaviour
     // direct pass
     public void PassTo(float xx, float zz, float power, bool toHead=false, bool playSound=true)
     {
-        float inPower = power;
         dir = new Vector3(xx - transform.position.x, 0, zz - transform.position.z);
         // Distance is read before dir is normalized; beyond 30 units it no longer adds power or
         // height.

@@ -107,7 +107,6 @@ public class FPSDisplay : MonoBehaviour
     {
         GameProfile profile = GameProfile.Instance;
         Game game = Global.global.game;
-        Ball ball = game.ball;
 
         if (GUILayout.Button("Hide"))
         {

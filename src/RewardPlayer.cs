@@ -9,7 +9,7 @@ public class RewardPlayer : GameEngineRewardItem
 		base.SetMetadata(popup);
 		// Hidden so the added button replaces it.
 		popup.buttonDefault.gameObject.SetActive(false);
-        RewardButton rBtn = GameEngineMenuManager.menuManager.menuRewardPopup.AddButton("OPEN TEAM MANAGER", delegate
+        GameEngineMenuManager.menuManager.menuRewardPopup.AddButton("OPEN TEAM MANAGER", delegate
         {
             GameEngineSingleton<GameEngineAudio>.Instance.Click();
             GameEngineMenuManager.menuManager.PopMenu(true);

@@ -8,7 +8,7 @@ public class RewardTrophy : GameEngineRewardItem
     {
         base.SetMetadata(popup);
         popup.buttonDefault.gameObject.SetActive(false);
-        RewardButton rBtn = GameEngineMenuManager.menuManager.menuRewardPopup.AddButton("ADD TO HALL OF FAME", delegate
+        GameEngineMenuManager.menuManager.menuRewardPopup.AddButton("ADD TO HALL OF FAME", delegate
         {
             GameEngineSingleton<GameEngineAudio>.Instance.Click();
             MenuManager menuManager = (MenuManager)GameEngineMenuManager.menuManager;
