@@ -58,7 +58,7 @@ public class FPSDisplay : MonoBehaviour
         Rect topRect = new Rect(0, 0, w, h);
         style.alignment = TextAnchor.LowerCenter;
         // Integer math: a height of 1080 gives 1080*2/60 = 36.
-        style.fontSize = (int)(h * 2 / 60);
+        style.fontSize = h * 2 / 60;
         style.normal.textColor = new Color(0.0f, 0.0f, 0.5f, 1.0f);
         
         // Only the smoothed value is capped at 99; the average is shown uncapped.
