@@ -87,7 +87,6 @@ public class FPSDisplay : MonoBehaviour
         bStyle = GUI.skin.label;
         bStyle.fontSize = (int)(h / 35f);
         GUI.skin.label = bStyle;
-        bool init = (testRect1.width == 0);
         // The menus scale against a 600 px reference height: 1080 px gives ratio 1.8 and windows
         // 288 wide.
         float ratio = h / 600f;
