@@ -58,7 +58,7 @@ public class FPSDisplay : MonoBehaviour
         Rect topRect = new Rect(0, 0, w, h);
         style.alignment = TextAnchor.LowerCenter;
         // Integer math: a height of 1080 gives 1080*2/60 = 36.
-        style.fontSize = (int)(h * 2 / 60);
+        style.fontSize = h * 2 / 60;
         style.normal.textColor = new Color(0.0f, 0.0f, 0.5f, 1.0f);
         
         // Only the smoothed value is capped at 99; the average is shown uncapped.
@@ -87,7 +87,6 @@ public class FPSDisplay : MonoBehaviour
         bStyle = GUI.skin.label;
         bStyle.fontSize = (int)(h / 35f);
         GUI.skin.label = bStyle;
-        bool init = (testRect1.width == 0);
         // The menus scale against a 600 px reference height: 1080 px gives ratio 1.8 and windows
         // 288 wide.
         float ratio = h / 600f;
@@ -107,7 +106,6 @@ public class FPSDisplay : MonoBehaviour
     {
         GameProfile profile = GameProfile.Instance;
         Game game = Global.global.game;
-        Ball ball = game.ball;
 
         if (GUILayout.Button("Hide"))
         {
