@@ -123,18 +123,18 @@ public class GameEngineMenuManager : MonoBehaviour
 	//open the specified menu
 	void OpenMenu(GameEngineMenu menu, float overrideOpenMenuTime = -1)
 	{
-		float t = menu.openDelayTime;
+		float openDelay = menu.openDelayTime;
 		// -1 means use the menu's own openDelayTime.
 		if (overrideOpenMenuTime != -1)
 		{
-			t = overrideOpenMenuTime;
+			openDelay = overrideOpenMenuTime;
 		}
 			
-		if (t != 0)
+		if (openDelay != 0)
 		{
 			// DelayedOpenMenu opens whatever CurrentMenu is when the timer fires, not necessarily
 			// this menu.
-			Invoke("DelayedOpenMenu", t);
+			Invoke("DelayedOpenMenu", openDelay);
 		}
 		else
 		{
@@ -335,15 +335,15 @@ public class GameEngineMenuManager : MonoBehaviour
 	/// </summary>
 	public void PopMenu(bool ignoreNotify = false)
 	{
-		GameEngineMenu n = null;
+		GameEngineMenu restoredMenu = null;
 		if (popMenus.Count > 0)
 		{
-			n = popMenus.Pop() as GameEngineMenu;
+			restoredMenu = popMenus.Pop() as GameEngineMenu;
 		}
 				
-		if (n != null && !ignoreNotify)
+		if (restoredMenu != null && !ignoreNotify)
 		{
-			n.OnMenuPop(CurrentMenu);	
+			restoredMenu.OnMenuPop(CurrentMenu);	
 		}
 		
 		if (CurrentMenu != null)
@@ -353,10 +353,10 @@ public class GameEngineMenuManager : MonoBehaviour
 			CurrentMenu.IsOpen = false;
 		}
 		
-		if (n != null)
+		if (restoredMenu != null)
 		{
 			GameEngineMenu closedMenu = CurrentMenu;
-			CurrentMenu = n;
+			CurrentMenu = restoredMenu;
 			
 			if (CurrentMenu.GetComponent<UnityEngine.CanvasGroup>() != null)
 			{
