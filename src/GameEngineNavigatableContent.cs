@@ -21,9 +21,9 @@ public class GameEngineNavigatableContent : MonoBehaviour {
 	/// A GameEngineFocusableSelect takes precedence over any Selectable on the same transform.
 	/// </summary>
 	public Selectable GetFocusable(Transform rect) {
-		GameEngineFocusableSelect gfs = rect.GetComponent<GameEngineFocusableSelect>();
-		if (gfs) {
-			return gfs.GetFocusable (false);
+		GameEngineFocusableSelect focusableSelect = rect.GetComponent<GameEngineFocusableSelect>();
+		if (focusableSelect) {
+			return focusableSelect.GetFocusable (false);
 		}
 
 		return rect.GetComponent<Selectable> ();
@@ -61,8 +61,8 @@ public class GameEngineNavigatableContent : MonoBehaviour {
 	/// Returns without linking when the transform itself has no GameEngineFocusable.
 	/// </summary>
 	public virtual void SetNavigationDown(Transform selectable, int to) {
-		GameEngineFocusable gefa = selectable.GetComponent<GameEngineFocusable>();
-		if (gefa == null) {
+		GameEngineFocusable focusable = selectable.GetComponent<GameEngineFocusable>();
+		if (focusable == null) {
 			return;
 		}
 		if (to < 0 || to >= focusableNodes.Count) {
@@ -71,7 +71,7 @@ public class GameEngineNavigatableContent : MonoBehaviour {
 
 		Transform b = focusableNodes[to];
 
-		SetNavigationDown(gefa.GetComponent<Transform>(), GetFocusable(b));
+		SetNavigationDown(focusable.GetComponent<Transform>(), GetFocusable(b));
 	}
 	
 	
@@ -100,8 +100,8 @@ public class GameEngineNavigatableContent : MonoBehaviour {
 	}
 	
 	public virtual void SetNavigationUp(Selectable selectable, int to) {
-		GameEngineFocusable gefa = selectable.GetComponent<GameEngineFocusable>();
-		if (gefa == null) {
+		GameEngineFocusable focusable = selectable.GetComponent<GameEngineFocusable>();
+		if (focusable == null) {
 			return;
 		}
 		if (to < 0 || to >= focusableNodes.Count) {
@@ -110,7 +110,7 @@ public class GameEngineNavigatableContent : MonoBehaviour {
 		
 		Transform b = focusableNodes[to];
 		
-		SetNavigationUp(gefa.GetComponent<RectTransform>(), GetFocusable (b));
+		SetNavigationUp(focusable.GetComponent<RectTransform>(), GetFocusable (b));
 	}
 	
 	/// <summary>
@@ -173,27 +173,27 @@ public class GameEngineNavigatableContent : MonoBehaviour {
 		GameEngineFlowLayoutGroup flowLayout = content.GetComponent<GameEngineFlowLayoutGroup>();
 
 		if (flowLayout != null) {
-			int colums = flowLayout.columnCount;
-			if (colums > 0) {
+			int columns = flowLayout.columnCount;
+			if (columns > 0) {
 				for (int i = 0; i < focusableNodes.Count; i++) {
 					// Up and down move one row, clamped to the first and last entry. For example,
 					// with 3 columns and 8 entries, entry 4 goes up to 1, and entry 6 goes down to
 					// 7.
-					SetNavigationUp (focusableNodes[i].transform, GetFocusable (focusableNodes [System.Math.Max (0, i - colums)]));
-					SetNavigationDown (focusableNodes[i].transform, GetFocusable (focusableNodes [System.Math.Min (focusableNodes.Count - 1, i + colums)]));
+					SetNavigationUp (focusableNodes[i].transform, GetFocusable (focusableNodes [System.Math.Max (0, i - columns)]));
+					SetNavigationDown (focusableNodes[i].transform, GetFocusable (focusableNodes [System.Math.Min (focusableNodes.Count - 1, i + columns)]));
 
-					// With 3 columns, entry 4 has col_a 1, col_b 2 and col_c 0, so it links both
-					// ways.
-					int col_a = i % colums;
-					int col_b = (i + 1) % colums;
-					int col_c = (i - 1) % colums; 
+					// With 3 columns, entry 4 has column 1, nextColumn 2 and previousColumn 0, so it
+					// links both ways.
+					int column = i % columns;
+					int nextColumn = (i + 1) % columns;
+					int previousColumn = (i - 1) % columns; 
 
-					// col_b wraps to 0 at the last column, so Right never jumps to the next row.
-					if (col_b > col_a) {
+					// nextColumn wraps to 0 at the last column, so Right never jumps to the next row.
+					if (nextColumn > column) {
 						SetNavigationRight (focusableNodes [i].transform, GetFocusable (focusableNodes [System.Math.Min(focusableNodes.Count-1, i + 1)]));
 					}
 
-					if (col_c < col_a) {
+					if (previousColumn < column) {
 						SetNavigationLeft (focusableNodes [i].transform, GetFocusable (focusableNodes [System.Math.Max(0, i - 1)]));
 					}
 				}

@@ -296,14 +296,14 @@ public class GameEngineShopPanel : MonoBehaviour
 						// Moving right is allowed unless i is in the last column, where
 						// (i+1)%gridColumns wraps to 0; left is blocked in the first column, where
 						// (i-1)%gridColumns is -1 or gridColumns-1.
-						int s = i % gridColumns;
-						int r = (i + 1) % gridColumns;
-						int p = (i - 1) % gridColumns;
-						if (r > s)
+						int column = i % gridColumns;
+						int nextColumn = (i + 1) % gridColumns;
+						int previousColumn = (i - 1) % gridColumns;
+						if (nextColumn > column)
 						{
 							scrollView.SetNavigationRight(currentCategory[i].transform, currentCategory[Math.Min(currentCategory.Count - 1, i + 1)].GetFocusable());
 						}
-						if (p < s)
+						if (previousColumn < column)
 						{
 							scrollView.SetNavigationLeft(currentCategory[i].transform, currentCategory[Math.Max(0, i - 1)].GetFocusable());
 						}
@@ -338,14 +338,14 @@ public class GameEngineShopPanel : MonoBehaviour
 					scrollView.SetNavigationUp(scrollView.content.GetChild(i).transform, scrollView.content.GetChild(Math.Max(0, i - gridColumns)).GetComponent<GameEngineShopItem>().GetFocusable());
 					scrollView.SetNavigationDown(scrollView.content.GetChild(i).transform, scrollView.content.GetChild(Math.Min(scrollView.content.childCount - 1, i + gridColumns)).GetComponent<GameEngineShopItem>().GetFocusable());
 
-					int s = i % gridColumns;
-					int r = (i + 1) % gridColumns;
-					int p = (i - 1) % gridColumns;
-					if (r > s)
+					int column = i % gridColumns;
+					int nextColumn = (i + 1) % gridColumns;
+					int previousColumn = (i - 1) % gridColumns;
+					if (nextColumn > column)
 					{
 						scrollView.SetNavigationRight(scrollView.content.GetChild(i).transform, scrollView.content.GetChild(Math.Min(scrollView.content.childCount - 1, i + 1)).GetComponent<GameEngineShopItem>().GetFocusable());
 					}
-					if (p < s)
+					if (previousColumn < column)
 					{
 						scrollView.SetNavigationLeft(scrollView.content.GetChild(i).transform, scrollView.content.GetChild(Math.Max(0, i - 1)).GetComponent<GameEngineShopItem>().GetFocusable());
 					}
