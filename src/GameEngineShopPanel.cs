@@ -152,8 +152,7 @@ public class GameEngineShopPanel : MonoBehaviour
 				}
 			}
 			
-			GameEngineShopItem node = null;
-			node = (Instantiate(storeItem.itemDefinition.prefabNodeItem.gameObject, scrollRect.content, false)).GetComponent<GameEngineShopItem>();
+			GameEngineShopItem node = (Instantiate(storeItem.itemDefinition.prefabNodeItem.gameObject, scrollRect.content, false)).GetComponent<GameEngineShopItem>();
 			node.gameObject.name = "" + storeItem.itemDefinition.itemCategory + "_" + storeItem.itemDefinition.itemName;
 			
 			// Items whose category has no entry in categoriesList join the previous group, if any,
@@ -216,7 +215,7 @@ public class GameEngineShopPanel : MonoBehaviour
 			if(script != null)
 			{
 				// Match by reference, not by item ID.
-				if((System.Object)script.storeItem == storeItem)
+				if(script.storeItem == storeItem)
 				{
 					script.UpdateActiveState();
 				}
