@@ -28,7 +28,7 @@ public class GameEngineShopPanel : MonoBehaviour
 	
 	public GameEngineScrollView.ScrollTo initialScrollPosition;
 	
-	public System.Action<GameEngineShopItem, string> onInsufficientFunds2; // called with shop item and currency id
+	public System.Action<GameEngineShopItem, string> onInsufficientFunds; // called with shop item and currency id
 	public System.Action  onItemsChanged;
 	
 	public string initialStoreID;
