@@ -233,9 +233,8 @@ public class GameEngineMenu : MonoBehaviour
         GameEngineSingleton<GameEngineAds>.Instance.ShouldShowInterstitial(location, (bool rewarded) => {
             // don't bother if we're already closing
             if(isActiveAndEnabled && IsOpen && !IsClosing) {
-                bool shouldShowRewarded = rewarded;
                 // check if we should be showing the interstitial
-                if(shouldShowRewarded && GameEngineSingleton<GameEngineAds>.Instance.IsRewardedVideoAvailable()) {
+                if(rewarded && GameEngineSingleton<GameEngineAds>.Instance.IsRewardedVideoAvailable()) {
                     GameEngineSingleton<GameEngineAds>.Instance.ShowRewardedVideo();
                 } else {
                     // pass through to regular intersitial

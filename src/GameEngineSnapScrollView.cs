@@ -375,14 +375,12 @@ public class GameEngineSnapScrollView : MonoBehaviour, IBeginDragHandler, IEndDr
 
     public void ScrollNext(bool immediate = false)
     {
-        int next = selectedPage + 1;
-        ScrollTo(next, immediate);
+        ScrollTo(selectedPage + 1, immediate);
     }
 
     public void ScrollPrev(bool immediate = false)
     {
-        int next = selectedPage - 1;
-        ScrollTo(next, immediate);
+        ScrollTo(selectedPage - 1, immediate);
     }
 
     public Transform GetActiveChild(int index)
