@@ -51,9 +51,9 @@ public class GameEngineOnDragPropagator : MonoBehaviour, IBeginDragHandler, IEnd
 		beginCalled = true;
 		// Every target must implement IBeginDragHandler or the foreach cast throws
 		// InvalidCastException; the same holds for the end and drag interfaces below.
-		foreach (IBeginDragHandler obj in targets)
+		foreach (IBeginDragHandler target in targets)
 		{
-			obj.OnBeginDrag(eventData);
+			target.OnBeginDrag(eventData);
 		}
 	}
 
@@ -62,9 +62,9 @@ public class GameEngineOnDragPropagator : MonoBehaviour, IBeginDragHandler, IEnd
 		// End is forwarded only if a begin was forwarded, so targets never see an unpaired
 		// OnEndDrag for a drag that stayed under the threshold.
 		if (beginCalled) {
-			foreach (IEndDragHandler obj in targets)
+			foreach (IEndDragHandler target in targets)
 			{
-				obj.OnEndDrag(eventData);
+				target.OnEndDrag(eventData);
 			}
 		}
 		beginCalled = false;
@@ -82,9 +82,9 @@ public class GameEngineOnDragPropagator : MonoBehaviour, IBeginDragHandler, IEnd
 			OnBeginDrag(eventData);
 		}
 
-		foreach (IDragHandler obj in targets) 
+		foreach (IDragHandler target in targets) 
 		{
-			obj.OnDrag (eventData);
+			target.OnDrag (eventData);
 		}
 	}
 
