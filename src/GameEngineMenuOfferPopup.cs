@@ -212,8 +212,7 @@ public class GameEngineMenuOfferPopup : Menu
 			{
 				foreach (string key_ in additionalEntries.Keys)
 				{
-				    object val = additionalEntries[key_];
-					dictionary.Add(key_, val.ToString());
+					dictionary.Add(key_, additionalEntries[key_].ToString());
 				}
 			}
 
