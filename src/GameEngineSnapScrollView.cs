@@ -403,24 +403,24 @@ public class GameEngineSnapScrollView : MonoBehaviour, IBeginDragHandler, IEndDr
     {
         selectedPage = page;
 
-        Transform transform = null;
+        Transform pageChild = null;
         // A page past the item count reports a null transform.
         if (selectedPage >= countItems)
         {
-            transform = null;
+            pageChild = null;
         }
         else
         {
-            transform = GetActiveChild(selectedPage);
+            pageChild = GetActiveChild(selectedPage);
         }
 
         if (onPageChange != null)
         {
-            onPageChange(selectedPage, transform);
+            onPageChange(selectedPage, pageChild);
         }
         // selectedTransform is assigned after the event fires, so handlers still see the previous
         // value here.
-        selectedTransform = transform;
+        selectedTransform = pageChild;
 
         if (scrollIndicators != null)
         {
