@@ -375,14 +375,12 @@ public class GameEngineSnapScrollView : MonoBehaviour, IBeginDragHandler, IEndDr
 
     public void ScrollNext(bool immediate = false)
     {
-        int next = selectedPage + 1;
-        ScrollTo(next, immediate);
+        ScrollTo(selectedPage + 1, immediate);
     }
 
     public void ScrollPrev(bool immediate = false)
     {
-        int next = selectedPage - 1;
-        ScrollTo(next, immediate);
+        ScrollTo(selectedPage - 1, immediate);
     }
 
     public Transform GetActiveChild(int index)
@@ -405,24 +403,24 @@ public class GameEngineSnapScrollView : MonoBehaviour, IBeginDragHandler, IEndDr
     {
         selectedPage = page;
 
-        Transform transform = null;
+        Transform pageChild = null;
         // A page past the item count reports a null transform.
         if (selectedPage >= countItems)
         {
-            transform = null;
+            pageChild = null;
         }
         else
         {
-            transform = GetActiveChild(selectedPage);
+            pageChild = GetActiveChild(selectedPage);
         }
 
         if (onPageChange != null)
         {
-            onPageChange(selectedPage, transform);
+            onPageChange(selectedPage, pageChild);
         }
         // selectedTransform is assigned after the event fires, so handlers still see the previous
         // value here.
-        selectedTransform = transform;
+        selectedTransform = pageChild;
 
         if (scrollIndicators != null)
         {
